@@ -1,0 +1,20 @@
+using ALLETOR.GuiManager;
+using UnityEngine;
+
+[RequireComponent(typeof(RectTransform))]
+public class ScrollListTouchyToEdge : MonoBehaviour
+{
+    RectTransform r;
+    RectTransform rParent;
+    void Awake()
+    {
+        r = GetComponent<RectTransform>();
+        rParent = transform.parent.GetComponent<RectTransform>();
+    }
+
+    public void DO()
+    {
+        r.sizeDelta = new Vector2(Screen.width, rParent.GetHeight());
+    }
+
+}

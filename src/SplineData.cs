@@ -1,0 +1,14 @@
+using FullSerializer;
+using UnityEngine;
+
+[fsObject]
+public struct SplineData
+{
+    public string prefabName;
+
+
+    public SplineData(string prefabPath)
+    {
+        this.prefabName = prefabPath;
+    }
+}
