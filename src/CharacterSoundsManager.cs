@@ -68,11 +68,11 @@ public class CharacterSoundsManager : MonoBehaviour
 				var normalSpringNowRnd = Random.Range(0, normalSpringNowList.Count);
 				if (characterSounds.IsApplyPitchList(originalActionEvent, normalSpringNowRnd))
 				{
-					var pitchList = characterSounds.GetAllPitchForAction(originalActionEvent, playMode);
-					if (pitchList.Count > normalSpringNowRnd)
-						pitch = pitchList[normalSpringNowRnd];
+					var springPitchList = characterSounds.GetAllPitchForAction(originalActionEvent, playMode);
+					if (springPitchList.Count > normalSpringNowRnd)
+						pitch = springPitchList[normalSpringNowRnd];
 					else
-						pitch = pitchList[0];
+						pitch = springPitchList[0];
 				}
 				
 				result = normalSpringNowList[normalSpringNowRnd];

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using ALLETOR;
 using ALLETOR.GuiManager;
-using ALLETOR.GuiManager.Popup.Queue;
 using UnityEngine;
 
 public class Clickshop: MonoBehaviour

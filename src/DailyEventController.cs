@@ -5,7 +5,6 @@
  */
 using System;
 using System.Collections;
-using Arbor;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -58,7 +58,7 @@ public class GameSpline : MonoBehaviour
         spline = GetComponent<CurvySpline>();
     }
 
-    public void Initialize(GameSplineData data)
+    public void Initialize(GameSplineData data = null)
     {
         ChangeEditorFunctions(false);
         if (data != null)

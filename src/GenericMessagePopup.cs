@@ -35,7 +35,7 @@ public class GenericMessageData
         return new GenericMessageData();
     }
 
-    public GenericMessageData Okay(Action OnOkayPress)
+    public GenericMessageData Okay(Action OnOkayPress = null)
     {
         this.OnOkayPress = OnOkayPress;
         okayButton = true;

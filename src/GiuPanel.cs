@@ -1,8 +1,6 @@
 using System;
 using LitJson;
-using HappyBalls;
 using ALLETOR.GuiManager;
-using uPools;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;

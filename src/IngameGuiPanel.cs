@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using HappyBalls;
 using SmartLocalization;
 using ALLETOR;
 using ALLETOR.GuiManager;

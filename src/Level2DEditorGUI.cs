@@ -4,8 +4,6 @@ using Lean;
 using ALLETOR.GuiManager;
 using UnityEngine;
 using UnityEngine.Serialization;
-using WeSlap;
-using WeSlap.Exceptions;
 
 public class Level2DEditorGUI : MonoBehaviour
 {

@@ -1,9 +1,6 @@
 using ALLETOR.GuiManager;
 using UnityEngine;
 using UnityEngine.UI;
-using WeSlap;
-using DG.Tweening;
-using WeSlap.Exceptions;
 
 [RequireComponent(typeof(Button), typeof(GuiButton))]
 public class LevelEditorButton : MonoBehaviour

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using ALLETOR.GuiManager;
 using UnityEngine;
-using WeSlap;
 
 /// <summary>
 /// Handle camera movement in the level editor two dimensional mode

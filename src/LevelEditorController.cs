@@ -53,7 +53,7 @@ public class LevelEditorController : MonoBehaviour
 
             foreach (KeyValuePair<Position, Tile> tile in level2D.Tiles)
             {
-                if(tile.Value.data.pickupData.type != PickupType.None)
+                if(tile.Value.data.pickupData.type != PickupType.Empty)
                 {
                     couter++;
                 }

@@ -336,7 +336,7 @@ public class LevelEditorEnvironmentController : MonoBehaviour
         data.levelEnvironmentData.assistantSplines = LevelEditorCurvyController.Instance.SaveAssistantGameSplines();
         data.levelEnvironmentData.mainSplineClones = LevelEditorCurvyController.Instance.SaveMainSplineClones();
 
-        return FileManager.Save(data.levelEnvironmentName, LevelEnvironmentData.Serialize(data.levelEnvironmentData), FileManager.DirectoryType.ResourcesDirectory, FileManager.FileType.EnvironmentSave, true);
+        return FileManager.Save(data.levelEnvironmentName, GameSplineData.Serialize(data.levelEnvironmentData), FileManager.DirectoryType.ResourcesDirectory, FileManager.FileType.EnvironmentSave, true);
     }
 
     void UpdateEnvironmentData()

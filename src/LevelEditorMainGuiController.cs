@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using ALLETOR.GuiManager;
-using ALLETOR.Logging;
 using UnityEngine;
 using UnityEngine.UI;
 public class LevelEditorMainGuiController : MonoBehaviour 

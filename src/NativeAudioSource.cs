@@ -264,7 +264,7 @@ public class NativeAudioSource : IBeatListener
             {
                 var fadeStartTime = Time.unscaledTime;
                 StartCoroutine(FadeEnumerator(fadeIn,
-                                   myVolume, audioType == NativeAudioType.BGM ? GetGameMusicVolume() : GetGameSoundVolume(),
+                                   myVolume, audioType == NativeAudioType.Music ? GetGameMusicVolume() : GetGameSoundVolume(),
                                    fadeStartTime, fadeStartTime + fadeTime));
             
                 break;

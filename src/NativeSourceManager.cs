@@ -238,7 +238,7 @@ public class NativeSourceManager : MonoBehaviour
 	[HideInInspector]
     public float musicFadeTime = 1f;
 
-    public void Load(MusicType[] musicTypes)
+    public void Load(params MusicType[] musicTypes)
     {
         for (Int32 i = 0; i < musicTypes.Length; i++)
         {

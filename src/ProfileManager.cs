@@ -59,9 +59,9 @@ public class ProfileManager {
         for(int i = 0; i < profile.userActionsWithUnityInputs.Count; i++) {
             if(profile.userActionsWithUnityInputs[i].actionType == action) {
                 UserActionWithUnityInput userAction = profile.userActionsWithUnityInputs[i];
-                // An input combination whose first type is SYSTEM_Undefined removes the binding;
+                // An input combination whose first type is empty removes the binding;
                 // combo.inputTypes must hold at least one item.
-                if(combo.inputTypes[0] == EditorInputType.SYSTEM_Undefined) {
+                if(combo.inputTypes[0] == EditorInputType.empty) {
                     profile.userActionsWithUnityInputs.RemoveAt(i);
                 } else {
                     userAction.otherData = otherData == "dontchange" ? userAction.otherData : otherData;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using HappyBalls.Dailychallenge;
 using LitJson;
 using ALLETOR.GuiManager;
 using SmartLocalization;

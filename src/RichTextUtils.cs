@@ -6,7 +6,7 @@ using UnityEngine;
 
 public static class RichTextUtils
 {
-	public static string ColorizeString(string text, Color c)
+	public static string ColorizeString(this string text, Color c)
     {
         return ColorizeString(text, string.Format("{0:X2}{1:X2}{2:X2}", ToByte(c.r), ToByte(c.g), ToByte(c.b)));
     }

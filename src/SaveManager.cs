@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using FullSerializer;
-using DalviVan;
-using DalviVan.MusicPlayer;
 using ALLETOR;
 using UnityEngine;
 #region Options

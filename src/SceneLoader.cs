@@ -16,9 +16,9 @@ using System.Collections.Generic;
 public class SceneLoader : MonoBehaviour {
 
     /// <summary>
-    /// Build index of the loading scene; it has to match the build settings.
+    /// Build index of the loading scene (Scenes.Loading); it has to match the build settings.
     /// </summary>
-    private const int loadingScene = 3;
+    private const int loadingScene = (int)Scenes.Loading;
 
     System.Collections.Hashtable levelData;
     private bool withLoadingScreen = false;

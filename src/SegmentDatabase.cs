@@ -144,7 +144,7 @@ public class SegmentDatabase : MonoBehaviour
         meduimSegments.Clear();
         hardSegments.Clear();
         veryHardSegments.Clear();
-        string[] filenames = FileManager.GetFileNames(FileManager.DirectoryType.ResourcesDirectory, FileManager.FileType.LevelSave);
+        LinkedList<string> filenames = FileManager.GetFileNames(FileManager.DirectoryType.ResourcesDirectory, FileManager.FileType.LevelSave);
         foreach (string s in filenames)
         {
             if (s.Contains("endless"))

@@ -329,6 +329,8 @@ public enum InputEventType
   HoldDown,
   HoldUp,
   Back,
+  Drag,
+  TapInput,
 }
 
 public enum LaneType
@@ -690,6 +692,7 @@ public enum TileType
   HorizontalMoving,
   VerticalGrowing,
   Checkpoint,
+  None,
 }
 
 /// <summary>

@@ -65,7 +65,7 @@ public class WatchAd : GiuPanel
             }
 
 
-            if (reward.type == ConfigDatabase.AdReward.CurrencyType.coins)
+            if (reward.type == ConfigDatabase.AdRewardType.COINS)
             {
                 messages["coins"] = reward.reward;
                 SaveManager.Instance.AddCoinsOutsideOfStage(reward.reward);

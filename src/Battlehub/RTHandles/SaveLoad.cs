@@ -17,12 +17,6 @@ using UnityEngine;
 namespace Battlehub.RTHandles
 {
     /// <summary>
-    /// Signature shared by all save and load events; the argument is the item being saved or
-    /// loaded, or the root folder for project events.
-    /// </summary>
-    public delegate void SaveLoadEvent(ProjectItem projectItem);
-
-    /// <summary>
     /// This helper class handles all file Save/Load functions required by the Runtime Editor
     /// </summary>
     public class SaveLoad : MonoBehaviour

@@ -1,0 +1,67 @@
+/*
+ * The scenes of the start: Splash (0), Init (1) and the loading screen (4).
+ */
+using UnityEngine;
+
+namespace Host
+{
+    public static class SplashScene
+    {
+        public static void Build()
+        {
+            Canvas canvas = Ui.Canvas("Canvas");
+            Ui.Add<SplashScreen>("Splash Screen", canvas.transform);
+        }
+    }
+
+    public static class InitScene
+    {
+        public static void Build()
+        {
+            QualityManager quality = Ui.Add<QualityManager>("Quality Manager");
+            quality.lowPreset = new QualitySettingsData { preset = QualityPreset.Low, targetFPS = 30, resolutionMultiplier = 0.5f, outline = false, useRamp = false, showBlur = false };
+            quality.mediumPreset = new QualitySettingsData { preset = QualityPreset.Medium, resolutionMultiplier = 0.75f };
+            quality.highPreset = new QualitySettingsData { preset = QualityPreset.High };
+            Ui.Add<QualityHardwareDetection>("Quality Hardware Detection");
+            Ui.Add<global::InitScene>("Init");
+        }
+    }
+
+    public static class LoadingScene
+    {
+        public static void Build()
+        {
+            Canvas canvas = Ui.Canvas("Canvas");
+            Ui.Text("Loading Text", canvas.transform);
+            Ui.Add<global::LoadingScene>("Loading Scene");
+        }
+    }
+
+    public static class MainMenuScene
+    {
+        public static void Build()
+        {
+        }
+    }
+
+    public static class IngameScene
+    {
+        public static void Build()
+        {
+        }
+    }
+
+    public static class LevelEditorScene
+    {
+        public static void Build()
+        {
+        }
+    }
+
+    public static class RandomMenuScene
+    {
+        public static void Build()
+        {
+        }
+    }
+}

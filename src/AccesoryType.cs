@@ -1,0 +1,8 @@
+/*
+ * The slot an accessory goes into.
+ */
+public enum AccesoryType
+{
+    Hat,
+    Hand
+}

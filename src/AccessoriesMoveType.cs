@@ -1,0 +1,7 @@
+/*
+ * How an accessory moves with its character.
+ */
+public enum AccessoriesMoveType
+{
+    None
+}

@@ -1,0 +1,16 @@
+using UnityEngine;
+
+/*
+ * Holds the camera that renders the UI.
+ */
+public class GuiCamera : MonoBehaviour
+{
+    public static GuiCamera Instance { get; private set; }
+
+    public Camera guiCamera;
+
+    private void Awake()
+    {
+        Instance = this;
+    }
+}

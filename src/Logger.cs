@@ -1,0 +1,34 @@
+using System;
+using UnityEngine;
+
+/*
+ * The project's log: messages, coloured messages, warnings, errors and exceptions, written to
+ * Unity's Debug log.
+ */
+public static class Logger
+{
+    public static void Log(object message)
+    {
+        Debug.Log(message);
+    }
+
+    public static void Log(string message, Color color)
+    {
+        Debug.Log("<color=#" + ColorUtility.ToHtmlStringRGB(color) + ">" + message + "</color>");
+    }
+
+    public static void LogWarning(object message)
+    {
+        Debug.LogWarning(message);
+    }
+
+    public static void LogError(object message)
+    {
+        Debug.LogError(message);
+    }
+
+    public static void LogException(Exception exception)
+    {
+        Debug.LogException(exception);
+    }
+}
