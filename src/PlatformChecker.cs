@@ -1,10 +1,14 @@
+using UnityEngine;
+
 /*
- * The build flavour this copy of the game runs as; null on a platform with no native audio path.
+ * The build flavour this copy of the game runs as: Android on an Android device, else the test
+ * build (a player off the device, which still takes the native audio path where an entry asks
+ * for it).
  */
 public static class PlatformChecker
 {
     public static PlatformTypes? PlatformType
     {
-        get { return null; }
+        get { return Application.platform == RuntimePlatform.Android ? PlatformTypes.Android : PlatformTypes.Test; }
     }
 }

@@ -394,6 +394,10 @@ namespace UnityEngine
         {
             co.finished = true;
             coroutines.Remove(co);
+            foreach (Coroutine parent in coroutines.ToArray())
+            {
+                if (parent.waitingFor == co && !parent.stopped) Step(parent);
+            }
         }
 
         private static bool Ready(Coroutine co, bool endOfFrame)

@@ -104,7 +104,7 @@ namespace UnityEngine
                 }
                 foreach (Component c in go.components)
                 {
-                    if (type.IsInstanceOfType(c) && (!(c is Behaviour b) || b.enabled)) found.Add(c);
+                    if (type.IsInstanceOfType(c) && !c.destroyed) found.Add(c);
                 }
             }
             Array result = Array.CreateInstance(type, found.Count);
