@@ -3,5 +3,4 @@
  */
 public enum AccessoriesMoveType
 {
-    None
 }

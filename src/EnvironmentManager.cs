@@ -11,13 +11,11 @@ using UnityEngine;
 public class EnvironmentManager : MonoBehaviour
 {
     /// <summary>
-    /// A scenery prefab with its footprint radius and default scale and rotation.
+    /// A scenery prefab's footprint radius and default scale and rotation.
     /// </summary>
     [Serializable]
     public class EnvironmentPrefabData
     {
-        public string name;
-        public EnvironmentItem prefab;
         public float radius = 1f;
         public Vector3 defaultScale = Vector3.one;
         public Quaternion defaultRotation = Quaternion.identity;
@@ -26,6 +24,11 @@ public class EnvironmentManager : MonoBehaviour
     public static EnvironmentManager Instance { get; private set; }
 
     [HideInInspector] public string environmentName;
+
+    private void Awake()
+    {
+        Instance = this;
+    }
 
     public void Initialize(bool inEditor, ThemeId themeId, int minHeight, CurvySpline spline = null)
     {

@@ -1,7 +1,8 @@
 /*
- * Level kinds that open a scene of their own; the value is the scene's build index.
+ * Level kinds, each the build index of the scene that plays it: a 3D stage plays in the in-game
+ * scene.
  */
 public enum LEVELTYPE
 {
-    THREED = 6
+    THREED = (int)Scenes.Ingame
 }

@@ -17,6 +17,11 @@ public class LevelEditorCurvyController : MonoBehaviour
 
     public static LevelEditorCurvyController Instance { get; private set; }
 
+    private void Awake()
+    {
+        Instance = this;
+    }
+
     public GameSpline ActualSpline()
     {
         throw new NotImplementedException();

@@ -1,11 +1,9 @@
 using System;
-using UnityEngine;
 
 /*
- * A child transform of an accessory that moves with it.
+ * A child part of an accessory that moves with it.
  */
 [Serializable]
 public class MovableChilds
 {
-    public Transform child;
 }

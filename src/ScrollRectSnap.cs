@@ -7,7 +7,7 @@ using UnityEngine;
  */
 public class ScrollRectSnap : MonoBehaviour
 {
-    public int screens = 1;
+    public int screens;
     public Action<int> StartScrollingEvent = (i) => { };
     public Action<int> ScrollingEvent = (i) => { };
     public Action<int> EndScrollingEvent = (i) => { };

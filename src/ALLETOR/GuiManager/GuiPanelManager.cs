@@ -16,7 +16,6 @@ namespace ALLETOR.GuiManager
         /// </summary>
         public class LoadedPanel
         {
-            public string id;
             public GuiAnimatorControlledByPanel panel;
         }
 
