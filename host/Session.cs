@@ -140,7 +140,6 @@ namespace Host
                 go.SendMessage("OnMouseDown", null, SendMessageOptions.DontRequireReceiver);
                 go.SendMessage("OnMouseUpAsButton", null, SendMessageOptions.DontRequireReceiver);
             }
-            foreach (IPointerClickHandler handler in go.GetComponents<IPointerClickHandler>()) handler.OnPointerClick(pointer);
             Frames(1);
             return "";
         }

@@ -40,7 +40,7 @@ namespace Host
         {
             GameObject go = Object(name, parent, typeof(RectTransform), typeof(Image));
             Button b = go.AddComponent<Button>();
-            b.targetGraphic = go.GetComponent<Image>();
+            b.image = go.GetComponent<Image>();
             if (label != null) Text("Text", go.transform, label);
             return b;
         }

@@ -2,8 +2,8 @@ using System;
 using UnityEngine;
 
 /*
- * The project's log: messages, coloured messages, warnings, errors and exceptions, written to
- * Unity's Debug log.
+ * The project's log: messages, coloured messages (rich-text colour tags), warnings, errors and
+ * exceptions, written to Unity's Debug log.
  */
 public static class Logger
 {
@@ -14,7 +14,7 @@ public static class Logger
 
     public static void Log(string message, Color color)
     {
-        Debug.Log("<color=#" + ColorUtility.ToHtmlStringRGB(color) + ">" + message + "</color>");
+        Debug.Log(message.ColorizeString(color));
     }
 
     public static void LogWarning(object message)

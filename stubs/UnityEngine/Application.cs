@@ -25,18 +25,6 @@ namespace UnityEngine
         LinuxEditor = 16
     }
 
-    public enum SystemLanguage
-    {
-        Chinese = 6,
-        English = 10,
-        German = 15,
-        Hungarian = 18,
-        Portuguese = 28,
-        Russian = 30,
-        ChineseSimplified = 40,
-        Unknown = 42
-    }
-
     public static class Application
     {
         public static bool quitRequested;
@@ -51,32 +39,7 @@ namespace UnityEngine
             get { return true; }
         }
 
-        public static bool isEditor
-        {
-            get { return false; }
-        }
-
-        public static bool isMobilePlatform
-        {
-            get { return false; }
-        }
-
         public static int targetFrameRate { get; set; } = -1;
-
-        public static SystemLanguage systemLanguage
-        {
-            get { return SystemLanguage.English; }
-        }
-
-        public static string version
-        {
-            get { return "1.0"; }
-        }
-
-        public static NetworkReachability internetReachability
-        {
-            get { return NetworkReachability.NotReachable; }
-        }
 
         public static string dataPath
         {
@@ -121,17 +84,6 @@ namespace UnityEngine
             Engine.Broadcast("OnApplicationQuit");
         }
 
-        public static void OpenURL(string url)
-        {
-            Debug.Log("OpenURL " + url);
-        }
-    }
-
-    public enum NetworkReachability
-    {
-        NotReachable,
-        ReachableViaCarrierDataNetwork,
-        ReachableViaLocalAreaNetwork
     }
 
     public static class PlayerPrefs
@@ -174,109 +126,40 @@ namespace UnityEngine
             Save();
         }
 
-        public static float GetFloat(string key, float defaultValue = 0f)
-        {
-            return Values.TryGetValue(key, out string v) && float.TryParse(v, NumberStyles.Float, CultureInfo.InvariantCulture, out float f) ? f : defaultValue;
-        }
-
-        public static void SetFloat(string key, float value)
-        {
-            Values[key] = value.ToString("R", CultureInfo.InvariantCulture);
-            Save();
-        }
-
-        public static string GetString(string key, string defaultValue = "")
-        {
-            return Values.TryGetValue(key, out string v) ? v : defaultValue;
-        }
-
-        public static void SetString(string key, string value)
-        {
-            Values[key] = value;
-            Save();
-        }
-
-        public static bool HasKey(string key)
-        {
-            return Values.ContainsKey(key);
-        }
-
-        public static void DeleteKey(string key)
-        {
-            Values.Remove(key);
-            Save();
-        }
-
-        public static void DeleteAll()
-        {
-            Values.Clear();
-            Save();
-        }
-
         public static void Save()
         {
             File.WriteAllLines(FilePath, Values.Select(p => Uri.EscapeDataString(p.Key) + "=" + Uri.EscapeDataString(p.Value)));
         }
-
-        internal static void Forget()
-        {
-            values = null;
-        }
-    }
-
-    public enum LogType
-    {
-        Error,
-        Assert,
-        Warning,
-        Log,
-        Exception
     }
 
     public static class Debug
     {
-        /// <summary>How many exceptions and errors were logged since the player started.</summary>
-        public static int exceptionCount;
-        public static int errorCount;
-        public static bool quiet = Environment.GetEnvironmentVariable("GAME_LOG") == "0";
+        private static readonly bool quiet = Environment.GetEnvironmentVariable("GAME_LOG") == "0";
 
         /// <summary>A release player: false.</summary>
         public static bool isDebugBuild
         {
             get { return false; }
         }
-        public static event Action<string, LogType> logMessageReceived;
 
-        private static void Write(LogType type, object message)
+        private static void Write(string type, object message)
         {
-            logMessageReceived?.Invoke(Convert.ToString(message, CultureInfo.InvariantCulture), type);
             if (!quiet) Console.Error.WriteLine("[" + type + "] " + message);
         }
 
         public static void Log(object message)
         {
-            Write(LogType.Log, message);
-        }
-
-        public static void LogFormat(string format, params object[] args)
-        {
-            Write(LogType.Log, string.Format(format, args));
+            Write("Log", message);
         }
 
         public static void LogWarning(object message)
         {
-            Write(LogType.Warning, message);
-        }
-
-        public static void LogWarningFormat(string format, params object[] args)
-        {
-            Write(LogType.Warning, string.Format(format, args));
+            Write("Warning", message);
         }
 
         public static void LogError(object message)
         {
-            errorCount++;
-            Write(LogType.Error, message);
+            Write("Error", message);
         }
 
         public static void LogErrorFormat(string format, params object[] args)
@@ -286,32 +169,13 @@ namespace UnityEngine
 
         public static void LogException(Exception exception)
         {
-            exceptionCount++;
-            Write(LogType.Exception, exception);
-        }
-
-        public static void Assert(bool condition, object message = null)
-        {
-            if (!condition) LogError("Assertion failed " + message);
-        }
-
-        public static void DrawLine(Vector3 start, Vector3 end, Color color = default(Color), float duration = 0f)
-        {
-        }
-
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color = default(Color), float duration = 0f)
-        {
+            Write("Exception", exception);
         }
     }
 
     public class TextAsset : Object
     {
         private readonly byte[] data;
-
-        public TextAsset(string text)
-        {
-            data = System.Text.Encoding.UTF8.GetBytes(text);
-        }
 
         internal TextAsset(byte[] bytes)
         {
@@ -393,7 +257,7 @@ namespace UnityEngine
             return (T)Load(path, typeof(T));
         }
 
-        public static Object Load(string path, Type type)
+        private static Object Load(string path, Type type)
         {
             Object asset = LoadAsset(path);
             if (asset == null) return null;
@@ -407,12 +271,7 @@ namespace UnityEngine
             return LoadAll(path, typeof(Object));
         }
 
-        public static T[] LoadAll<T>(string path) where T : Object
-        {
-            return LoadAll(path, typeof(T)).Cast<T>().ToArray();
-        }
-
-        public static Object[] LoadAll(string path, Type type)
+        private static Object[] LoadAll(string path, Type type)
         {
             var names = new SortedSet<string>(StringComparer.Ordinal);
             string prefix = path.Length == 0 ? "" : path.TrimEnd('/') + "/";

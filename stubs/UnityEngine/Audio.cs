@@ -11,10 +11,7 @@ namespace UnityEngine
 {
     public enum AudioType
     {
-        UNKNOWN = 0,
-        OGGVORBIS = 14,
-        WAV = 20,
-        MPEG = 13
+        WAV = 20
     }
 
     public enum AudioRolloffMode
@@ -26,10 +23,7 @@ namespace UnityEngine
 
     public enum AudioSourceCurveType
     {
-        CustomRolloff,
-        SpatialBlend,
-        ReverbZoneMix,
-        Spread
+        CustomRolloff
     }
 
     public sealed class AudioClip : Object
@@ -40,7 +34,6 @@ namespace UnityEngine
         public int channels { get; private set; }
         public int frequency { get; private set; }
         public float length => frequency == 0 ? 0 : (float)samples / frequency;
-        public bool preloadAudioData => true;
 
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
         {
@@ -60,23 +53,11 @@ namespace UnityEngine
             for (int i = 0; i < buffer.Length && start + i < data.Length; i++) data[start + i] = buffer[i];
             return true;
         }
-
-        public bool LoadAudioData()
-        {
-            return true;
-        }
     }
 
     public static class AudioSettings
     {
         public static double dspTime => Time.realtimeSinceStartup;
-        public static int outputSampleRate => 44100;
-    }
-
-    public sealed class AudioListener : Behaviour
-    {
-        public static float volume { get; set; } = 1f;
-        public static bool pause { get; set; }
     }
 
     public sealed class AudioSource : Behaviour
@@ -87,7 +68,6 @@ namespace UnityEngine
         public float volume { get; set; } = 1f;
         public float pitch { get; set; } = 1f;
         public bool loop { get; set; }
-        public bool mute { get; set; }
         public bool playOnAwake { get; set; } = true;
         public float panStereo { get; set; }
         public float spatialBlend { get; set; }
@@ -96,7 +76,6 @@ namespace UnityEngine
         public float minDistance { get; set; } = 1f;
         public float maxDistance { get; set; } = 500f;
         public AudioRolloffMode rolloffMode { get; set; }
-        public int priority { get; set; } = 128;
 
         public bool isPlaying
         {
@@ -134,20 +113,11 @@ namespace UnityEngine
             Play();
         }
 
-        public void PlayOneShot(AudioClip clip, float volumeScale = 1f)
-        {
-        }
-
         public void Pause()
         {
             if (startedAt < 0) return;
             pausedAt = time;
             startedAt = -1f;
-        }
-
-        public void UnPause()
-        {
-            if (startedAt < 0) Play();
         }
 
         public void Stop()
@@ -171,8 +141,6 @@ namespace UnityEngine
         private static AudioClip recording;
         private static float startedAt;
 
-        public static string[] devices => new[] { "Default microphone" };
-
         /// <summary>Starts recording; the stand-in device hears silence.</summary>
         public static AudioClip Start(string deviceName, bool loop, int lengthSec, int frequency)
         {
@@ -190,46 +158,26 @@ namespace UnityEngine
         {
             recording = null;
         }
-
-        public static int GetPosition(string deviceName)
-        {
-            if (recording == null) return 0;
-            return Math.Min(recording.samples, (int)((Time.unscaledTime - startedAt) * recording.frequency));
-        }
     }
 
-    public class WWW : CustomYieldInstruction, IDisposable
+    public class WWW : CustomYieldInstruction
     {
         private readonly string path;
 
         public WWW(string url)
         {
-            this.url = url;
             path = url.StartsWith("file://") ? url.Substring("file://".Length) : url;
             if (path.StartsWith("//") || path.StartsWith("/")) path = "/" + path.TrimStart('/');
             error = File.Exists(path) ? null : "Cannot connect to destination host";
         }
 
-        public string url { get; private set; }
-        public string error { get; private set; }
-        public bool isDone => true;
+        private readonly string error;
         public override bool keepWaiting => false;
-        public byte[] bytes => error == null ? File.ReadAllBytes(path) : new byte[0];
-        public string text => System.Text.Encoding.UTF8.GetString(bytes);
 
         public AudioClip GetAudioClip(bool threeD, bool stream, AudioType audioType)
         {
             if (error != null) return AudioClip.Create(Path.GetFileNameWithoutExtension(path), 0, 1, 44100, false);
-            return WavFile.Read(bytes, Path.GetFileNameWithoutExtension(path));
-        }
-
-        public AudioClip GetAudioClip(bool threeD = false)
-        {
-            return GetAudioClip(threeD, false, AudioType.WAV);
-        }
-
-        public void Dispose()
-        {
+            return WavFile.Read(File.ReadAllBytes(path), Path.GetFileNameWithoutExtension(path));
         }
     }
 

@@ -42,10 +42,6 @@ namespace UnityEngine
     {
     }
 
-    public sealed class WaitForFixedUpdate : YieldInstruction
-    {
-    }
-
     public abstract class CustomYieldInstruction : IEnumerator
     {
         public abstract bool keepWaiting { get; }
@@ -119,11 +115,5 @@ namespace UnityEngine
             get { return true; }
         }
 
-        public float progress
-        {
-            get { return 1f; }
-        }
-
-        public bool allowSceneActivation { get; set; } = true;
     }
 }

@@ -35,15 +35,12 @@ namespace UnityEngine
         public static GraphicsDeviceType graphicsDeviceType => GraphicsDeviceType.Null;
         public static string graphicsDeviceName => "Null Device";
         public static string graphicsDeviceVersion => "NULL 1.0";
-        public static int graphicsMemorySize => 0;
         public static int processorCount => Environment.ProcessorCount;
         public static int processorFrequency => 0;
         public static string processorType => "stand-in";
         public static int systemMemorySize => 4096;
         public static string deviceModel => "Desktop";
         public static string deviceName => Environment.MachineName;
-        public static string deviceUniqueIdentifier => "00000000";
-        public static string operatingSystem => Environment.OSVersion.ToString();
     }
 
     public class AndroidJavaObject : IDisposable
@@ -52,17 +49,14 @@ namespace UnityEngine
 
         public AndroidJavaObject(string className, params object[] args)
         {
-            ClassName = className;
         }
-
-        public string ClassName { get; private set; }
 
         public T Get<T>(string fieldName)
         {
             return fields.TryGetValue(fieldName, out object v) ? (T)v : DefaultOf<T>();
         }
 
-        public void Set<T>(string fieldName, T value)
+        internal void Set<T>(string fieldName, T value)
         {
             fields[fieldName] = value;
         }
@@ -89,10 +83,6 @@ namespace UnityEngine
         public T CallStatic<T>(string methodName, params object[] args)
         {
             return DefaultOf<T>();
-        }
-
-        public void CallStatic(string methodName, params object[] args)
-        {
         }
 
         internal static T DefaultOf<T>()
@@ -135,9 +125,5 @@ namespace UnityEngine
         public EventType type { get; set; }
         public EventType rawType => type;
         public KeyCode keyCode { get; set; }
-        public Vector2 mousePosition { get; set; }
-        public bool shift { get; set; }
-        public bool control { get; set; }
-        public bool alt { get; set; }
     }
 }

@@ -19,8 +19,7 @@ namespace UnityEngine
         public const int DontDestroyScene = -1;
         internal static readonly List<Transform> roots = new List<Transform>();
         private static readonly List<Coroutine> coroutines = new List<Coroutine>();
-        private static readonly List<Invocation> invocations = new List<Invocation>();
-        private static readonly List<KeyValuePair<Object, float>> destroyQueue = new List<KeyValuePair<Object, float>>();
+        private static readonly List<Object> destroyQueue = new List<Object>();
         private static readonly List<MonoBehaviour> pendingStart = new List<MonoBehaviour>();
         private static readonly Dictionary<Type, Dictionary<string, MethodInfo>> methodCache = new Dictionary<Type, Dictionary<string, MethodInfo>>();
         private static int suspended;
@@ -63,7 +62,6 @@ namespace UnityEngine
         {
             roots.Clear();
             coroutines.Clear();
-            invocations.Clear();
             destroyQueue.Clear();
             pendingStart.Clear();
             suspended = 0;
@@ -72,7 +70,6 @@ namespace UnityEngine
             Time.Reset();
             Input.Reset();
             Resources.Reset();
-            Debug.exceptionCount = 0;
         }
 
         #region Components and lifecycle
@@ -147,10 +144,9 @@ namespace UnityEngine
             }
         }
 
-        internal static void Destroy(Object obj, float delay)
+        internal static void Destroy(Object obj)
         {
-            if (ReferenceEquals(obj, null)) return;
-            destroyQueue.Add(new KeyValuePair<Object, float>(obj, Time.time + delay));
+            if (!ReferenceEquals(obj, null)) destroyQueue.Add(obj);
         }
 
         internal static void DestroyNow(Object obj)
@@ -184,11 +180,7 @@ namespace UnityEngine
         {
             if (c.destroyed) return;
             Disable(c);
-            if (c is MonoBehaviour mb)
-            {
-                StopCoroutines(mb);
-                CancelInvoke(mb, null);
-            }
+            if (c is MonoBehaviour mb) StopCoroutines(mb);
             if (c.awoken) Call(c, "OnDestroy", null);
             c.destroyed = true;
         }
@@ -214,30 +206,19 @@ namespace UnityEngine
             return method;
         }
 
-        /// <summary>Calls a message method by name on a component, as Unity does; exceptions are logged.</summary>
-        public static object Call(Component c, string name, object[] args)
+        /// <summary>Calls a message method by name on a component, as Unity does: exceptions are logged, and one that returns IEnumerator runs as a coroutine.</summary>
+        internal static void Call(Component c, string name, object[] args)
         {
             MethodInfo method = FindMethod(c.GetType(), name, args == null ? 0 : args.Length);
-            if (method == null) return null;
+            if (method == null) return;
             try
             {
-                object result = method.Invoke(c, args);
-                if (result is IEnumerator routine && c is MonoBehaviour mb && name != "StartCoroutine" && method.ReturnType == typeof(IEnumerator) && IsMessage(name))
-                {
-                    mb.StartCoroutine(routine);
-                }
-                return result;
+                if (method.Invoke(c, args) is IEnumerator routine && c is MonoBehaviour mb) mb.StartCoroutine(routine);
             }
             catch (TargetInvocationException e)
             {
                 Debug.LogException(e.InnerException);
-                return null;
             }
-        }
-
-        private static bool IsMessage(string name)
-        {
-            return name == "Start" || name == "OnLevelDataSet";
         }
 
         internal static bool Message(Component c, string name, object value)
@@ -292,7 +273,6 @@ namespace UnityEngine
             {
                 if (b is MonoBehaviour mb && mb.started && mb.isActiveAndEnabled) Call(mb, "Update", null);
             }
-            RunInvokes();
             RunCoroutines(false);
             foreach (Behaviour b in ActiveBehaviours())
             {
@@ -321,12 +301,9 @@ namespace UnityEngine
 
         private static void ProcessDestroyQueue()
         {
-            KeyValuePair<Object, float>[] due = destroyQueue.Where(p => p.Value <= Time.time).ToArray();
-            foreach (var pair in due)
-            {
-                destroyQueue.Remove(pair);
-                DestroyNow(pair.Key);
-            }
+            Object[] due = destroyQueue.ToArray();
+            destroyQueue.Clear();
+            foreach (Object obj in due) DestroyNow(obj);
         }
 
         internal static void SuspendLifecycle()
@@ -347,7 +324,7 @@ namespace UnityEngine
 
         #endregion
 
-        #region Coroutines and Invoke
+        #region Coroutines
 
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
@@ -447,40 +424,6 @@ namespace UnityEngine
             }
         }
 
-        private class Invocation
-        {
-            public MonoBehaviour owner;
-            public string method;
-            public float at;
-            public float repeat;
-        }
-
-        internal static void Invoke(MonoBehaviour owner, string method, float time, float repeat)
-        {
-            invocations.Add(new Invocation { owner = owner, method = method, at = Time.time + time, repeat = repeat });
-        }
-
-        internal static void CancelInvoke(MonoBehaviour owner, string method)
-        {
-            invocations.RemoveAll(i => ReferenceEquals(i.owner, owner) && (method == null || i.method == method));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            return invocations.Any(i => ReferenceEquals(i.owner, owner) && i.method == method);
-        }
-
-        private static void RunInvokes()
-        {
-            foreach (Invocation i in invocations.ToArray())
-            {
-                if (i.at > Time.time || !i.owner.isActiveAndEnabled) continue;
-                if (i.repeat > 0) i.at += i.repeat;
-                else invocations.Remove(i);
-                Call(i.owner, i.method, null);
-            }
-        }
-
         #endregion
 
         #region Serialized fields and Instantiate
@@ -564,9 +507,6 @@ namespace UnityEngine
                         var rd = (RectTransform)pair.Value;
                         rd.anchoredPosition = rs.anchoredPosition;
                         rd.sizeDelta = rs.sizeDelta;
-                        rd.anchorMin = rs.anchorMin;
-                        rd.anchorMax = rs.anchorMax;
-                        rd.pivot = rs.pivot;
                     }
                 }
                 Transform t = root.transform;

@@ -1,5 +1,5 @@
 /*
- * Stand-in for UnityEngine.Events: UnityEvent with zero to three arguments. Listeners are kept in
+ * Stand-in for UnityEngine.Events: UnityEvent with zero to two arguments. Listeners are kept in
  * order and invoked; Instantiate copies them, pointing listeners on copied objects at the copies.
  * The inspector's persistent calls are left out.
  */
@@ -12,7 +12,6 @@ namespace UnityEngine.Events
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
     public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
-    public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
 
     [Serializable]
     public abstract class UnityEventBase
@@ -22,17 +21,6 @@ namespace UnityEngine.Events
         public void RemoveAllListeners()
         {
             listeners.Clear();
-        }
-
-        public int GetPersistentEventCount()
-        {
-            return 0;
-        }
-
-        /// <summary>How many listeners are registered.</summary>
-        public int ListenerCount
-        {
-            get { return listeners.Count; }
         }
 
         protected void Add(Delegate d)
@@ -101,13 +89,5 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction<T0, T1> call) => Add(call);
         public void RemoveListener(UnityAction<T0, T1> call) => Remove(call);
         public void Invoke(T0 arg0, T1 arg1) => InvokeAll(arg0, arg1);
-    }
-
-    [Serializable]
-    public abstract class UnityEvent<T0, T1, T2> : UnityEventBase
-    {
-        public void AddListener(UnityAction<T0, T1, T2> call) => Add(call);
-        public void RemoveListener(UnityAction<T0, T1, T2> call) => Remove(call);
-        public void Invoke(T0 arg0, T1 arg1, T2 arg2) => InvokeAll(arg0, arg1, arg2);
     }
 }

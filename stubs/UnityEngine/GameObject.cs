@@ -100,9 +100,9 @@ namespace UnityEngine
             foreach (object attribute in type.GetCustomAttributes(typeof(RequireComponent), true))
             {
                 RequireComponent rc = (RequireComponent)attribute;
-                foreach (Type required in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
+                foreach (Type required in rc.types)
                 {
-                    if (required != null && GetComponent(required) == null) AddComponent(required);
+                    if (GetComponent(required) == null) AddComponent(required);
                 }
             }
             Component c = Engine.Attach(this, type);
@@ -131,11 +131,6 @@ namespace UnityEngine
             return transform.GetComponentInChildren<T>();
         }
 
-        public T GetComponentInChildren<T>(bool includeInactive)
-        {
-            return transform.GetComponentInChildren<T>(includeInactive);
-        }
-
         public T[] GetComponentsInChildren<T>()
         {
             return transform.GetComponentsInChildren<T>();
@@ -144,16 +139,6 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>(bool includeInactive)
         {
             return transform.GetComponentsInChildren<T>(includeInactive);
-        }
-
-        public T GetComponentInParent<T>()
-        {
-            return transform.GetComponentInParent<T>();
-        }
-
-        public void SendMessage(string methodName)
-        {
-            SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
         }
 
         public void SendMessage(string methodName, object value)
@@ -181,30 +166,5 @@ namespace UnityEngine
                 t.gameObject.SendMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
             }
         }
-
-        public static GameObject Find(string name)
-        {
-            foreach (GameObject go in Engine.AllGameObjects())
-            {
-                if (go.activeInHierarchy && (go.name == name || go.transform.Path() == name.TrimStart('/'))) return go;
-            }
-            return null;
-        }
-
-        public static GameObject CreatePrimitive(PrimitiveType type)
-        {
-            var go = new GameObject(type.ToString(), typeof(MeshFilter), typeof(MeshRenderer));
-            return go;
-        }
-    }
-
-    public enum PrimitiveType
-    {
-        Sphere,
-        Capsule,
-        Cylinder,
-        Cube,
-        Plane,
-        Quad
     }
 }

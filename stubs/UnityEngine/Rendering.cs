@@ -1,8 +1,8 @@
 /*
  * Stand-in for Unity's rendering types: Camera, Material, Shader (globals and keywords kept),
  * Mesh, MeshFilter, Renderer, textures (Texture2D keeps its pixels and encodes a real PNG),
- * RenderTexture, Graphics, GL, TextMesh, colliders, LayerMask, Screen and QualitySettings.
- * They keep their values; nothing is drawn.
+ * RenderTexture, Graphics, GL, TextMesh, colliders, LayerMask and Screen. They keep their values;
+ * nothing is drawn, so the screen reads back as black.
  */
 using System;
 using System.Collections.Generic;
@@ -15,7 +15,6 @@ namespace UnityEngine
     public enum CameraClearFlags
     {
         Skybox = 1,
-        Color = 2,
         SolidColor = 2,
         Depth = 3,
         Nothing = 4
@@ -23,18 +22,13 @@ namespace UnityEngine
 
     public sealed class Camera : Behaviour
     {
+        /// <summary>The first enabled camera tagged MainCamera.</summary>
         public static Camera main
         {
-            get { return FindObjectsOfType<Camera>().FirstOrDefault(c => c.CompareTag("MainCamera")); }
-        }
-
-        public static Camera current
-        {
-            get { return main; }
+            get { return FindObjectsOfType<Camera>().FirstOrDefault(c => c.enabled && c.gameObject.tag == "MainCamera"); }
         }
 
         public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
-        public Color backgroundColor { get; set; }
         public Rect rect { get; set; } = new Rect(0, 0, 1, 1);
         public RenderTexture targetTexture { get; set; }
         public bool orthographic { get; set; }
@@ -42,62 +36,25 @@ namespace UnityEngine
         public float fieldOfView { get; set; } = 60f;
         public float depth { get; set; }
         public int cullingMask { get; set; } = -1;
-        public float nearClipPlane { get; set; } = 0.3f;
-        public float farClipPlane { get; set; } = 1000f;
-        public float aspect => pixelHeight == 0 ? 1 : (float)pixelWidth / pixelHeight;
 
         public Rect pixelRect
         {
             get { return new Rect(rect.x * Screen.width, rect.y * Screen.height, rect.width * Screen.width, rect.height * Screen.height); }
-            set { rect = new Rect(value.x / Screen.width, value.y / Screen.height, value.width / Screen.width, value.height / Screen.height); }
         }
-
-        public int pixelWidth => (int)pixelRect.width;
-        public int pixelHeight => (int)pixelRect.height;
 
         public void Render()
         {
         }
 
-        /// <summary>Screen point (pixels, z = distance) to world point, for a perspective or orthographic camera.</summary>
+        /// <summary>A screen point (pixels, z = distance in front of the camera) as a world point.</summary>
         public Vector3 ScreenToWorldPoint(Vector3 position)
         {
-            Vector3 v = ScreenToViewportPoint(position);
+            Rect r = pixelRect;
+            float vx = (position.x - r.x) / r.width, vy = (position.y - r.y) / r.height;
             float halfHeight = orthographic ? orthographicSize : position.z * (float)Math.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
-            float halfWidth = halfHeight * aspect;
-            Vector3 local = new Vector3((v.x * 2 - 1) * halfWidth, (v.y * 2 - 1) * halfHeight, position.z);
+            float halfWidth = halfHeight * (r.height == 0 ? 1f : r.width / r.height);
+            var local = new Vector3((vx * 2 - 1) * halfWidth, (vy * 2 - 1) * halfHeight, position.z);
             return transform.position + transform.rotation * local;
-        }
-
-        public Vector3 WorldToScreenPoint(Vector3 position)
-        {
-            Vector3 local = Quaternion.Inverse(transform.rotation) * (position - transform.position);
-            float halfHeight = orthographic ? orthographicSize : local.z * (float)Math.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
-            float halfWidth = halfHeight * aspect;
-            if (halfHeight == 0) return new Vector3(0, 0, local.z);
-            return ViewportToScreenPoint(new Vector3(local.x / halfWidth * 0.5f + 0.5f, local.y / halfHeight * 0.5f + 0.5f, local.z));
-        }
-
-        public Vector3 ScreenToViewportPoint(Vector3 position)
-        {
-            Rect r = pixelRect;
-            return new Vector3((position.x - r.x) / r.width, (position.y - r.y) / r.height, position.z);
-        }
-
-        public Vector3 ViewportToScreenPoint(Vector3 position)
-        {
-            Rect r = pixelRect;
-            return new Vector3(r.x + position.x * r.width, r.y + position.y * r.height, position.z);
-        }
-
-        public Vector3 ViewportToWorldPoint(Vector3 position)
-        {
-            return ScreenToWorldPoint(ViewportToScreenPoint(position));
-        }
-
-        public Vector3 WorldToViewportPoint(Vector3 position)
-        {
-            return ScreenToViewportPoint(WorldToScreenPoint(position));
         }
     }
 
@@ -108,7 +65,6 @@ namespace UnityEngine
         private static readonly HashSet<string> keywords = new HashSet<string>();
 
         public static int globalMaximumLOD { get; set; } = int.MaxValue;
-        public int maximumLOD { get; set; }
 
         public static Shader Find(string name)
         {
@@ -123,30 +79,23 @@ namespace UnityEngine
 
         public static void EnableKeyword(string keyword) => keywords.Add(keyword);
         public static void DisableKeyword(string keyword) => keywords.Remove(keyword);
-        public static bool IsKeywordEnabled(string keyword) => keywords.Contains(keyword);
         public static void SetGlobalFloat(int id, float value) => globals[id] = value;
         public static void SetGlobalFloat(string name, float value) => globals[PropertyToID(name)] = value;
-        public static void SetGlobalInt(string name, int value) => globals[PropertyToID(name)] = (float)value;
         public static void SetGlobalColor(int id, Color value) => globals[id] = value;
-        public static void SetGlobalColor(string name, Color value) => globals[PropertyToID(name)] = value;
         public static void SetGlobalVector(int id, Vector4 value) => globals[id] = value;
-        public static void SetGlobalVector(string name, Vector4 value) => globals[PropertyToID(name)] = value;
-        public static void SetGlobalTexture(int id, Texture value) => globals[id] = value;
-        public static void SetGlobalTexture(string name, Texture value) => globals[PropertyToID(name)] = value;
-        public static float GetGlobalFloat(string name) => globals.TryGetValue(PropertyToID(name), out object v) && v is float f ? f : 0f;
-        public static float GetGlobalFloat(int id) => globals.TryGetValue(id, out object v) && v is float f ? f : 0f;
-        public static Vector4 GetGlobalVector(int id) => globals.TryGetValue(id, out object v) && v is Vector4 f ? f : Vector4.zero;
-        public static Vector4 GetGlobalVector(string name) => GetGlobalVector(PropertyToID(name));
-        public static Color GetGlobalColor(int id) => globals.TryGetValue(id, out object v) && v is Color f ? f : Color.clear;
+
+        /// <summary>Whether a global keyword is on (what a shader variant would see).</summary>
+        public static bool IsKeywordEnabled(string keyword) => keywords.Contains(keyword);
+
+        /// <summary>A global shader value as last set (float, Color or Vector4), or null.</summary>
+        public static object GetGlobal(string name) => globals.TryGetValue(PropertyToID(name), out object v) ? v : null;
     }
 
     public class Material : Object
     {
         private readonly Dictionary<int, object> values = new Dictionary<int, object>();
-        private readonly HashSet<string> keywords = new HashSet<string>();
 
-        public Shader shader { get; set; }
-        public int renderQueue { get; set; }
+        public Shader shader { get; private set; }
 
         public Material(Shader shader)
         {
@@ -154,52 +103,27 @@ namespace UnityEngine
             name = shader == null ? "Material" : shader.name;
         }
 
-        public Material(Material source)
+        internal Material(Material source)
         {
             shader = source.shader;
-            name = source.name;
+            name = source.name + " (Instance)";
             foreach (var pair in source.values) values[pair.Key] = pair.Value;
-            foreach (string k in source.keywords) keywords.Add(k);
         }
 
         public Color color
         {
-            get { return GetColor("_Color"); }
-            set { SetColor("_Color", value); }
+            get { return GetColor(Shader.PropertyToID("_Color")); }
+            set { SetColor(Shader.PropertyToID("_Color"), value); }
         }
 
-        public Texture mainTexture
-        {
-            get { return GetTexture("_MainTex"); }
-            set { SetTexture("_MainTex", value); }
-        }
-
-        public bool HasProperty(string name) => values.ContainsKey(Shader.PropertyToID(name));
-        public bool HasProperty(int id) => values.ContainsKey(id);
         public void SetColor(int id, Color value) => values[id] = value;
-        public void SetColor(string name, Color value) => SetColor(Shader.PropertyToID(name), value);
         public Color GetColor(int id) => values.TryGetValue(id, out object v) && v is Color c ? c : Color.white;
-        public Color GetColor(string name) => GetColor(Shader.PropertyToID(name));
         public void SetFloat(int id, float value) => values[id] = value;
         public void SetFloat(string name, float value) => SetFloat(Shader.PropertyToID(name), value);
-        public float GetFloat(int id) => values.TryGetValue(id, out object v) && v is float f ? f : 0f;
-        public float GetFloat(string name) => GetFloat(Shader.PropertyToID(name));
-        public void SetInt(string name, int value) => SetFloat(name, value);
-        public int GetInt(string name) => (int)GetFloat(name);
+        public float GetFloat(string name) => values.TryGetValue(Shader.PropertyToID(name), out object v) && v is float f ? f : 0f;
         public void SetVector(int id, Vector4 value) => values[id] = value;
-        public void SetVector(string name, Vector4 value) => SetVector(Shader.PropertyToID(name), value);
-        public Vector4 GetVector(int id) => values.TryGetValue(id, out object v) && v is Vector4 f ? f : Vector4.zero;
-        public Vector4 GetVector(string name) => GetVector(Shader.PropertyToID(name));
         public void SetTexture(int id, Texture value) => values[id] = value;
-        public void SetTexture(string name, Texture value) => SetTexture(Shader.PropertyToID(name), value);
-        public Texture GetTexture(int id) => values.TryGetValue(id, out object v) ? v as Texture : null;
-        public Texture GetTexture(string name) => GetTexture(Shader.PropertyToID(name));
-        public void SetTextureOffset(string name, Vector2 value) => values[Shader.PropertyToID(name + "_ST_Offset")] = (Vector4)value;
-        public Vector2 GetTextureOffset(string name) => GetVector(Shader.PropertyToID(name + "_ST_Offset"));
-        public void SetTextureScale(string name, Vector2 value) => values[Shader.PropertyToID(name + "_ST_Scale")] = (Vector4)value;
-        public void EnableKeyword(string keyword) => keywords.Add(keyword);
-        public void DisableKeyword(string keyword) => keywords.Remove(keyword);
-        public bool IsKeywordEnabled(string keyword) => keywords.Contains(keyword);
+        public void SetTextureOffset(string name, Vector2 value) => values[Shader.PropertyToID(name + "_Offset")] = value;
 
         public bool SetPass(int pass)
         {
@@ -219,7 +143,6 @@ namespace UnityEngine
         public Vector2[] uv2 { get; set; } = new Vector2[0];
         public Vector2[] uv3 { get; set; } = new Vector2[0];
         public Vector2[] uv4 { get; set; } = new Vector2[0];
-        public Bounds bounds { get; set; }
 
         public int vertexCount => vertices.Length;
 
@@ -236,10 +159,7 @@ namespace UnityEngine
         public int[] triangles
         {
             get { return submeshes.SelectMany(s => s).ToArray(); }
-            set
-            {
-                submeshes = new[] { value ?? new int[0] };
-            }
+            set { submeshes = new[] { value ?? new int[0] }; }
         }
 
         public int[] GetTriangles(int submesh) => (int[])submeshes[submesh].Clone();
@@ -262,35 +182,13 @@ namespace UnityEngine
             }
         }
 
-        public void SetUVs(int channel, List<Vector2> uvs)
+        public void Clear(bool keepVertexLayout)
         {
-            SetUVs(channel, uvs.Select(v => (Vector3)v).ToList());
-        }
-
-        public void Clear(bool keepVertexLayout = true)
-        {
-            vertices = new Vector3[0];
-            normals = new Vector3[0];
+            vertices = normals = new Vector3[0];
             tangents = new Vector4[0];
             colors = new Color[0];
             uv = uv2 = uv3 = uv4 = new Vector2[0];
             submeshes = new[] { new int[0] };
-        }
-
-        public void RecalculateBounds()
-        {
-            if (vertices.Length == 0)
-            {
-                bounds = new Bounds();
-                return;
-            }
-            var b = new Bounds(vertices[0], Vector3.zero);
-            foreach (Vector3 v in vertices) b.Encapsulate(v);
-            bounds = b;
-        }
-
-        public void RecalculateNormals()
-        {
         }
     }
 
@@ -307,16 +205,10 @@ namespace UnityEngine
 
     public class Renderer : Component
     {
-        [NonSerialized] private bool enabledValue = true;
         private Material[] materials = new Material[0];
+        private bool instanced;
 
-        public bool enabled
-        {
-            get { return enabledValue; }
-            set { enabledValue = value; }
-        }
-
-        public bool isVisible => enabledValue && gameObject.activeInHierarchy;
+        public bool enabled { get; set; } = true;
 
         public Material sharedMaterial
         {
@@ -325,16 +217,19 @@ namespace UnityEngine
             {
                 if (materials.Length == 0) materials = new Material[1];
                 materials[0] = value;
+                instanced = false;
             }
         }
 
+        /// <summary>This renderer's own copy of its material, made on first use as Unity does.</summary>
         public Material material
         {
             get
             {
-                if (sharedMaterial != null && !sharedMaterial.name.EndsWith(" (Instance)"))
+                if (!instanced && sharedMaterial != null)
                 {
-                    sharedMaterial = new Material(sharedMaterial) { name = sharedMaterial.name + " (Instance)" };
+                    materials[0] = new Material(sharedMaterial);
+                    instanced = true;
                 }
                 return sharedMaterial;
             }
@@ -347,114 +242,63 @@ namespace UnityEngine
             set { materials = (Material[])value.Clone(); }
         }
 
-
         public Matrix4x4 localToWorldMatrix => transform.localToWorldMatrix;
-        public Bounds bounds => new Bounds(transform.position, transform.lossyScale);
-        public int sortingOrder { get; set; }
     }
 
     public class MeshRenderer : Renderer
     {
     }
 
-    public class SkinnedMeshRenderer : Renderer
-    {
-        public Mesh sharedMesh { get; set; }
-    }
-
     public class Texture : Object
     {
-        public virtual int width { get; set; }
-        public virtual int height { get; set; }
-        public TextureWrapMode wrapMode { get; set; }
-        public FilterMode filterMode { get; set; }
-    }
-
-    public enum TextureWrapMode
-    {
-        Repeat,
-        Clamp
-    }
-
-    public enum FilterMode
-    {
-        Point,
-        Bilinear,
-        Trilinear
+        public int width { get; protected set; }
+        public int height { get; protected set; }
     }
 
     public enum TextureFormat
     {
-        Alpha8 = 1,
-        RGB24 = 3,
-        RGBA32 = 4,
-        ARGB32 = 5
+        RGB24 = 3
     }
 
     public sealed class Texture2D : Texture
     {
-        private Color[] pixels;
-
-        public TextureFormat format { get; private set; }
-
-        public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, false)
-        {
-        }
+        private readonly byte[] rgb;
 
         public Texture2D(int width, int height, TextureFormat format, bool mipChain)
         {
             this.width = width;
             this.height = height;
-            this.format = format;
-            pixels = Enumerable.Repeat(new Color(0, 0, 0, 1), width * height).ToArray();
+            rgb = new byte[width * height * 3];
         }
 
-        public Color GetPixel(int x, int y) => pixels[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)];
-        public void SetPixel(int x, int y, Color color)
-        {
-            if (x >= 0 && y >= 0 && x < width && y < height) pixels[y * width + x] = color;
-        }
-
-        public Color[] GetPixels() => (Color[])pixels.Clone();
-        public void SetPixels(Color[] colors) => pixels = (Color[])colors.Clone();
-
-        public void Apply()
-        {
-        }
-
-        /// <summary>Reads screen pixels; nothing is rendered here, so they are the camera's clear colour (black).</summary>
+        /// <summary>Reads the screen's pixels; nothing is rendered here, so they are black.</summary>
         public void ReadPixels(Rect source, int destX, int destY)
         {
             for (int y = 0; y < (int)source.height; y++)
             {
-                for (int x = 0; x < (int)source.width; x++) SetPixel(destX + x, destY + y, new Color(0, 0, 0, 1));
+                for (int x = 0; x < (int)source.width; x++)
+                {
+                    int px = destX + x, py = destY + y;
+                    if (px < width && py < height) Array.Clear(rgb, (py * width + px) * 3, 3);
+                }
             }
         }
 
-        /// <summary>Encodes the pixels as a PNG file (8-bit RGB or RGBA, no filtering).</summary>
+        /// <summary>Encodes the pixels as an 8-bit RGB PNG file.</summary>
         public byte[] EncodeToPNG()
         {
-            bool alpha = format != TextureFormat.RGB24;
-            int channels = alpha ? 4 : 3;
             var raw = new MemoryStream();
             for (int y = height - 1; y >= 0; y--)
             {
                 raw.WriteByte(0);
-                for (int x = 0; x < width; x++)
-                {
-                    Color32 c = pixels[y * width + x];
-                    raw.WriteByte(c.r);
-                    raw.WriteByte(c.g);
-                    raw.WriteByte(c.b);
-                    if (alpha) raw.WriteByte(c.a);
-                }
+                raw.Write(rgb, y * width * 3, width * 3);
             }
             var png = new MemoryStream();
             png.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 }, 0, 8);
             var header = new MemoryStream();
             WriteInt(header, width);
             WriteInt(header, height);
-            header.Write(new byte[] { 8, (byte)(alpha ? 6 : 2), 0, 0, 0 }, 0, 5);
+            header.Write(new byte[] { 8, 2, 0, 0, 0 }, 0, 5);
             WriteChunk(png, "IHDR", header.ToArray());
             var compressed = new MemoryStream();
             using (var z = new ZLibStream(compressed, CompressionLevel.Optimal, true)) raw.WriteTo(z);
@@ -490,10 +334,7 @@ namespace UnityEngine
     public enum RenderTextureFormat
     {
         ARGB32 = 0,
-        Depth = 1,
-        Default = 7,
-        DefaultHDR = 9,
-        R8 = 16
+        Default = 7
     }
 
     public enum RenderTextureReadWrite
@@ -509,8 +350,6 @@ namespace UnityEngine
 
         public RenderTextureFormat format { get; set; }
         public int depth { get; set; }
-        public bool IsCreated() => created;
-        private bool created;
 
         public RenderTexture(int width, int height, int depth) : this(width, height, depth, RenderTextureFormat.Default)
         {
@@ -530,25 +369,14 @@ namespace UnityEngine
 
         public bool Create()
         {
-            created = true;
             return true;
         }
 
         public void Release()
         {
-            created = false;
         }
 
         public void DiscardContents()
-        {
-        }
-
-        public static RenderTexture GetTemporary(int width, int height, int depth = 0)
-        {
-            return new RenderTexture(width, height, depth);
-        }
-
-        public static void ReleaseTemporary(RenderTexture texture)
         {
         }
     }
@@ -587,79 +415,36 @@ namespace UnityEngine
 
     public class Collider : Component
     {
-        public bool enabled { get; set; } = true;
-        public bool isTrigger { get; set; }
-
         public Bounds bounds => new Bounds(transform.position, transform.lossyScale);
     }
 
     public class BoxCollider : Collider
     {
-        public Vector3 center { get; set; }
-        public Vector3 size { get; set; } = Vector3.one;
     }
 
     public class SphereCollider : Collider
     {
-        public Vector3 center { get; set; }
-        public float radius { get; set; } = 0.5f;
     }
 
-    public class Rigidbody : Component
-    {
-        public bool isKinematic { get; set; }
-        public Vector3 velocity { get; set; }
-    }
-
-    public struct LayerMask
+    public static class LayerMask
     {
         private static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
-        public int value;
 
         public static int NameToLayer(string layerName)
         {
             return Array.IndexOf(names, layerName);
         }
-
-        public static string LayerToName(int layer)
-        {
-            return layer >= 0 && layer < names.Length ? names[layer] : "";
-        }
-
-        public static int GetMask(params string[] layerNames)
-        {
-            return layerNames.Select(NameToLayer).Where(l => l >= 0).Aggregate(0, (m, l) => m | (1 << l));
-        }
-
-        public static implicit operator int(LayerMask mask) => mask.value;
-        public static implicit operator LayerMask(int value) => new LayerMask { value = value };
     }
 
     public static class Screen
     {
-        public static int width { get; set; } = 1920;
-        public static int height { get; set; } = 1080;
-        public static float dpi => 96f;
-        public static bool fullScreen { get; set; }
-        public static int sleepTimeout { get; set; }
+        public static int width { get; private set; } = 1920;
+        public static int height { get; private set; } = 1080;
 
         public static void SetResolution(int width, int height, bool fullscreen)
         {
             Screen.width = width;
             Screen.height = height;
-            fullScreen = fullscreen;
-        }
-    }
-
-    public static class QualitySettings
-    {
-        public static int vSyncCount { get; set; }
-        public static int antiAliasing { get; set; }
-
-        public static int GetQualityLevel() => 0;
-
-        public static void SetQualityLevel(int index)
-        {
         }
     }
 }

@@ -36,16 +36,6 @@ namespace UnityEngine.SceneManagement
         {
             get { return SceneManager.NameOf(handle); }
         }
-
-        public bool isLoaded
-        {
-            get { return handle == Engine.activeScene; }
-        }
-
-        public bool IsValid()
-        {
-            return handle >= 0;
-        }
     }
 
     public static class SceneManager
@@ -55,12 +45,6 @@ namespace UnityEngine.SceneManagement
 
         public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
         public static event UnityAction<Scene> sceneUnloaded;
-        public static event UnityAction<Scene, Scene> activeSceneChanged;
-
-        public static int sceneCountInBuildSettings
-        {
-            get { return scenes.Count; }
-        }
 
         /// <summary>Host: adds a scene to the build's list with the code that builds its contents.</summary>
         public static void RegisterScene(int buildIndex, string name, Action build)
@@ -79,7 +63,6 @@ namespace UnityEngine.SceneManagement
             pendingLoad = -1;
             sceneLoaded = null;
             sceneUnloaded = null;
-            activeSceneChanged = null;
         }
 
         public static Scene GetActiveScene()
@@ -110,12 +93,6 @@ namespace UnityEngine.SceneManagement
             Debug.LogError("Scene '" + sceneName + "' couldn't be loaded because it has not been added to the build settings");
         }
 
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex)
-        {
-            LoadScene(sceneBuildIndex);
-            return new AsyncOperation();
-        }
-
         /// <summary>Host: loads a scene now (the first scene at start).</summary>
         public static void LoadSceneNow(int sceneBuildIndex)
         {
@@ -134,7 +111,6 @@ namespace UnityEngine.SceneManagement
                 Engine.DestroyNow(go);
             }
             Engine.activeScene = index;
-            Time.levelLoadTime = Time.time;
             Engine.SuspendLifecycle();
             try
             {
@@ -145,7 +121,6 @@ namespace UnityEngine.SceneManagement
                 Engine.ResumeLifecycle(Engine.AllGameObjects().Where(g => g.transform.root.gameObject.sceneHandle == index));
             }
             if (old >= 0) sceneUnloaded?.Invoke(new Scene(old));
-            activeSceneChanged?.Invoke(new Scene(old), new Scene(index));
             sceneLoaded?.Invoke(new Scene(index), LoadSceneMode.Single);
         }
     }

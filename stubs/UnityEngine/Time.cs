@@ -14,15 +14,9 @@ namespace UnityEngine
         public static float time { get; private set; }
         public static float deltaTime { get; private set; }
         public static float unscaledTime { get; private set; }
-        public static float unscaledDeltaTime { get; private set; }
         public static float realtimeSinceStartup { get; private set; }
-        public static float timeSinceLevelLoad
-        {
-            get { return time - levelLoadTime; }
-        }
         public static int frameCount { get; private set; }
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        internal static float levelLoadTime;
 
         public static float timeScale
         {
@@ -33,7 +27,6 @@ namespace UnityEngine
         internal static void Advance()
         {
             frameCount++;
-            unscaledDeltaTime = FrameStep;
             deltaTime = FrameStep * scale;
             unscaledTime += FrameStep;
             realtimeSinceStartup += FrameStep;
@@ -42,7 +35,7 @@ namespace UnityEngine
 
         internal static void Reset()
         {
-            time = deltaTime = unscaledTime = unscaledDeltaTime = realtimeSinceStartup = levelLoadTime = 0;
+            time = deltaTime = unscaledTime = realtimeSinceStartup = 0;
             frameCount = 0;
             scale = 1f;
         }
@@ -62,18 +55,6 @@ namespace UnityEngine
         };
 
         public static Vector3 mousePosition { get; set; }
-        public static bool anyKey
-        {
-            get { return held.Count > 0; }
-        }
-        public static bool anyKeyDown
-        {
-            get { return down.Count > 0; }
-        }
-        public static int touchCount
-        {
-            get { return 0; }
-        }
 
         /// <summary>Host: presses a key or mouse button; it counts as down in the next frame.</summary>
         public static void Press(KeyCode key)
@@ -128,11 +109,6 @@ namespace UnityEngine
             mousePosition = Vector3.zero;
         }
 
-        public static bool GetKey(KeyCode key)
-        {
-            return held.Contains(key);
-        }
-
         public static bool GetKeyDown(KeyCode key)
         {
             return down.Contains(key);
@@ -141,26 +117,6 @@ namespace UnityEngine
         public static bool GetKeyUp(KeyCode key)
         {
             return up.Contains(key);
-        }
-
-        public static bool GetMouseButton(int button)
-        {
-            return GetKey(KeyCode.Mouse0 + button);
-        }
-
-        public static bool GetMouseButtonDown(int button)
-        {
-            return GetKeyDown(KeyCode.Mouse0 + button);
-        }
-
-        public static bool GetMouseButtonUp(int button)
-        {
-            return GetKeyUp(KeyCode.Mouse0 + button);
-        }
-
-        public static bool GetButton(string name)
-        {
-            return buttons.TryGetValue(name, out KeyCode k) && GetKey(k);
         }
 
         public static bool GetButtonDown(string name)
@@ -176,11 +132,6 @@ namespace UnityEngine
         public static float GetAxis(string name)
         {
             return axes.TryGetValue(name, out float v) ? v : 0f;
-        }
-
-        public static float GetAxisRaw(string name)
-        {
-            return GetAxis(name);
         }
     }
 }

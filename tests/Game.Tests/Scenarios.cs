@@ -62,7 +62,7 @@ namespace Game.Tests
             Assert.StartsWith("scene 6 RandomMenu", session.Show());
             Assert.Same(data, DataReceiver.received);
             session.Frames(2);
-            Assert.Null(GameObject.Find("Level Loader 6"));
+            Assert.Null(Session.Find("Level Loader 6"));
         }
     }
 }

@@ -2,7 +2,7 @@
  * Stand-in for the SmartLocalization asset: LanguageManager reads one language file a language
  * from Resources ("Localization/<code>", lines of "key=value"; "\n" in a value is a line break)
  * and the list of languages from "Localization/Languages" (lines of "code|English name|native
- * name"). It starts in the device language when that is supported, else in the first listed one.
+ * name"). It starts in the first listed language.
  * Localized assets and the editor tools are left out.
  */
 using System;
@@ -64,9 +64,7 @@ namespace SmartLocalization
                     supported.Add(new SmartCultureInfo(parts[0], parts.Length > 1 ? parts[1] : parts[0], parts.Length > 2 ? parts[2] : parts[0], false));
                 }
             }
-            string device = Application.systemLanguage == SystemLanguage.English ? "en" : null;
-            SmartCultureInfo start = GetCultureInfo(device) ?? supported.FirstOrDefault();
-            if (start != null) Load(start);
+            if (supported.Count > 0) Load(supported[0]);
         }
 
         private static IEnumerable<string> Lines(string text)
