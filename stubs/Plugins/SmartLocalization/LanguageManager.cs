@@ -17,14 +17,12 @@ namespace SmartLocalization
         public string languageCode;
         public string englishName;
         public string nativeName;
-        public bool isRightToLeft;
 
-        public SmartCultureInfo(string languageCode, string englishName, string nativeName, bool isRightToLeft)
+        public SmartCultureInfo(string languageCode, string englishName, string nativeName)
         {
             this.languageCode = languageCode;
             this.englishName = englishName;
             this.nativeName = nativeName;
-            this.isRightToLeft = isRightToLeft;
         }
     }
 
@@ -35,8 +33,6 @@ namespace SmartLocalization
         private readonly List<SmartCultureInfo> supported = new List<SmartCultureInfo>();
         private Dictionary<string, string> texts = new Dictionary<string, string>();
 
-        public ChangeLanguageEventHandler OnChangeLanguage;
-
         public static LanguageManager Instance
         {
             get
@@ -44,11 +40,6 @@ namespace SmartLocalization
                 if (instance == null) instance = new LanguageManager();
                 return instance;
             }
-        }
-
-        public static bool HasInstance
-        {
-            get { return instance != null; }
         }
 
         public SmartCultureInfo CurrentlyLoadedCulture { get; private set; }
@@ -61,7 +52,7 @@ namespace SmartLocalization
                 foreach (string line in Lines(list.text))
                 {
                     string[] parts = line.Split('|');
-                    supported.Add(new SmartCultureInfo(parts[0], parts.Length > 1 ? parts[1] : parts[0], parts.Length > 2 ? parts[2] : parts[0], false));
+                    supported.Add(new SmartCultureInfo(parts[0], parts.Length > 1 ? parts[1] : parts[0], parts.Length > 2 ? parts[2] : parts[0]));
                 }
             }
             if (supported.Count > 0) Load(supported[0]);
@@ -98,16 +89,10 @@ namespace SmartLocalization
             return supported.FirstOrDefault(c => c.languageCode == languageCode);
         }
 
-        public bool IsCultureSupported(string languageCode)
-        {
-            return GetCultureInfo(languageCode) != null;
-        }
-
         public void ChangeLanguage(SmartCultureInfo cultureInfo)
         {
             if (cultureInfo == null) return;
             Load(cultureInfo);
-            if (OnChangeLanguage != null) OnChangeLanguage(this);
         }
 
         public void ChangeLanguage(string languageCode)
@@ -122,11 +107,6 @@ namespace SmartLocalization
             if (texts.TryGetValue(key, out value)) return value;
             Debug.LogWarning("Localized text not found: " + key);
             return null;
-        }
-
-        public bool HasKey(string key)
-        {
-            return texts.ContainsKey(key);
         }
     }
 }
