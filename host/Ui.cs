@@ -32,7 +32,6 @@ namespace Host
         {
             Text t = Object(name, parent, typeof(RectTransform)).AddComponent<Text>();
             t.text = text;
-            t.font = Fonts.Default;
             return t;
         }
 

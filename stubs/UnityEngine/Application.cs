@@ -1,7 +1,8 @@
 /*
  * Stand-in for Unity's Application, PlayerPrefs, Debug, Resources, TextAsset and JsonUtility.
- * dataPath is Assets/ under the working folder (or GAME_ROOT); persistentDataPath comes from
- * PERSISTENT_DATA_PATH, else a folder under the user's home. PlayerPrefs live in a file there.
+ * dataPath is Assets/ in the project folder (the one holding Game.sln, found above the working
+ * folder or the program); persistentDataPath comes from PERSISTENT_DATA_PATH, else a folder under
+ * the user's home. PlayerPrefs live in a file there.
  * Resources finds text assets under any Resources folder under Assets and the prefabs the host
  * registers. The platform is a desktop player.
  */
@@ -45,9 +46,7 @@ namespace UnityEngine
         {
             get
             {
-                string root = Environment.GetEnvironmentVariable("GAME_ROOT");
-                if (string.IsNullOrEmpty(root)) root = FindRoot();
-                return Path.Combine(root, "Assets");
+                return Path.Combine(FindRoot(), "Assets");
             }
         }
 

@@ -29,6 +29,7 @@ namespace Game.Tests
             Assert.StartsWith("scene 1 Init", session.Show());
             session.Frames(1);
             Assert.Equal("scene 4 Loading\nCanvas/Loading Text: \"Loading...\"", session.Show());
+            Assert.Equal("Default Font", Session.Find("Canvas/Loading Text").GetComponent<UnityEngine.UI.Text>().font.name);
             session.Wait(1);
             Assert.StartsWith("scene 2 MainMenu", session.Show());
             Assert.Equal(1, PlayerPrefs.GetInt("FirstPlay_HardwareDetection", 0));
