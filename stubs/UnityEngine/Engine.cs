@@ -1,7 +1,7 @@
 /*
  * Stand-in for the Unity player loop, which these machines lack. It keeps the scene graph, runs the
  * message methods in Unity's order (Awake, OnEnable, Start before the first Update, Update,
- * LateUpdate, OnDisable, OnDestroy), coroutines, Invoke, Destroy at the end of the frame, scene
+ * LateUpdate, OnDisable, OnDestroy), coroutines, Destroy at the end of the frame, scene
  * loads, and Instantiate with serialized-field copies. The host drives it frame by frame.
  * Physics, rendering and the editor are left out.
  */
