@@ -24,13 +24,9 @@ namespace UnityEngine
         private static readonly Dictionary<Type, Dictionary<string, MethodInfo>> methodCache = new Dictionary<Type, Dictionary<string, MethodInfo>>();
         private static int suspended;
         internal static int activeScene = -1;
-        internal static int CurrentCreationScene
-        {
-            get { return activeScene; }
-        }
 
         /// <summary>Set while the host builds a prefab or other asset: objects made then belong to no scene.</summary>
-        public static bool BuildingAsset { get; private set; }
+        internal static bool BuildingAsset { get; private set; }
 
         /// <summary>Builds an asset (a prefab): its objects run no message methods and are found by no search.</summary>
         public static T CreateAsset<T>(Func<T> build)

@@ -37,7 +37,7 @@ namespace UnityEngine
         public GameObject(string name, params Type[] components)
         {
             this.name = name;
-            sceneHandle = Engine.CurrentCreationScene;
+            sceneHandle = Engine.activeScene;
             isAsset = Engine.BuildingAsset;
             bool rect = Array.IndexOf(components, typeof(RectTransform)) >= 0;
             transformValue = (Transform)Engine.Attach(this, rect ? typeof(RectTransform) : typeof(Transform));
