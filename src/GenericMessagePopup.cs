@@ -223,7 +223,7 @@ public class GenericMessagePopup : GiuPanel
         data = messageObject as GenericMessageData;
 
         okayButton.gameObject.SetActive(data.okayButton);
-        shopButton.gameObject.SetActive(false);
+        shopButton.gameObject.SetActive(data.shopButton);
         yesButton.gameObject.SetActive(data.yesButton);
         noButton.gameObject.SetActive(data.noButton);
 
@@ -320,7 +320,7 @@ public class GenericMessagePopup : GiuPanel
             pageRight.interactable = false;
 
             okayButton.gameObject.SetActive(data.okayButton);
-            shopButton.gameObject.SetActive(false);
+            shopButton.gameObject.SetActive(data.shopButton);
             yesButton.gameObject.SetActive(data.yesButton);
             noButton.gameObject.SetActive(data.noButton);
         }

@@ -2,12 +2,13 @@ using UnityEngine;
 
 /*
  * The Init scene's start: once the scene has started (first-play quality detection runs there),
- * it opens the main menu through the loading scene.
+ * it counts the launch for the ad rules and opens the main menu through the loading scene.
  */
 public class InitScene : MonoBehaviour
 {
     private void Start()
     {
+        SaveManager.Instance.initWatchAd();
         SceneLoader.LoadLevel((int)Scenes.MainMenu);
     }
 }

@@ -163,7 +163,7 @@ public class MainMenuControllerPanel : GiuPanel
 	        }
 	    }
 
-		SaveManager.Instance.Save (SaveDataType.MainMenuSaveData);
+		SaveManager.Instance.Save (SaveDataType.InGameSaveData);
 	}
 
 	public void PopTestTimeIsOverTip ()
@@ -256,7 +256,7 @@ public class MainMenuControllerPanel : GiuPanel
 	{
 		SaveManager.Instance.AddCoinsOutsideOfStage (1000);
 		SaveManager.Instance.AddDiamonds (1000);
-		SaveManager.Instance.Save (SaveDataType.MainMenuSaveData);
+		SaveManager.Instance.Save (SaveDataType.InGameSaveData);
 	}
 
 	void OnOpenSegment (string s)

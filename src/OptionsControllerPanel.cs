@@ -162,7 +162,7 @@ public class OptionsControllerPanel : GiuPanel
     }
     /// <summary>
     /// Registers the tutorial as completed and marks level (0, 0) finished at 100 percent on the
-    /// progress object returned for it, then saves OptionsSaveData.
+    /// progress object returned for it, then saves InGameSaveData.
     /// </summary>
     public void DebugTutorialDone()
     {
@@ -173,9 +173,9 @@ public class OptionsControllerPanel : GiuPanel
         new PlayStats().progress = 1;
         GameSaveData.LevelProgressSave lps = SaveManager.Instance.GetLevelProgress(0, 0);
         lps.finished = true;
-        lps.percent = 100;
+        lps.percent = 1;
 
-        SaveManager.Instance.Save(SaveDataType.OptionsSaveData);
+        SaveManager.Instance.Save(SaveDataType.InGameSaveData);
     }
 
     public void DebugHardwareDetection()

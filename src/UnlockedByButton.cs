@@ -136,8 +136,7 @@ public class UnlockedByButton : MonoBehaviour
             }
             else
             {
-                // A diamond shortfall shows the same NotEnughCoin message as a coin shortfall.
-                GuiPanelManager.Instance.OpenPopup("GenericPopup", GenericMessageData.NotEnughCoin());
+                GuiPanelManager.Instance.OpenPopup("GenericPopup", GenericMessageData.NotEnughDiamond());
             }
             return;
         }

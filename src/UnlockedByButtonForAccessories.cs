@@ -159,8 +159,7 @@ public class UnlockedByButtonForAccessories : UnityEngine.MonoBehaviour
         }
         if (ulockedBy.unlock == UnlockType.Diamond)
         {
-            // As with coins, an equal balance is enough, and the shortfall popup is the same
-            // NotEnughCoin message.
+            // As with coins, an equal balance is enough.
             if (SaveManager.Instance.GetDiamonds() >= ulockedBy.coinValue)
             {
                 switch (accType)
@@ -176,7 +175,7 @@ public class UnlockedByButtonForAccessories : UnityEngine.MonoBehaviour
             }
             else
             {
-                GuiPanelManager.Instance.OpenPopup("GenericPopup", GenericMessageData.NotEnughCoin());
+                GuiPanelManager.Instance.OpenPopup("GenericPopup", GenericMessageData.NotEnughDiamond());
             }
             return;
         }

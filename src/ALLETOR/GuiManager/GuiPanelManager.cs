@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -7,12 +8,15 @@ namespace ALLETOR.GuiManager
     /*
      * Routes the screens of a scene: opens panels by id and keeps their history, opens and closes
      * popups on top of them, and handles Back (an empty history raises OnBackPresedOnEmptyHistory).
-     * The ids are the names in GuiPanels and GuiPopups.
+     * The ids are the names in GuiPanels and GuiPopups: each panel's path below the manager, so a
+     * name with a slash is a panel inside a subfolder object. Awake registers and inits every panel;
+     * Start opens initiallyOpen a frame later, so that subclasses can hook its first pre-open.
+     * A panel gets OnOpened the frame after it is activated, once its own Start has run.
      */
     public class GuiPanelManager : MonoBehaviour
     {
         /// <summary>
-        /// A panel or popup of the scene, found by its id.
+        /// A panel or popup of the scene, found by its id; panel is null when no such id is loaded.
         /// </summary>
         public class LoadedPanel
         {
@@ -24,64 +28,181 @@ namespace ALLETOR.GuiManager
         public GuiPanelID initiallyOpen;
         public Action OnBackPresedOnEmptyHistory = () => { };
 
+        private readonly Dictionary<string, GuiAnimatorControlledByPanel> panels = new Dictionary<string, GuiAnimatorControlledByPanel>();
+        private readonly Dictionary<string, GuiAnimatorControlledByPanel> popups = new Dictionary<string, GuiAnimatorControlledByPanel>();
+        private readonly List<string> history = new List<string>();
+        private readonly List<GuiAnimatorControlledByPanel> openPopups = new List<GuiAnimatorControlledByPanel>();
+        private GuiAnimatorControlledByPanel currentPanel;
+
         protected virtual void Awake()
         {
-            throw new NotImplementedException();
+            Instance = this;
+            foreach (GuiAnimatorControlledByPanel panel in GetComponentsInChildren<GuiAnimatorControlledByPanel>(true))
+            {
+                panel.id = PathBelowManager(panel.transform);
+                panel.Init();
+                if (panel.type == PanelType.PopupPanel)
+                {
+                    popups[panel.id] = panel;
+                    GuiAnimatorControlledByPanel popup = panel;
+                    // Popups also close themselves, so every close takes them off the stack.
+                    panel.onPreWillClosedAction.AddListener(() => openPopups.Remove(popup));
+                }
+                else
+                {
+                    panels[panel.id] = panel;
+                }
+            }
+        }
+
+        private string PathBelowManager(Transform t)
+        {
+            return t.parent == transform ? t.name : PathBelowManager(t.parent) + "/" + t.name;
         }
 
         protected virtual void Start()
         {
-            throw new NotImplementedException();
+            StartCoroutine(OpenInitialPanel());
+        }
+
+        private IEnumerator OpenInitialPanel()
+        {
+            yield return null;
+            OpenPanel(initiallyOpen.id);
+        }
+
+        protected virtual void Update()
+        {
+            if (Input.GetKeyDown(KeyCode.Escape))
+            {
+                if (openPopups.Count > 0)
+                {
+                    CloseTopPopup();
+                }
+                else if (history.Count > 0)
+                {
+                    BackToPreviousPanel();
+                }
+                else
+                {
+                    OnBackPresedOnEmptyHistory();
+                }
+            }
         }
 
         public void AddPanelHistory(string id)
         {
-            throw new NotImplementedException();
+            history.Add(id);
         }
 
         public LoadedPanel GetLoadedPanelWithId(string id)
         {
-            throw new NotImplementedException();
+            GuiAnimatorControlledByPanel panel;
+            panels.TryGetValue(id, out panel);
+            return new LoadedPanel { panel = panel };
         }
 
         public LoadedPanel GetLoadedPopupWithId(string id)
         {
-            throw new NotImplementedException();
+            GuiAnimatorControlledByPanel popup;
+            popups.TryGetValue(id, out popup);
+            return new LoadedPanel { panel = popup };
         }
 
         public LoadedPanel GetTopPopup()
         {
-            throw new NotImplementedException();
+            return openPopups.Count == 0 ? null : new LoadedPanel { panel = openPopups[openPopups.Count - 1] };
         }
 
         public void OpenPanel(string id, Dictionary<object, object> messages = null)
         {
-            throw new NotImplementedException();
+            if (currentPanel != null && currentPanel.id != id)
+            {
+                history.Add(currentPanel.id);
+            }
+            ShowPanel(id, messages);
         }
 
         public void BackToPreviousPanel()
         {
-            throw new NotImplementedException();
+            // A history entry of the panel already shown would only reopen it.
+            while (history.Count > 0 && currentPanel != null && history[history.Count - 1] == currentPanel.id)
+            {
+                history.RemoveAt(history.Count - 1);
+            }
+            if (history.Count == 0)
+            {
+                return;
+            }
+            string id = history[history.Count - 1];
+            history.RemoveAt(history.Count - 1);
+            ShowPanel(id, null);
+        }
+
+        private void ShowPanel(string id, Dictionary<object, object> messages)
+        {
+            GuiAnimatorControlledByPanel panel = panels[id];
+            if (currentPanel != null && currentPanel != panel)
+            {
+                currentPanel.Close();
+            }
+            currentPanel = panel;
+            panel.gameObject.SetActive(true);
+            StartCoroutine(OpenNextFrame(panel, messages));
+        }
+
+        private IEnumerator OpenNextFrame(GuiAnimatorControlledByPanel panel, Dictionary<object, object> messages)
+        {
+            yield return null;
+            if (currentPanel == panel)
+            {
+                panel.OnOpened(messages);
+            }
         }
 
         public void OpenPopup(string id, Dictionary<object, object> messages = null)
         {
-            throw new NotImplementedException();
+            GuiAnimatorControlledByPanel popup = popups[id];
+            openPopups.Remove(popup);
+            openPopups.Add(popup);
+            popup.gameObject.SetActive(true);
+            popup.OnOpened(messages);
         }
 
         public void ClosePopup(string id)
         {
-            throw new NotImplementedException();
+            GuiAnimatorControlledByPanel popup = popups[id];
+            if (openPopups.Contains(popup))
+            {
+                popup.Close();
+            }
         }
 
         public void CloseTopPopup()
         {
-            throw new NotImplementedException();
+            if (openPopups.Count > 0)
+            {
+                openPopups[openPopups.Count - 1].Close();
+            }
         }
 
-        public void CloseAllPopup(bool withAnimation)
+        /// <summary>
+        /// Closes every open popup; immediately hides them without their close animation.
+        /// </summary>
+        public void CloseAllPopup(bool immediately)
         {
-            throw new NotImplementedException();
+            foreach (GuiAnimatorControlledByPanel popup in openPopups.ToArray())
+            {
+                if (immediately)
+                {
+                    openPopups.Remove(popup);
+                    popup.gameObject.SetActive(false);
+                }
+                else
+                {
+                    popup.Close();
+                }
+            }
         }
     }
 }
