@@ -1,17 +1,67 @@
 /*
- * The prefabs the game loads from Resources, as their Resources paths name them, with blank
- * placeholder art.
+ * The prefabs of the game with blank placeholder art: those it loads from Resources, registered
+ * under their Resources paths, and those the scenes hold (databases, characters, containers, list
+ * items), each built once a session.
  */
+using System;
+using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
+using UnityEngine.UI;
+using Object = UnityEngine.Object;
 
 namespace Host
 {
     public static class Prefabs
     {
+        private static readonly Dictionary<string, Component> assets = new Dictionary<string, Component>();
+
+        /// <summary>The character colours, one a character in turn.</summary>
+        private static readonly Color[] palette =
+        {
+            new Color(0.95f, 0.35f, 0.35f, 1), new Color(0.35f, 0.75f, 0.95f, 1), new Color(0.45f, 0.85f, 0.4f, 1), new Color(0.95f, 0.8f, 0.3f, 1),
+            new Color(0.7f, 0.45f, 0.9f, 1), new Color(0.95f, 0.6f, 0.25f, 1), new Color(0.9f, 0.5f, 0.75f, 1), new Color(0.5f, 0.9f, 0.8f, 1)
+        };
+
         public static void Register()
         {
+            assets.Clear();
             Resources.Register("Font Manager", FontManagerPrefab);
             Resources.Register("Save Manager", SaveManagerPrefab);
+            Resources.Register("Prefab Database", PrefabDatabasePrefab);
+            Resources.Register("Daily Event Controller", () => Ui.Add<DailyEventController>("Daily Event Controller").gameObject);
+            Resources.Register("SatiricCommentDatabase", SatiricCommentDatabasePrefab);
+            foreach (HatId hat in Ids<HatId>())
+            {
+                Resources.Register("Accessories/Head/" + hat, () => AccessoryModel(hat.ToString()));
+            }
+            foreach (HandId hand in Ids<HandId>())
+            {
+                Resources.Register("Accessories/Hand/" + hand + "_L", () => AccessoryModel(hand + "_L"));
+                Resources.Register("Accessories/Hand/" + hand + "_R", () => AccessoryModel(hand + "_R"));
+            }
+        }
+
+        /// <summary>Every value of an enum but None (0).</summary>
+        private static IEnumerable<T> Ids<T>() where T : Enum
+        {
+            return Enum.GetValues(typeof(T)).Cast<T>().Where(id => Convert.ToInt32(id) != 0);
+        }
+
+        /// <summary>A prefab a scene holds, built once a session.</summary>
+        private static T Asset<T>(string name, Func<T> build) where T : Component
+        {
+            if (!assets.TryGetValue(name, out Component asset))
+            {
+                asset = Engine.CreateAsset(build);
+                assets[name] = asset;
+            }
+            return (T)asset;
+        }
+
+        private static GameObject Load(string path)
+        {
+            return (GameObject)Resources.Load(path);
         }
 
         private static Object FontManagerPrefab()
@@ -32,5 +82,344 @@ namespace Host
             manager.saveDatabasePrefab = Ui.Add<SaveDatabase>("Save Database");
             return manager.gameObject;
         }
+
+        #region Characters, accessories and music
+
+        private static Object PrefabDatabasePrefab()
+        {
+            PrefabDatabase database = Ui.Add<PrefabDatabase>("Prefab Database");
+            int i = 0;
+            database.ballPrefabEntries = Enum.GetValues(typeof(CharacterId)).Cast<CharacterId>().Select(id => BallEntry(id, i++)).ToArray();
+            database.musicList = Enum.GetValues(typeof(MusicType)).Cast<MusicType>().Where(m => m >= MusicType.Laboratory001 && m < MusicType.Sample_Laboratory001).Select(MusicEntry).ToList();
+            database.levelPacks = Enum.GetValues(typeof(ThemeId)).Cast<ThemeId>().Select(theme => new LevelPackData
+            {
+                theme = theme,
+                levelResources = Enumerable.Range(1, 10).Select(n => theme + "_" + n.ToString("D2")).ToArray()
+            }).ToArray();
+            return database.gameObject;
+        }
+
+        /// <summary>Blob is everyone's from the start; the others are bought with coins or diamonds, or unlocked by a video, by rarity.</summary>
+        private static PrefabDatabase.BallPrefabEntry BallEntry(CharacterId id, int index)
+        {
+            var rarity = (Rarity)(index % 3);
+            var unlock = new PrefabDatabase.BallUnlokcedBy { type = UnlockType.Coin, coinValue = 500 };
+            if (id == CharacterId.Blob) unlock = new PrefabDatabase.BallUnlokcedBy { type = UnlockType.UnlockedByDefault };
+            else if (rarity == Rarity.Rare) unlock = new PrefabDatabase.BallUnlokcedBy { type = UnlockType.Diamond, coinValue = 50 };
+            else if (rarity == Rarity.Legendary) unlock = new PrefabDatabase.BallUnlokcedBy { type = UnlockType.VideoAd };
+            return new PrefabDatabase.BallPrefabEntry
+            {
+                id = id,
+                prefab = Ball(id, palette[index % palette.Length]),
+                rarity = rarity,
+                ifUsing = true,
+                unlockedBy = new List<PrefabDatabase.BallUnlokcedBy> { unlock }
+            };
+        }
+
+        /// <summary>A character: its body, the spots its accessories sit on, its particles, and the Ball, which the game enables in play.</summary>
+        private static Ball Ball(CharacterId id, Color color)
+        {
+            GameObject go = Ui.Object(id.ToString(), null, typeof(Animator));
+            MeshRenderer body = Ui.Model("Base", go.transform, color);
+            MovableAccessories accessories = go.AddComponent<MovableAccessories>();
+            accessories.thisCharacter = id;
+            accessories.headSpot.Spot = Ui.Object("Head Spot", body.transform);
+            accessories.faceSpot.Spot = Ui.Object("Face Spot", body.transform);
+            accessories.handLeftSpot.Spot = Ui.Object("Left Hand Spot", body.transform);
+            accessories.handRightSpot.Spot = Ui.Object("Right Hand Spot", body.transform);
+            accessories.colorWithFloatList.Add(new ColorWithFloat { color = color, saturation = 1, brightness = 1, meshRendererList = new List<MeshRenderer> { body } });
+            Ui.Particles("Particles", go.transform);
+            Ball ball = go.AddComponent<Ball>();
+            ball.enabled = false;
+            ball.Base = body.transform;
+            ball.curvesPrefab = Asset("Ball Curves", () => Ui.Add<BallCurves>("Ball Curves"));
+            ball.BlobSplashPs = Asset("Blob Splash", () => Ui.Particles("Blob Splash", null)).gameObject;
+            ball.splashCamPs = Asset("Splash Cam", () => Ui.Particles("Splash Cam", null)).gameObject;
+            return ball;
+        }
+
+        /// <summary>A hat or hand model, tinted to its character's colour.</summary>
+        private static Object AccessoryModel(string name)
+        {
+            GameObject go = Ui.Model(name, null, Color.white).gameObject;
+            go.AddComponent<AccessoryColorHelper>();
+            return go;
+        }
+
+        /// <summary>The first pack's tracks are free; every other theme's tracks come with finishing its pack.</summary>
+        private static PrefabDatabase.MusicPrefabEntry MusicEntry(MusicType music)
+        {
+            int theme = (int)music / 100;
+            var sample = (MusicType)((int)music + MusicType.Sample_Laboratory001 - MusicType.Laboratory001);
+            return new PrefabDatabase.MusicPrefabEntry
+            {
+                musicType = music,
+                sampleType = Enum.IsDefined(typeof(MusicType), sample) ? sample : music,
+                name = music.ToString(),
+                prefab = Asset("Disk " + music, () => Ui.Object(music.ToString(), null, typeof(Animator)).GetComponent<Animator>()).gameObject,
+                unlock = theme == 0 ? PrefabDatabase.MusicUnlock.Default : PrefabDatabase.MusicUnlock.LevelPackCompleteion,
+                unlockedByPack = theme
+            };
+        }
+
+        public static GameObject CharacterContainer
+        {
+            get { return Asset("Character Container", () => Ui.Object("Character Container", null, typeof(RectTransform)).transform).gameObject; }
+        }
+
+        /// <summary>The accessory container: its first child carries the BoundingCalculator.</summary>
+        public static GameObject AccessoryContainer
+        {
+            get
+            {
+                return Asset("Accessory Container", () =>
+                {
+                    Transform container = Ui.Object("Accessory Container", null, typeof(RectTransform)).transform;
+                    Ui.Add<BoundingCalculator>("Transformer", container);
+                    return container;
+                }).gameObject;
+            }
+        }
+
+        /// <summary>A music disk of the carousel: the rendered track sits under Render, the lock over it.</summary>
+        public static Disk Disk
+        {
+            get
+            {
+                return Asset("Disk", () =>
+                {
+                    Disk disk = Ui.Element<Disk>("Disk", null);
+                    disk.render = Ui.Object("Render", disk.transform).transform;
+                    disk.lockObject = Ui.Image("Lock", disk.transform).gameObject;
+                    return disk;
+                });
+            }
+        }
+
+        /// <summary>The touch pad at each end of the character list.</summary>
+        public static GameObject EdgePad
+        {
+            get { return Asset("Edge Pad", () => Ui.Element<ScrollListTouchyToEdge>("Edge Pad", null)).gameObject; }
+        }
+
+        /// <summary>A row of the file list popup.</summary>
+        public static FileListElement FileListElement
+        {
+            get
+            {
+                return Asset("File List Element", () =>
+                {
+                    Button row = Ui.Button("File", null);
+                    FileListElement element = row.gameObject.AddComponent<FileListElement>();
+                    element.toggle = row.gameObject.AddComponent<MyToggle>();
+                    element.toggle.selected = Color.yellow;
+                    element.toggle.normal = Color.white;
+                    element.text = Ui.Text("Name", row.transform);
+                    element.deleteButton = Ui.Button("Delete", row.transform);
+                    return element;
+                });
+            }
+        }
+
+        #endregion
+
+        #region Databases
+
+        public static GameObject ConfigDatabase
+        {
+            get
+            {
+                return Asset("Config Database", () =>
+                {
+                    ConfigDatabase config = Ui.Add<ConfigDatabase>("Config Database");
+                    config.slotmachineConfig.characterCost = 500;
+                    config.checkpointConfig.defaultCost = 10;
+                    config.checkpointConfig.checkpointCosts = new[] { 10, 20, 30 };
+                    config.dailyCoinsConfig = new global::ConfigDatabase.DailyCoinsConfig { easyCoins = 50, mediumCoins = 100, hardCoins = 200 };
+                    config.dailyDifficultyTileConfig = new global::ConfigDatabase.DailyDifficultyTileConfig { easyTiles = 100, mediumTiles = 150, hardTiles = 200 };
+                    config.dailyNumberOfCompletionNeededToUnlockNextDifficulty.noOfEasy = 3;
+                    config.dailyNumberOfCompletionNeededToUnlockNextDifficulty.noOfMedium = 3;
+                    config.watchAdConfig = new global::ConfigDatabase.WatchAdConfig
+                    {
+                        dailyCount = 5,
+                        adRewards = new[]
+                        {
+                            new global::ConfigDatabase.AdReward { chance = 70, type = global::ConfigDatabase.AdRewardType.COINS, reward = 100 },
+                            new global::ConfigDatabase.AdReward { chance = 30, type = global::ConfigDatabase.AdRewardType.DIAMOND, reward = 5 }
+                        },
+                        rareDiamondsReward = 10,
+                        rareWaitTime = 3000,
+                        rareWatchTime = 600,
+                        forceCountMin = 3,
+                        forceTimeSpan = 10
+                    };
+                    return config;
+                }).gameObject;
+            }
+        }
+
+        /// <summary>The None entries come first: the lookups fall back to entry 0.</summary>
+        public static GameObject AccesoriesDatabase
+        {
+            get
+            {
+                return Asset("Accesories Database", () =>
+                {
+                    AccesoriesDatabase database = Ui.Add<AccesoriesDatabase>("Accesories Database");
+                    database.hatAccesoryEntries = Enum.GetValues(typeof(HatId)).Cast<HatId>().Select((id, i) => new AccesoriesDatabase.HatAccesoryPrefabEntry
+                    {
+                        name = id.ToString(),
+                        id = id,
+                        pref = id == HatId.None ? "" : id.ToString(),
+                        sinkToHeadValue = 0.1f,
+                        rarity = (Rarity)(i % 3),
+                        unlockedBy = AccessoryPrice(id == HatId.None, (Rarity)(i % 3))
+                    }).ToArray();
+                    database.faceAccesoryEntries = new[] { new AccesoriesDatabase.FaceAccesoryPrefabEntry { name = "None", id = FaceId.None, unlockedBy = AccessoryPrice(true, Rarity.Common) } };
+                    database.handAccesoryEntries = Enum.GetValues(typeof(HandId)).Cast<HandId>().Select((id, i) => new AccesoriesDatabase.HandAccesoryPrefabEntry
+                    {
+                        name = id.ToString(),
+                        id = id,
+                        prefLeftHand = id == HandId.None ? "" : id + "_L",
+                        prefRightHand = id == HandId.None ? "" : id + "_R",
+                        rarity = (Rarity)(i % 3),
+                        unlockedBy = AccessoryPrice(id == HandId.None, (Rarity)(i % 3))
+                    }).ToArray();
+                    return database;
+                }).gameObject;
+            }
+        }
+
+        private static List<AccesoriesDatabase.UnlockedBy> AccessoryPrice(bool free, Rarity rarity)
+        {
+            var price = new AccesoriesDatabase.UnlockedBy { unlock = UnlockType.Coin, coinValue = rarity == Rarity.Common ? 100 : 300 };
+            if (free) price = new AccesoriesDatabase.UnlockedBy { unlock = UnlockType.UnlockedByDefault };
+            else if (rarity == Rarity.Legendary) price = new AccesoriesDatabase.UnlockedBy { unlock = UnlockType.Diamond, coinValue = 30 };
+            return new List<AccesoriesDatabase.UnlockedBy> { price };
+        }
+
+        /// <summary>The endless and daily difficulty settings; the segment files are level data, not scripts.</summary>
+        public static GameObject SegmentDatabase
+        {
+            get
+            {
+                return Asset("Segment Database", () =>
+                {
+                    SegmentDatabase database = Ui.Add<SegmentDatabase>("Segment Database");
+                    database.difficultyCurves.Add(new DifficultyCurve { curve = new AnimationCurve(new Keyframe(0, 0), new Keyframe(500, 1)), difficulty = 0.5f });
+                    database.noiseEntries.Add(new NoiseEntry { amplitude = 0.1f, frequency = 0.05f });
+                    database.weightEntries.Add(Weight(0f, 0.5f, 0.4f, 0.1f, 0f, 0f));
+                    database.weightEntries.Add(Weight(0.5f, 0.1f, 0.3f, 0.4f, 0.2f, 0f));
+                    database.weightEntries.Add(Weight(1f, 0f, 0.1f, 0.3f, 0.4f, 0.2f));
+                    database.dailyWeightEntries.Add(Weight(0f, 0.5f, 0.4f, 0.1f, 0f, 0f));
+                    database.dailyWeightEntries.Add(Weight(0.5f, 0.1f, 0.3f, 0.4f, 0.2f, 0f));
+                    database.dailyWeightEntries.Add(Weight(1f, 0f, 0.1f, 0.3f, 0.4f, 0.2f));
+                    return database;
+                }).gameObject;
+            }
+        }
+
+        /// <summary>The chances of each difficulty, from very easy to very hard, at a point of the curve.</summary>
+        private static Weight Weight(float difficulty, params float[] weights)
+        {
+            return new Weight
+            {
+                difficulty = difficulty,
+                weights = weights.Select((w, i) => new WeightForDifficulty { difficulty = (Difficulty)i, weight = w }).ToList()
+            };
+        }
+
+        public static GameObject ColorDatabase
+        {
+            get
+            {
+                return Asset("Color Database", () =>
+                {
+                    ColorDatabase colors = Ui.Add<ColorDatabase>("Color Database");
+                    colors.easyDiffColor = new Color(0.3f, 0.85f, 0.35f, 1);
+                    colors.mediumDiffColor = new Color(0.95f, 0.75f, 0.2f, 1);
+                    colors.hardDiffColor = new Color(0.9f, 0.25f, 0.25f, 1);
+                    return colors;
+                }).gameObject;
+            }
+        }
+
+        public static GameObject BeatController
+        {
+            get { return Asset("Beat Controller", () => Ui.Add<BeatController>("Beat Controller")).gameObject; }
+        }
+
+        public static GameObject AudioListenerManager
+        {
+            get { return Asset("Audio Listener", () => Ui.Add<AudioListenerManager>("Audio Listener")).gameObject; }
+        }
+
+        /// <summary>The audio player: the events, the sources it plays through and the audio database it brings.</summary>
+        public static GameObject AudioEvents
+        {
+            get
+            {
+                return Asset("Audio Events", () =>
+                {
+                    AudioEvents events = Ui.Add<AudioEvents>("Audio Events");
+                    events.player = events.gameObject.AddComponent<NativeSourceManager>();
+                    events.characterSoundsManager = events.gameObject.AddComponent<CharacterSoundsManager>();
+                    events.audioDatabasePrefab = AudioDatabasePrefab();
+                    return events;
+                }).gameObject;
+            }
+        }
+
+        private static AudioDatabase AudioDatabasePrefab()
+        {
+            AudioDatabase database = Ui.Add<AudioDatabase>("Audio Database");
+            database.soundDistanceScale = 1;
+            database.fallOffCurve = new AnimationCurve(new Keyframe(0, 1), new Keyframe(1, 0));
+            database.Mixer = Enum.GetValues(typeof(global::AudioDatabase.MixerChannelTypes)).Cast<global::AudioDatabase.MixerChannelTypes>()
+                .Select(channel => new global::AudioDatabase.MixerChannel { mixerChannelTypes = channel, volume = 1 }).ToList();
+            database.musicEntrties = Enum.GetValues(typeof(MusicType)).Cast<MusicType>().Select(music => new global::AudioDatabase.MusicEntry
+            {
+                type = music,
+                audioClip = Ui.Clip(music.ToString(), music >= MusicType.Sample_Laboratory001 ? 20 : 60),
+                audioSourceData = new global::AudioDatabase.NativeAudioSourceData { loop = music < MusicType.Sample_Laboratory001, mixerChannel = global::AudioDatabase.MixerChannelTypes.Music }
+            }).ToArray();
+            database.soundEntrties = Ids<SoundType>().Select(sound => new global::AudioDatabase.SoundEntry
+            {
+                type = sound,
+                audioClip = Ui.Clip(sound.ToString(), sound >= SoundType.LaborEnvironmentLoop ? 10 : 1),
+                androidSoundName = sound.ToString(),
+                randomPitch = sound >= SoundType.Bubble01,
+                audioSourceData = new global::AudioDatabase.NativeAudioSourceData
+                {
+                    loop = sound >= SoundType.LaborEnvironmentLoop,
+                    _3DSound = sound >= SoundType.Bubble01,
+                    mixerChannel = sound >= SoundType.Bubble01 ? global::AudioDatabase.MixerChannelTypes.Environment : global::AudioDatabase.MixerChannelTypes.Character
+                }
+            }).ToArray();
+            database.voiceEntrties = Enum.GetValues(typeof(VoiceType)).Cast<VoiceType>().Select(voice => new global::AudioDatabase.VoiceEntry
+            {
+                type = voice,
+                name = voice == VoiceType.BallKilled ? VoiceName.BallKilled : voice == VoiceType.BallBorn ? VoiceName.BallBorn : VoiceName.BallJump,
+                eqvivalentSoundType = voice == VoiceType.BallKilled ? SoundType.Game_Die : voice == VoiceType.BallBorn ? SoundType.Game_Blob_Reveal : SoundType.None,
+                clipSize = 5,
+                minPitch = 0.9f,
+                maxPitch = 1.1f
+            }).ToArray();
+            return database;
+        }
+
+        private static Object SatiricCommentDatabasePrefab()
+        {
+            SatiricCommentDatabase database = Ui.Add<SatiricCommentDatabase>("SatiricCommentDatabase");
+            database.normalStageFinished = new SatiricCommentDatabase.Entry { key = "Satiric.NormalStageFinished", count = 3 };
+            database.dailyStageFinished = new SatiricCommentDatabase.Entry { key = "Satiric.DailyStageFinished", count = 3 };
+            database.diedOnNormalStage = new SatiricCommentDatabase.Entry { key = "Satiric.DiedOnNormalStage", count = 3 };
+            database.diedOnDailyStage = new SatiricCommentDatabase.Entry { key = "Satiric.DiedOnDailyStage", count = 3 };
+            database.continueFromCheckpoint = new SatiricCommentDatabase.Entry { key = "Satiric.ContinueFromCheckpoint", count = 3 };
+            return database.gameObject;
+        }
+
+        #endregion
     }
 }

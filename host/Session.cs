@@ -166,7 +166,10 @@ namespace Host
             return "";
         }
 
-        /// <summary>The screen: the active scene, then the active texts, buttons, toggles, input fields and dropdowns.</summary>
+        /// <summary>
+        /// The screen: the active scene, then the active texts, buttons, toggles, input fields and
+        /// dropdowns, then the sounds playing.
+        /// </summary>
         public string Show()
         {
             var sb = new StringBuilder();
@@ -188,6 +191,13 @@ namespace Host
                     else if (c is Toggle toggle) sb.Append('\n').Append(toggle.isOn ? "[x] " : "[ ] ").Append(path).Append(toggle.interactable ? "*" : "");
                     else if (c is Button button) sb.Append("\n[").Append(path).Append(']').Append(button.interactable ? "*" : "");
                     else if (c is Text text) sb.Append('\n').Append(path).Append(": \"").Append(text.text).Append('"');
+                }
+            }
+            foreach (GameObject go in Engine.AllGameObjects())
+            {
+                foreach (AudioSource source in go.GetComponents<AudioSource>())
+                {
+                    if (go.activeInHierarchy && source.enabled && source.isPlaying) sb.Append("\n~ ").Append(PathOf(go.transform)).Append(": ").Append(source.clip.name);
                 }
             }
             return sb.ToString();

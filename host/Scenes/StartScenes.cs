@@ -18,12 +18,18 @@ namespace Host
     {
         public static void Build()
         {
+            Quality();
+            Ui.Add<global::InitScene>("Init");
+        }
+
+        /// <summary>The quality presets and the first-play hardware detection, which every menu scene holds.</summary>
+        public static void Quality()
+        {
             QualityManager quality = Ui.Add<QualityManager>("Quality Manager");
             quality.lowPreset = new QualitySettingsData { preset = QualityPreset.Low, targetFPS = 30, resolutionMultiplier = 0.5f, outline = false, useRamp = false, showBlur = false };
             quality.mediumPreset = new QualitySettingsData { preset = QualityPreset.Medium, resolutionMultiplier = 0.75f };
             quality.highPreset = new QualitySettingsData { preset = QualityPreset.High };
             Ui.Add<QualityHardwareDetection>("Quality Hardware Detection");
-            Ui.Add<global::InitScene>("Init");
         }
     }
 
@@ -34,13 +40,6 @@ namespace Host
             Canvas canvas = Ui.Canvas("Canvas");
             Ui.Text("Loading Text", canvas.transform);
             Ui.Add<global::LoadingScene>("Loading Scene");
-        }
-    }
-
-    public static class MainMenuScene
-    {
-        public static void Build()
-        {
         }
     }
 
