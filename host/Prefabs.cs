@@ -371,33 +371,37 @@ namespace Host
             }
         }
 
+        /// <summary>
+        /// An entry for every track, sound and voice: the menu tracks and the environment sounds
+        /// loop, the rest play once; the things around the track sound in 3D at random pitches.
+        /// </summary>
         private static AudioDatabase AudioDatabasePrefab()
         {
             AudioDatabase database = Ui.Add<AudioDatabase>("Audio Database");
             database.soundDistanceScale = 1;
             database.fallOffCurve = new AnimationCurve(new Keyframe(0, 1), new Keyframe(1, 0));
-            database.Mixer = Enum.GetValues(typeof(global::AudioDatabase.MixerChannelTypes)).Cast<global::AudioDatabase.MixerChannelTypes>()
-                .Select(channel => new global::AudioDatabase.MixerChannel { mixerChannelTypes = channel, volume = 1 }).ToList();
-            database.musicEntrties = Enum.GetValues(typeof(MusicType)).Cast<MusicType>().Select(music => new global::AudioDatabase.MusicEntry
+            database.Mixer = Enum.GetValues(typeof(AudioDatabase.MixerChannelTypes)).Cast<AudioDatabase.MixerChannelTypes>()
+                .Select(channel => new AudioDatabase.MixerChannel { mixerChannelTypes = channel, volume = 1 }).ToList();
+            database.musicEntrties = Enum.GetValues(typeof(MusicType)).Cast<MusicType>().Select(music => new AudioDatabase.MusicEntry
             {
                 type = music,
-                audioClip = Ui.Clip(music.ToString(), music >= MusicType.Sample_Laboratory001 ? 20 : 60),
-                audioSourceData = new global::AudioDatabase.NativeAudioSourceData { loop = music < MusicType.Sample_Laboratory001, mixerChannel = global::AudioDatabase.MixerChannelTypes.Music }
+                audioClip = Ui.Clip(music.ToString(), music <= MusicType.Menu002 ? 60 : music >= MusicType.Sample_Laboratory001 ? 20 : 180),
+                audioSourceData = new AudioDatabase.NativeAudioSourceData { loop = music <= MusicType.Menu002, mixerChannel = AudioDatabase.MixerChannelTypes.Music }
             }).ToArray();
-            database.soundEntrties = Ids<SoundType>().Select(sound => new global::AudioDatabase.SoundEntry
+            database.soundEntrties = Ids<SoundType>().Select(sound => new AudioDatabase.SoundEntry
             {
                 type = sound,
                 audioClip = Ui.Clip(sound.ToString(), sound >= SoundType.LaborEnvironmentLoop ? 10 : 1),
                 androidSoundName = sound.ToString(),
                 randomPitch = sound >= SoundType.Bubble01,
-                audioSourceData = new global::AudioDatabase.NativeAudioSourceData
+                audioSourceData = new AudioDatabase.NativeAudioSourceData
                 {
                     loop = sound >= SoundType.LaborEnvironmentLoop,
                     _3DSound = sound >= SoundType.Bubble01,
-                    mixerChannel = sound >= SoundType.Bubble01 ? global::AudioDatabase.MixerChannelTypes.Environment : global::AudioDatabase.MixerChannelTypes.Character
+                    mixerChannel = sound >= SoundType.Bubble01 ? AudioDatabase.MixerChannelTypes.Environment : AudioDatabase.MixerChannelTypes.Character
                 }
             }).ToArray();
-            database.voiceEntrties = Enum.GetValues(typeof(VoiceType)).Cast<VoiceType>().Select(voice => new global::AudioDatabase.VoiceEntry
+            database.voiceEntrties = Enum.GetValues(typeof(VoiceType)).Cast<VoiceType>().Select(voice => new AudioDatabase.VoiceEntry
             {
                 type = voice,
                 name = voice == VoiceType.BallKilled ? VoiceName.BallKilled : voice == VoiceType.BallBorn ? VoiceName.BallBorn : VoiceName.BallJump,

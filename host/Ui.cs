@@ -134,7 +134,7 @@ namespace Host
         /// <summary>A silent placeholder clip of the given length.</summary>
         public static AudioClip Clip(string name, float seconds)
         {
-            const int frequency = 4000;
+            const int frequency = 1000;
             return AudioClip.Create(name, (int)(seconds * frequency), 1, frequency, false);
         }
     }
