@@ -1,13 +1,16 @@
-using System;
 using UnityEngine;
 
 /*
- * Recolours an accessory to its character's colour.
+ * Recolours an accessory to its character's colour: every renderer of the accessory gets its own
+ * material tinted.
  */
 public class AccessoryColorHelper : MonoBehaviour
 {
     public void Colorize(Color color)
     {
-        throw new NotImplementedException();
+        foreach (Renderer r in GetComponentsInChildren<Renderer>())
+        {
+            r.material.color = color;
+        }
     }
 }

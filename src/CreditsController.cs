@@ -1,13 +1,15 @@
-using System;
 using UnityEngine;
+using UnityEngine.UI;
 
 /*
- * The credits scroller of the options panel.
+ * The credits scroller of the options panel: each open starts it again from the top.
  */
 public class CreditsController : MonoBehaviour
 {
+    public ScrollRect scrollRect;
+
     public void ScrollInitializer()
     {
-        throw new NotImplementedException();
+        scrollRect.verticalNormalizedPosition = 1;
     }
 }

@@ -5,7 +5,8 @@ using UnityEngine.UI;
 
 /*
  * A selector that cycles through a list of values (languages, quality presets), showing the
- * current one's name and reporting each change.
+ * current one's name and reporting each change. It hands its own Button to a CycleThrough, which
+ * drops the button's earlier listeners, so each Initialize replaces the previous selector.
  */
 public class CycleThroughButton : MonoBehaviour
 {
@@ -13,6 +14,6 @@ public class CycleThroughButton : MonoBehaviour
 
     public void Initialize<T>(List<T> items, List<string> shownNames, int selected, Action<T> onChanged)
     {
-        throw new NotImplementedException();
+        new CycleThrough<T>(dynamicText, GetComponent<Button>(), items, shownNames, selected, onChanged);
     }
 }

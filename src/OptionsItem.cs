@@ -1,20 +1,41 @@
 using System;
 using UnityEngine;
+using UnityEngine.UI;
 
 /*
- * An on/off row of the options panel; a click raises onClickAction.
+ * An on/off row of the options panel. A click on its button flips the state, shows onObject or
+ * offObject to match, then raises onClickAction, so handlers read the new IsOn.
  */
 public class OptionsItem : MonoBehaviour
 {
     public Action onClickAction = () => { };
 
+    public Button button;
+    public GameObject onObject;
+    public GameObject offObject;
+
+    private bool isOn;
+
     public bool IsOn
     {
-        get { throw new NotImplementedException(); }
+        get { return isOn; }
+    }
+
+    private void Awake()
+    {
+        button.onClick.AddListener(OnClick);
     }
 
     public void Initialize(bool isOn)
     {
-        throw new NotImplementedException();
+        this.isOn = isOn;
+        onObject.SetActive(isOn);
+        offObject.SetActive(!isOn);
+    }
+
+    private void OnClick()
+    {
+        Initialize(!isOn);
+        onClickAction();
     }
 }

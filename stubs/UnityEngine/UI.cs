@@ -337,6 +337,9 @@ namespace UnityEngine.UI
         public RectTransform content;
 
         public Vector2 velocity { get; set; }
+
+        /// <summary>Kept as set: 1 is the top, 0 the bottom.</summary>
+        public float verticalNormalizedPosition { get; set; }
     }
 
     public class CanvasScaler : UIBehaviour
