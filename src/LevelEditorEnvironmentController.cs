@@ -308,12 +308,12 @@ public class LevelEditorEnvironmentController : MonoBehaviour
     private LevelEditorEnvironmentConfig.ThemeData.EnvironmentSplineData.EnvironmentPrefabData GetRandomPrefabData(List<LevelEditorEnvironmentConfig.ThemeData.EnvironmentSplineData.EnvironmentPrefabData> prefabDataList)
     {
         LevelEditorEnvironmentConfig.ThemeData.EnvironmentSplineData.EnvironmentPrefabData selectedData = null;
-        float random = UnityEngine.Random.Range(0f, 1f);
         while (selectedData == null)
         {
+            float random = UnityEngine.Random.Range(0f, 1f);
             LevelEditorEnvironmentConfig.ThemeData.EnvironmentSplineData.EnvironmentPrefabData data = prefabDataList[UnityEngine.Random.Range(0, prefabDataList.Count)];
 
-            if (data.weight >= random && data.environmentPrefab != lastGeneratedPrefabDataType)
+            if (data.weight >= random && (data.environmentPrefab != lastGeneratedPrefabDataType || prefabDataList.Count == 1))
             {
                 lastGeneratedPrefabDataType = data.environmentPrefab;
                 selectedData = data;
