@@ -81,10 +81,10 @@ namespace Host
             return GuiButton(name, parent, ALLETOR.GuiManager.GuiButton.SpecialFunction.ClosePopup);
         }
 
-        /// <summary>Fills a private serialized field, as the inspector does.</summary>
+        /// <summary>Fills a serialized field by its name (private ones too), as the inspector does.</summary>
         public static void Set(object target, string field, object value)
         {
-            target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
+            target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
         }
 
         /// <summary>

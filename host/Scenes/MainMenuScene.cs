@@ -18,8 +18,7 @@ namespace Host
         {
             Camera main = Ui.Add<Camera>("Main Camera");
             main.gameObject.tag = "MainCamera";
-            PostRenderEffect effect = main.gameObject.AddComponent<PostRenderEffect>();
-            effect.effectParams = new PostRenderData();
+            main.gameObject.AddComponent<PostRenderEffect>();
             Camera gui = Ui.Add<Camera>("Gui Camera");
             gui.orthographic = true;
             gui.gameObject.AddComponent<GuiCamera>().guiCamera = gui;
@@ -183,17 +182,7 @@ namespace Host
             panel.unlockedByHolder = Ui.Object("Unlock", p, typeof(RectTransform));
             panel.unlockButton = Ui.Element<UnlockedByButton>("Unlock Button", panel.unlockedByHolder.transform);
             panel.unlockButton.panel = panel;
-            Button[] b = UnlockButtons(panel.unlockButton.transform, out panel.unlockButton.softText, out panel.unlockButton.hardText);
-            panel.unlockButton.btn_achiObject = b[0];
-            panel.unlockButton.btn_videoObject = b[1];
-            panel.unlockButton.btn_boxObject = b[2];
-            panel.unlockButton.btn_softObject = b[3];
-            panel.unlockButton.btn_hardObject = b[4];
-            panel.unlockButton.achiObject = b[0].gameObject;
-            panel.unlockButton.videoObject = b[1].gameObject;
-            panel.unlockButton.boxObject = b[2].gameObject;
-            panel.unlockButton.softObject = b[3].gameObject;
-            panel.unlockButton.hardObject = b[4].gameObject;
+            UnlockButtons(panel.unlockButton);
             Ui.Back(p);
         }
 
@@ -205,15 +194,20 @@ namespace Host
         }
 
         /// <summary>
-        /// The ways to unlock an item, in the order achievement, video, box, coins, diamonds; the
-        /// coin and diamond buttons show the price.
+        /// The ways to unlock an item (an UnlockedByButton or UnlockedByButtonForAccessories, which
+        /// name their fields alike): each a button of its own; the coin and diamond ones show the price.
         /// </summary>
-        private static Button[] UnlockButtons(Transform parent, out Text coinPrice, out Text diamondPrice)
+        private static void UnlockButtons(Component unlock)
         {
-            Button[] buttons = new[] { "Achievement", "Unlock By Video", "Box", "Buy With Coins", "Buy With Diamonds" }.Select(name => Ui.Button(name, parent)).ToArray();
-            coinPrice = Ui.Text("Price", buttons[3].transform);
-            diamondPrice = Ui.Text("Price", buttons[4].transform);
-            return buttons;
+            string[] kinds = { "achi", "video", "box", "soft", "hard" };
+            string[] names = { "Achievement", "Unlock By Video", "Box", "Buy With Coins", "Buy With Diamonds" };
+            for (int i = 0; i < kinds.Length; i++)
+            {
+                Button button = Ui.Button(names[i], unlock.transform);
+                Ui.Set(unlock, "btn_" + kinds[i] + "Object", button);
+                Ui.Set(unlock, kinds[i] + "Object", button.gameObject);
+                if (kinds[i] == "soft" || kinds[i] == "hard") Ui.Set(unlock, kinds[i] + "Text", Ui.Text("Price", button.transform));
+            }
         }
 
         private static void CharacterCustomizationPanel(Transform root)
@@ -238,17 +232,7 @@ namespace Host
             panel.unlockByButtonHolder = Ui.Object("Unlock", p, typeof(RectTransform));
             panel.unlockByButton = Ui.Element<UnlockedByButtonForAccessories>("Unlock Button", panel.unlockByButtonHolder.transform);
             panel.unlockByButton.panel = panel;
-            Button[] b = UnlockButtons(panel.unlockByButton.transform, out panel.unlockByButton.softText, out panel.unlockByButton.hardText);
-            panel.unlockByButton.btn_achiObject = b[0];
-            panel.unlockByButton.btn_videoObject = b[1];
-            panel.unlockByButton.btn_boxObject = b[2];
-            panel.unlockByButton.btn_softObject = b[3];
-            panel.unlockByButton.btn_hardObject = b[4];
-            panel.unlockByButton.achiObject = b[0].gameObject;
-            panel.unlockByButton.videoObject = b[1].gameObject;
-            panel.unlockByButton.boxObject = b[2].gameObject;
-            panel.unlockByButton.softObject = b[3].gameObject;
-            panel.unlockByButton.hardObject = b[4].gameObject;
+            UnlockButtons(panel.unlockByButton);
             Ui.Button("Reset", p, panel.Reset);
             Ui.Back(p);
         }
@@ -265,16 +249,29 @@ namespace Host
         {
             var panel = Ui.Panel<OptionsControllerPanel>(root, "Options Controller Panel");
             Transform p = panel.transform;
-            panel.musicOptionsItem = Ui.Element<OptionsItem>("Music", p);
-            panel.tapOptionsItem = Ui.Element<OptionsItem>("Tap Indicator", p);
+            panel.musicOptionsItem = Switch(p, "Music");
+            panel.tapOptionsItem = Switch(p, "Tap Indicator");
             panel.languageButton = Selector(p, "Language");
             panel.qualityButton = Selector(p, "Quality");
             panel.credits = Ui.Element<CreditsController>("Credits", p);
+            panel.credits.scrollRect = panel.credits.gameObject.AddComponent<ScrollRect>();
+            panel.credits.scrollRect.content = Ui.Object("Content", panel.credits.transform, typeof(RectTransform)).GetComponent<RectTransform>();
             Transform debug = Ui.Object("Debug", p, typeof(RectTransform)).transform;
             Ui.Button("Tutorial Done", debug, panel.DebugTutorialDone);
             Ui.Button("Hardware Detection", debug, panel.DebugHardwareDetection);
             Ui.Button("Reset Save", debug, panel.DebugResetSave);
             Ui.Back(p);
+        }
+
+        /// <summary>An on/off switch: a button with its "ON" and "OFF" labels.</summary>
+        private static OptionsItem Switch(Transform parent, string name)
+        {
+            Button button = Ui.Button(name, parent);
+            OptionsItem item = button.gameObject.AddComponent<OptionsItem>();
+            item.button = button;
+            item.onObject = Ui.Text("On", button.transform, "ON").gameObject;
+            item.offObject = Ui.Text("Off", button.transform, "OFF").gameObject;
+            return item;
         }
 
         /// <summary>A button that cycles through values, showing the current one.</summary>
