@@ -22,7 +22,7 @@ namespace Host
             Ui.Add<global::InitScene>("Init");
         }
 
-        /// <summary>The quality presets and the first-play hardware detection, which every menu scene holds.</summary>
+        /// <summary>The quality presets and the first-play hardware detection, held by the Init and main menu scenes.</summary>
         public static void Quality()
         {
             QualityManager quality = Ui.Add<QualityManager>("Quality Manager");
