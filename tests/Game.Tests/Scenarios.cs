@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    public static class Scenarios
+    public static partial class Scenarios
     {
         public static Session Launch()
         {

@@ -11,7 +11,8 @@ namespace ALLETOR.GuiManager
      * The ids are the names in GuiPanels and GuiPopups: each panel's path below the manager, so a
      * name with a slash is a panel inside a subfolder object. Awake registers and inits every panel;
      * Start opens initiallyOpen a frame later, so that subclasses can hook its first pre-open.
-     * A panel gets OnOpened the frame after it is activated, once its own Start has run.
+     * A panel gets OnOpened the frame after it is activated, once its own Start has run; a panel or
+     * popup opened while it is still closing opens once its close has hidden it.
      */
     public class GuiPanelManager : MonoBehaviour
     {
@@ -32,6 +33,7 @@ namespace ALLETOR.GuiManager
         private readonly Dictionary<string, GuiAnimatorControlledByPanel> popups = new Dictionary<string, GuiAnimatorControlledByPanel>();
         private readonly List<string> history = new List<string>();
         private readonly List<GuiAnimatorControlledByPanel> openPopups = new List<GuiAnimatorControlledByPanel>();
+        private readonly HashSet<GuiAnimatorControlledByPanel> closing = new HashSet<GuiAnimatorControlledByPanel>();
         private GuiAnimatorControlledByPanel currentPanel;
 
         protected virtual void Awake()
@@ -39,14 +41,15 @@ namespace ALLETOR.GuiManager
             Instance = this;
             foreach (GuiAnimatorControlledByPanel panel in GetComponentsInChildren<GuiAnimatorControlledByPanel>(true))
             {
+                GuiAnimatorControlledByPanel p = panel;
                 panel.id = PathBelowManager(panel.transform);
                 panel.Init();
+                // Popups also close themselves, so every close takes them off the stack.
+                panel.onPreWillClosedAction.AddListener(() => { closing.Add(p); openPopups.Remove(p); });
+                panel.onWillClosedAction.AddListener(() => closing.Remove(p));
                 if (panel.type == PanelType.PopupPanel)
                 {
                     popups[panel.id] = panel;
-                    GuiAnimatorControlledByPanel popup = panel;
-                    // Popups also close themselves, so every close takes them off the stack.
-                    panel.onPreWillClosedAction.AddListener(() => openPopups.Remove(popup));
                 }
                 else
                 {
@@ -147,17 +150,32 @@ namespace ALLETOR.GuiManager
                 currentPanel.Close();
             }
             currentPanel = panel;
-            panel.gameObject.SetActive(true);
-            StartCoroutine(OpenNextFrame(panel, messages));
+            StartCoroutine(Open(panel, messages, true));
         }
 
-        private IEnumerator OpenNextFrame(GuiAnimatorControlledByPanel panel, Dictionary<object, object> messages)
+        private IEnumerator Open(GuiAnimatorControlledByPanel panel, Dictionary<object, object> messages, bool waitForStart)
         {
-            yield return null;
-            if (currentPanel == panel)
+            while (closing.Contains(panel))
             {
-                panel.OnOpened(messages);
+                yield return null;
             }
+            if (IsWanted(panel))
+            {
+                panel.gameObject.SetActive(true);
+                if (waitForStart)
+                {
+                    yield return null;
+                }
+                if (IsWanted(panel))
+                {
+                    panel.OnOpened(messages);
+                }
+            }
+        }
+
+        private bool IsWanted(GuiAnimatorControlledByPanel panel)
+        {
+            return panel == currentPanel || openPopups.Contains(panel);
         }
 
         public void OpenPopup(string id, Dictionary<object, object> messages = null)
@@ -165,8 +183,7 @@ namespace ALLETOR.GuiManager
             GuiAnimatorControlledByPanel popup = popups[id];
             openPopups.Remove(popup);
             openPopups.Add(popup);
-            popup.gameObject.SetActive(true);
-            popup.OnOpened(messages);
+            StartCoroutine(Open(popup, messages, false));
         }
 
         public void ClosePopup(string id)

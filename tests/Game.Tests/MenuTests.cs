@@ -1,0 +1,65 @@
+using System;
+using System.IO;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class MenuTests
+    {
+        private static string NewSaveFolder()
+        {
+            return Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+        }
+
+        [Fact]
+        public void ModesShowComingSoonAdventureOpensTheWorldMapAndBackOnTheMainPanelAsksToQuit()
+        {
+            Isolated.Run(nameof(Scenarios.MenuModesWorldMapAndQuit));
+        }
+
+        [Fact]
+        public void PopupsStackOverThePanelAndCloseTopFirstOrAllAtOnce()
+        {
+            Isolated.Run(nameof(Scenarios.PopupsStackOverPanels));
+        }
+
+        [Fact]
+        public void OptionsAreSavedOnCloseKeptAfterARestartAndResetByTheDebugButton()
+        {
+            string folder = NewSaveFolder();
+            Isolated.Run(nameof(Scenarios.OptionsChangeAndSave), folder);
+            Isolated.Run(nameof(Scenarios.OptionsKeptAfterRestartThenReset), folder);
+        }
+
+        [Fact]
+        public void DebugMoneyAndUnlockedLevelsAreKeptAfterARestart()
+        {
+            string folder = NewSaveFolder();
+            Isolated.Run(nameof(Scenarios.GiveMoneyAndUnlockLevels), folder);
+            Isolated.Run(nameof(Scenarios.MoneyAndLevelsKeptAfterRestart), folder);
+        }
+
+        [Fact]
+        public void ACorruptSaveFileIsReadFromItsBackup()
+        {
+            string folder = NewSaveFolder();
+            Isolated.Run(nameof(Scenarios.OptionsChangeAndSave), folder);
+            Isolated.Run(nameof(Scenarios.GiveMoneyAndUnlockLevels), folder);
+            Isolated.Run(nameof(Scenarios.CorruptSaveFallsBackToBackup), folder);
+        }
+
+        [Fact]
+        public void ShopIsComingSoonAndThePauseScreensOpenAndClose()
+        {
+            Isolated.Run(nameof(Scenarios.ShopAndPauseScreens));
+        }
+
+        [Fact]
+        public void MenuMusicAlternatesPausesInTheBackgroundAndFollowsTheMusicSwitch()
+        {
+            string folder = NewSaveFolder();
+            Isolated.Run(nameof(Scenarios.MenuMusicPlaysPausesAndMutes), folder);
+            Isolated.Run(nameof(Scenarios.MenuMusicPlaysPausesAndMutes), folder);
+        }
+    }
+}
