@@ -416,11 +416,11 @@ namespace Host
         private static Object SatiricCommentDatabasePrefab()
         {
             SatiricCommentDatabase database = Ui.Add<SatiricCommentDatabase>("SatiricCommentDatabase");
-            database.normalStageFinished = new SatiricCommentDatabase.Entry { key = "Satiric.NormalStageFinished", count = 3 };
-            database.dailyStageFinished = new SatiricCommentDatabase.Entry { key = "Satiric.DailyStageFinished", count = 3 };
-            database.diedOnNormalStage = new SatiricCommentDatabase.Entry { key = "Satiric.DiedOnNormalStage", count = 3 };
-            database.diedOnDailyStage = new SatiricCommentDatabase.Entry { key = "Satiric.DiedOnDailyStage", count = 3 };
-            database.continueFromCheckpoint = new SatiricCommentDatabase.Entry { key = "Satiric.ContinueFromCheckpoint", count = 3 };
+            database.normalStageFinished = new SatiricCommentDatabase.Entry { key = "Satiric.NormalStageFinished", count = 2 };
+            database.dailyStageFinished = new SatiricCommentDatabase.Entry { key = "Satiric.DailyStageFinished", count = 2 };
+            database.diedOnNormalStage = new SatiricCommentDatabase.Entry { key = "Satiric.DiedOnNormalStage", count = 2 };
+            database.diedOnDailyStage = new SatiricCommentDatabase.Entry { key = "Satiric.DiedOnDailyStage", count = 2 };
+            database.continueFromCheckpoint = new SatiricCommentDatabase.Entry { key = "Satiric.ContinueFromCheckpoint", count = 2 };
             return database.gameObject;
         }
 

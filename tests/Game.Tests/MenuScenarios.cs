@@ -43,7 +43,12 @@ namespace Game.Tests
         public static void MenuModesWorldMapAndQuit()
         {
             Session session = Menu();
-            Assert.Contains(MainPanel + "/Coins: \"0\"", session.Show());
+            string menu = session.Show();
+            Assert.Contains(MainPanel + "/Coins: \"0\"", menu);
+            Assert.Contains(MainPanel + "/Daily Challenge/Difficulty: \"" + Text("DailyChallenge.SelectDifficulty").ToUpper() + "\"", menu);
+            Assert.Matches(MainPanel + "/Daily Challenge/Countdown: \"\\d\\d:\\d\\d:\\d\\d\"", menu);
+            MovableAccessories character = Session.Find(MainPanel + "/Character").GetComponentInChildren<MovableAccessories>();
+            Assert.Equal(SaveManager.Instance.GetUsedCharacter(), character.thisCharacter);
             foreach (string mode in new[] { "Race", "Endless", "Relay" })
             {
                 string shown = session.Type("click " + mode, "click Play", "wait 1", "show");
@@ -68,6 +73,22 @@ namespace Game.Tests
             Assert.False(session.Ended);
             session.Type("key Escape", "wait 1", "click Yes");
             Assert.True(session.Ended);
+        }
+
+        public static void MediumUnlockedOnAnEarlierDay()
+        {
+            Menu();
+            SaveManager.Instance.SetDailyChallengeUnlockedNotification(DailyChallengeDifficulty.Medium, true);
+            SaveManager.Instance.RegisterGameLaunch(System.DateTime.Now.AddDays(-1).ToBinary());
+            SaveManager.Instance.Save(SaveDataType.InGameSaveData);
+        }
+
+        public static void MenuAnnouncesTheUnlockedDifficultyOnce()
+        {
+            Session session = Menu();
+            Assert.Contains("Canvas/GenericPopup/Message: \"" + Text("DailyChallenge.MediumDifficultyUnlocked").ToUpper() + "\"", session.Show());
+            session.Type("click Okay", "wait 1", "click Options", "wait 1", "click Back", "wait 1");
+            Assert.DoesNotContain("GenericPopup", session.Show());
         }
 
         public static void PopupsStackOverPanels()
@@ -172,10 +193,19 @@ namespace Game.Tests
             Assert.DoesNotContain("huode100jinbi", session.Show());
         }
 
-        public static void MenuMusicPlaysPausesAndMutes()
+        public static void FirstMenuMusic()
+        {
+            MenuMusicPlaysPausesAndMutes("Menu001");
+        }
+
+        public static void SecondMenuMusic()
+        {
+            MenuMusicPlaysPausesAndMutes("Menu002");
+        }
+
+        private static void MenuMusicPlaysPausesAndMutes(string track)
         {
             Session session = Menu();
-            string track = PlayerPrefs.GetInt("Audio.MenuMusic", 0) == (int)MusicType.Menu002 ? "Menu001" : "Menu002";
             Assert.Contains("~ Audio Events(Clone)/" + track + ": " + track, session.Show());
 
             Engine.Broadcast("OnApplicationPause", true);

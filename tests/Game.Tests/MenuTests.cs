@@ -18,6 +18,14 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ADifficultyUnlockedOnAnEarlierDayIsAnnouncedOnce()
+        {
+            string folder = NewSaveFolder();
+            Isolated.Run(nameof(Scenarios.MediumUnlockedOnAnEarlierDay), folder);
+            Isolated.Run(nameof(Scenarios.MenuAnnouncesTheUnlockedDifficultyOnce), folder);
+        }
+
+        [Fact]
         public void PopupsStackOverThePanelAndCloseTopFirstOrAllAtOnce()
         {
             Isolated.Run(nameof(Scenarios.PopupsStackOverPanels));
@@ -58,8 +66,8 @@ namespace Game.Tests
         public void MenuMusicAlternatesPausesInTheBackgroundAndFollowsTheMusicSwitch()
         {
             string folder = NewSaveFolder();
-            Isolated.Run(nameof(Scenarios.MenuMusicPlaysPausesAndMutes), folder);
-            Isolated.Run(nameof(Scenarios.MenuMusicPlaysPausesAndMutes), folder);
+            Isolated.Run(nameof(Scenarios.FirstMenuMusic), folder);
+            Isolated.Run(nameof(Scenarios.SecondMenuMusic), folder);
         }
     }
 }
