@@ -1,11 +1,13 @@
 /*
  * The prefabs of the game with blank placeholder art: those it loads from Resources, registered
- * under their Resources paths, and those the scenes hold (databases, characters, containers, list
- * items), each built once a session.
+ * under their Resources paths (among them the splines the level files name), and those the scenes
+ * hold (databases, characters, containers, list items, the level with its tiles, pickups and
+ * machines), each built once a session.
  */
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using FluffyUnderware.Curvy;
 using UnityEngine;
 using UnityEngine.UI;
 using Object = UnityEngine.Object;
@@ -31,6 +33,8 @@ namespace Host
             Resources.Register("Prefab Database", PrefabDatabasePrefab);
             Resources.Register("Daily Event Controller", () => Ui.Add<DailyEventController>("Daily Event Controller").gameObject);
             Resources.Register("SatiricCommentDatabase", SatiricCommentDatabasePrefab);
+            Resources.Register("Environment Manager", EnvironmentManagerPrefab);
+            Resources.Register("Splines/Curve_01", () => Spline("Curve_01", new Vector3(0, 0, 0), new Vector3(12, 0, 3), new Vector3(24, 0, 0), new Vector3(36, 0, -3), new Vector3(48, 0, 0)));
             foreach (HatId hat in Ids<HatId>())
             {
                 Resources.Register("Accessories/Head/" + hat, () => AccessoryModel(hat.ToString()));
@@ -91,11 +95,30 @@ namespace Host
             int i = 0;
             database.ballPrefabEntries = Enum.GetValues(typeof(CharacterId)).Cast<CharacterId>().Select(id => BallEntry(id, i++)).ToArray();
             database.musicList = Enum.GetValues(typeof(MusicType)).Cast<MusicType>().Where(m => m >= MusicType.Laboratory001 && m < MusicType.Sample_Laboratory001).Select(MusicEntry).ToList();
-            database.levelPacks = Enum.GetValues(typeof(ThemeId)).Cast<ThemeId>().Select(theme => new LevelPackData
+            database.levelPacks = new[]
             {
-                theme = theme,
-                levelResources = Enumerable.Range(1, 10).Select(n => theme + "_" + n.ToString("D2")).ToArray()
+                new LevelPackData { theme = ThemeId.Laboratory, levelResources = new[] { "Tutorial", "Laboratory_01", "Laboratory_02", "Laboratory_03" } }
+            };
+            database.tilePrefabsData.tilePrefabEntries = Ids<TileType>().Where(type => type != TileType.None).Select(type => new TilePrefabData.TileEntry
+            {
+                type = type,
+                lodPrefabs = new List<Tile> { Tile(type) }
             }).ToArray();
+            database.emptyTile = Asset("Empty Tile", () => Ui.Add<Tile>("Empty Tile"));
+            database.pickupPrefabEntries = new[]
+            {
+                new PrefabDatabase.PickupEntry { type = PickupType.Coin, prefab = Pickup("Coin", new Color(1f, 0.85f, 0.2f, 1)) },
+                new PrefabDatabase.PickupEntry { type = PickupType.Point, prefab = Pickup("Point", new Color(0.4f, 0.8f, 1f, 1)) }
+            };
+            database.checkpointPrefab = Asset("Checkpoint", () =>
+            {
+                Checkpoint checkpoint = Ui.Model("Checkpoint", null, Color.green).gameObject.AddComponent<Checkpoint>();
+                checkpoint.animator = checkpoint.gameObject.AddComponent<Animator>();
+                checkpoint.particle = Ui.Particles("Particle", checkpoint.transform);
+                return checkpoint;
+            });
+            database.spikeGlowPrefab = SpikeGlow("Spike Glow");
+            database.ceilingSpikeGlowPrefab = SpikeGlow("Ceiling Spike Glow");
             return database.gameObject;
         }
 
@@ -133,10 +156,34 @@ namespace Host
             Ball ball = go.AddComponent<Ball>();
             ball.enabled = false;
             ball.Base = body.transform;
-            ball.curvesPrefab = Asset("Ball Curves", () => Ui.Add<BallCurves>("Ball Curves"));
+            ball.curvesPrefab = Asset("Ball Curves", BallCurves);
+            ball.scaleCurve = new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 1));
+            ball.scaleCurveOutro = new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 1));
+            ball.positionCurve = new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 1));
             ball.BlobSplashPs = Asset("Blob Splash", () => Ui.Particles("Blob Splash", null)).gameObject;
             ball.splashCamPs = Asset("Splash Cam", () => Ui.Particles("Splash Cam", null)).gameObject;
             return ball;
+        }
+
+        /// <summary>
+        /// The ball's height over a move, in tiles (a hop, higher for jumps), and its squash and
+        /// stretch on landing.
+        /// </summary>
+        private static BallCurves BallCurves()
+        {
+            BallCurves curves = Ui.Add<BallCurves>("Ball Curves");
+            curves.entries = new[]
+            {
+                Hop(BallActionType.Step, 0.5f), Hop(BallActionType.JumpForward, 1.5f), Hop(BallActionType.JumpUp, 1.5f),
+                Hop(BallActionType.SpringNext, 0.5f), Hop(BallActionType.SpringNow, 3f)
+            };
+            curves.boingScaleCurve = new AnimationCurve(new Keyframe(0, 1), new Keyframe(0.1f, 0.8f), new Keyframe(0.3f, 1.1f), new Keyframe(1, 1));
+            return curves;
+        }
+
+        private static BallCurves.Entry Hop(BallActionType action, float height)
+        {
+            return new BallCurves.Entry { action = action, curve = new AnimationCurve(new Keyframe(0, 0), new Keyframe(0.5f, height), new Keyframe(1, 0)) };
         }
 
         /// <summary>A hat or hand model, tinted to its character's colour.</summary>
@@ -220,6 +267,119 @@ namespace Host
                     return element;
                 });
             }
+        }
+
+        #endregion
+
+        #region Level, tiles and machines
+
+        /// <summary>A tile of the given type: its column model, coloured by type, and the glow below its platform.</summary>
+        private static Tile Tile(TileType type)
+        {
+            return Asset("Tile " + type, () =>
+            {
+                Tile tile = Ui.Add<Tile>("Tile " + type);
+                Color color = type == TileType.Spike || type == TileType.CeilingSpike ? Color.red : type == TileType.Checkpoint ? Color.green : type == TileType.End ? Color.yellow : Color.white;
+                Ui.Model("Cylinder", tile.transform, color);
+                tile.belowPlatformGlow = Ui.Add<BelowPlatformGlow>("Below Platform Glow", tile.transform);
+                Ui.Model("Glow", tile.belowPlatformGlow.transform, color);
+                return tile;
+            });
+        }
+
+        /// <summary>A pickup: its graphics with the material it fades, the particle shown when picked up, its animator.</summary>
+        private static Pickup Pickup(string name, Color color)
+        {
+            return Asset(name, () =>
+            {
+                Pickup pickup = Ui.Add<Pickup>(name);
+                pickup.meshRenderer = Ui.Model("Graphics", pickup.transform, color);
+                pickup.pickupGraphics = pickup.meshRenderer.gameObject;
+                pickup.coinMaterial = pickup.meshRenderer.sharedMaterial;
+                pickup.pickupParticle = Ui.Particles("Particle", pickup.transform).gameObject;
+                pickup.animator = pickup.gameObject.AddComponent<Animator>();
+                return pickup;
+            });
+        }
+
+        /// <summary>A spike's glow: the child it turns toward the camera carries the renderer it fades.</summary>
+        private static SpikeGlow SpikeGlow(string name)
+        {
+            return Asset(name, () =>
+            {
+                SpikeGlow glow = Ui.Add<SpikeGlow>(name);
+                Ui.Model("Glow", glow.transform, Color.red);
+                return glow;
+            });
+        }
+
+        /// <summary>A spline prefab of the Splines folder: its control points in order.</summary>
+        private static Object Spline(string name, params Vector3[] points)
+        {
+            GameObject go = Ui.Object(name, null, typeof(CurvySpline));
+            go.AddComponent<GameSpline>();
+            for (int i = 0; i < points.Length; i++)
+            {
+                Ui.Add<CurvySplineSegment>("CP" + i, go.transform).transform.localPosition = points[i];
+            }
+            return go;
+        }
+
+        /// <summary>The scenery manager: the ground it lays along the track, one piece a tile.</summary>
+        private static Object EnvironmentManagerPrefab()
+        {
+            EnvironmentManager manager = Ui.Add<EnvironmentManager>("Environment Manager");
+            manager.groundPrefab = Asset("Ground", () => Ui.Model("Ground", null, new Color(0.5f, 0.5f, 0.5f, 1)).transform).gameObject;
+            return manager.gameObject;
+        }
+
+        /// <summary>The level: the roots of the tiles that stand still and of those that move or grow.</summary>
+        public static Level Level
+        {
+            get
+            {
+                return Asset("Level", () =>
+                {
+                    Level level = Ui.Add<Level>("Level");
+                    level.staticTileRoot = Ui.Object("Static Tiles", level.transform).transform;
+                    level.dynamicTileRoot = Ui.Object("Dynamic Tiles", level.transform).transform;
+                    level.staticTileTypes = new[] { TileType.Basic, TileType.Start, TileType.End, TileType.Spike, TileType.CeilingSpike, TileType.Checkpoint };
+                    return level;
+                });
+            }
+        }
+
+        /// <summary>The machine that brings the ball in at the start and takes it at the end.</summary>
+        public static StartMachine StartMachine
+        {
+            get
+            {
+                return Asset("Start Machine", () =>
+                {
+                    StartMachine machine = Ui.Model("Start Machine", null, new Color(0.5f, 0.5f, 0.5f, 1)).gameObject.AddComponent<StartMachine>();
+                    machine.animator = machine.gameObject.AddComponent<Animator>();
+                    machine.splashParticle = Ui.Particles("Splash", machine.transform);
+                    machine.suckInParticle = Ui.Particles("Suck In", machine.transform);
+                    machine.spawnPoint = Ui.Object("Spawn Point", machine.transform).transform;
+                    machine.spawnPoint.localPosition = new Vector3(0, 1, 0);
+                    return machine;
+                });
+            }
+        }
+
+        public static EndlessController EndlessController
+        {
+            get { return Asset("Endless Controller", () => Ui.Add<EndlessController>("Endless Controller")); }
+        }
+
+        public static TutorialController TutorialController
+        {
+            get { return Asset("Tutorial Controller", () => Ui.Add<TutorialController>("Tutorial Controller")); }
+        }
+
+        public static QualityManager QualityManager
+        {
+            get { return Asset("Quality Manager", () => InitScene.QualityManager()); }
         }
 
         #endregion

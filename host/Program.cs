@@ -1,8 +1,10 @@
 /*
- * The start of the game on this machine: builds the player, loads scene 0 and runs the typed
- * commands from standard input (or from the file named as the first argument), one a line.
+ * The start of the game on this machine: builds the player, loads the first scene (0, or the one
+ * named by --scene N) and runs the typed commands from standard input (or from the file named as
+ * an argument), one a line.
  */
 using System;
+using System.Globalization;
 using System.IO;
 
 namespace Host
@@ -11,9 +13,16 @@ namespace Host
     {
         public static int Main(string[] args)
         {
-            TextReader input = args.Length > 0 ? new StreamReader(args[0]) : Console.In;
+            int scene = 0;
+            string file = null;
+            for (int i = 0; i < args.Length; i++)
+            {
+                if (args[i] == "--scene") scene = int.Parse(args[++i], CultureInfo.InvariantCulture);
+                else file = args[i];
+            }
+            TextReader input = file != null ? new StreamReader(file) : Console.In;
             var session = new Session();
-            session.Start();
+            session.Start(scene);
             string line;
             while ((line = input.ReadLine()) != null)
             {

@@ -32,10 +32,10 @@ namespace Host
             SceneManager.RegisterScene((int)Scenes.RandomMenu, "RandomMenu", RandomMenuScene.Build);
         }
 
-        /// <summary>Loads scene 0, as the player does at launch.</summary>
-        public void Start()
+        /// <summary>Loads the first scene: 0, as the player does at launch, or another one named.</summary>
+        public void Start(int scene = 0)
         {
-            SceneManager.LoadSceneNow(0);
+            SceneManager.LoadSceneNow(scene);
         }
 
         public void Frames(int count)

@@ -84,16 +84,6 @@ namespace Host
             panel.watchRareAdButton = Ui.Button("Rare Video", p, panel.onWatchRareAd);
             panel.rareAdTime = Ui.Text("Time", panel.watchRareAdButton.transform);
 
-            // The "watch a video for 100 coins" screens: a pause screen over the menu and the reward screen.
-            var screens = panel.gameObject.AddComponent<guankanshipjiemian>();
-            Ui.Button("Pause", p, screens.dakai);
-            screens.guazai = Ui.Panel<GiuPanel>(root, "guazai").gameObject;
-            Ui.Button("Watch Video", screens.guazai.transform, screens.guankan);
-            Ui.Button("Resume", screens.guazai.transform, screens.fanhui);
-            screens.huode100jinbi = Ui.Image("huode100jinbi", root).gameObject;
-            Ui.Button("OK", screens.huode100jinbi.transform, screens.zhengque);
-            screens.huode100jinbi.SetActive(false);
-
             Transform debug = Ui.Object("Debug", p, typeof(RectTransform)).transform;
             Ui.Button("Give Money", debug, panel.DEBUG_GiveMoney);
             Ui.Button("Unlock Levels", debug, panel.UnlockLevels);
@@ -338,22 +328,8 @@ namespace Host
 
         private static void Popups(Transform root)
         {
-            var generic = Ui.Panel<GenericMessagePopup>(root, "GenericPopup", PanelType.PopupPanel);
-            Transform g = generic.transform;
-            generic.headerText = Ui.Text("Header", g);
-            generic.icon = Ui.Image("Icon", g);
-            generic.messageText = Ui.Text("Message", g);
-            generic.pageLeft = Ui.Button("Page Left", g);
-            generic.pageRight = Ui.Button("Page Right", g);
-            generic.yesButton = Ui.Button("Yes", g);
-            generic.noButton = Ui.Button("No", g);
-            generic.okayButton = Ui.Button("Okay", g);
-            generic.shopButton = Ui.Button("Shop", g);
-            generic.closeButton = Ui.Button("Close", g);
-
-            var message = Ui.Panel<MessagePopup>(root, "MessagePopup", PanelType.PopupPanel);
-            message.messageText = Ui.Text("Message", message.transform);
-            Ui.Close(message.transform);
+            GenericPopup(root);
+            MessagePopup(root);
 
             var watchAd = Ui.Panel<WatchAd>(root, "WatchAd", PanelType.PopupPanel);
             watchAd.coinsReward = Ui.Text("Reward", watchAd.transform);
@@ -395,6 +371,31 @@ namespace Host
             Ui.Set(files, "parentOfListelements", Ui.Object("List", files.transform, typeof(RectTransform)));
             Ui.Button("Okay", files.transform, files.OnOkayClick);
             Ui.Close(files.transform);
+        }
+
+        /// <summary>The generic message popup (also in the in-game scene).</summary>
+        public static void GenericPopup(Transform root)
+        {
+            var generic = Ui.Panel<GenericMessagePopup>(root, "GenericPopup", PanelType.PopupPanel);
+            Transform g = generic.transform;
+            generic.headerText = Ui.Text("Header", g);
+            generic.icon = Ui.Image("Icon", g);
+            generic.messageText = Ui.Text("Message", g);
+            generic.pageLeft = Ui.Button("Page Left", g);
+            generic.pageRight = Ui.Button("Page Right", g);
+            generic.yesButton = Ui.Button("Yes", g);
+            generic.noButton = Ui.Button("No", g);
+            generic.okayButton = Ui.Button("Okay", g);
+            generic.shopButton = Ui.Button("Shop", g);
+            generic.closeButton = Ui.Button("Close", g);
+        }
+
+        /// <summary>The simple message popup (also in the in-game scene).</summary>
+        public static void MessagePopup(Transform root)
+        {
+            var message = Ui.Panel<MessagePopup>(root, "MessagePopup", PanelType.PopupPanel);
+            message.messageText = Ui.Text("Message", message.transform);
+            Ui.Close(message.transform);
         }
     }
 }

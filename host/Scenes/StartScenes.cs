@@ -25,11 +25,18 @@ namespace Host
         /// <summary>The quality presets and the first-play hardware detection, held by the Init and main menu scenes.</summary>
         public static void Quality()
         {
+            QualityManager();
+            Ui.Add<QualityHardwareDetection>("Quality Hardware Detection");
+        }
+
+        /// <summary>The quality presets (the in-game scene's prefab has the same).</summary>
+        public static QualityManager QualityManager()
+        {
             QualityManager quality = Ui.Add<QualityManager>("Quality Manager");
             quality.lowPreset = new QualitySettingsData { preset = QualityPreset.Low, targetFPS = 30, resolutionMultiplier = 0.5f, outline = false, useRamp = false, showBlur = false };
             quality.mediumPreset = new QualitySettingsData { preset = QualityPreset.Medium, resolutionMultiplier = 0.75f };
             quality.highPreset = new QualitySettingsData { preset = QualityPreset.High };
-            Ui.Add<QualityHardwareDetection>("Quality Hardware Detection");
+            return quality;
         }
     }
 
@@ -43,21 +50,7 @@ namespace Host
         }
     }
 
-    public static class IngameScene
-    {
-        public static void Build()
-        {
-        }
-    }
-
     public static class LevelEditorScene
-    {
-        public static void Build()
-        {
-        }
-    }
-
-    public static class RandomMenuScene
     {
         public static void Build()
         {
