@@ -525,10 +525,34 @@ namespace Host
                     AudioEvents events = Ui.Add<AudioEvents>("Audio Events");
                     events.player = events.gameObject.AddComponent<NativeSourceManager>();
                     events.characterSoundsManager = events.gameObject.AddComponent<CharacterSoundsManager>();
+                    events.characterSoundsManager.characterSoundsList = Enum.GetValues(typeof(CharacterId)).Cast<CharacterId>().Select(CharacterSounds).ToArray();
                     events.audioDatabasePrefab = AudioDatabasePrefab();
                     return events;
                 }).gameObject;
             }
+        }
+
+        /// <summary>
+        /// A character's jump sounds: the jumps over in turn, and four groups of jumps up, one
+        /// group chosen for a run of jumps up.
+        /// </summary>
+        private static CharacterSounds CharacterSounds(CharacterId id)
+        {
+            var sounds = new List<CharacterSound> { JumpSounds(BallActionType.JumpForward, "JumpOver") };
+            sounds.AddRange("ABCD".Select(group => JumpSounds(BallActionType.JumpUp, "JumpUp" + group)));
+            return new CharacterSounds { characterID = id, characterSoundList = sounds.ToArray() };
+        }
+
+        /// <summary>The sounds whose names start with the prefix, at their own pitch.</summary>
+        private static CharacterSound JumpSounds(BallActionType action, string prefix)
+        {
+            return new CharacterSound
+            {
+                eventType = action,
+                playMode = SoundPlayMode.Normal,
+                sound = Ids<SoundType>().Where(sound => sound.ToString().StartsWith(prefix)).ToArray(),
+                pitchList = new float[0]
+            };
         }
 
         /// <summary>
