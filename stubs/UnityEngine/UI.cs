@@ -338,6 +338,9 @@ namespace UnityEngine.UI
 
         public Vector2 velocity { get; set; }
 
+        /// <summary>Kept as set: 0 is the left end, 1 the right.</summary>
+        public float horizontalNormalizedPosition { get; set; }
+
         /// <summary>Kept as set: 1 is the top, 0 the bottom.</summary>
         public float verticalNormalizedPosition { get; set; }
     }
