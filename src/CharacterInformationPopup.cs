@@ -100,5 +100,8 @@ public class CharacterInformationPopup : GiuPanel
 
 	private void ShowButtons(bool yes, bool no, bool ok)
 	{
+		yesButton.gameObject.SetActive(yes);
+		noButton.gameObject.SetActive(no);
+		okButton.gameObject.SetActive(ok);
 	}
 }
