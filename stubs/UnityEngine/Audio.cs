@@ -1,7 +1,10 @@
 /*
  * Stand-in for Unity's audio: AudioClip keeps its samples, AudioSource keeps its settings and
  * play state (time moves with the frame loop while playing; nothing is heard), Microphone records
- * silence of the asked length, and WWW reads local files (a WAV file becomes a clip).
+ * from the WAV file named by the environment variable MICROPHONE_WAV (silence without it) and
+ * WWW reads local files (a WAV file becomes a clip).
+ * Left out: audio output, mixing and effects; the microphone has one device, records mono, does
+ * not loop and hears the file from its start at each Start; WWW reads no network addresses.
  */
 using System;
 using System.Collections;
@@ -141,10 +144,27 @@ namespace UnityEngine
         private static AudioClip recording;
         private static float startedAt;
 
-        /// <summary>Starts recording; the stand-in device hears silence.</summary>
+        /// <summary>
+        /// Starts recording into a clip of the asked length: the device hears the MICROPHONE_WAV
+        /// file (its first channel, taken at the asked frequency), or silence without it.
+        /// </summary>
         public static AudioClip Start(string deviceName, bool loop, int lengthSec, int frequency)
         {
             recording = AudioClip.Create("Microphone", lengthSec * frequency, 1, frequency, false);
+            string file = Environment.GetEnvironmentVariable("MICROPHONE_WAV");
+            if (!string.IsNullOrEmpty(file))
+            {
+                AudioClip heard = WavFile.Read(File.ReadAllBytes(file), "Microphone");
+                var source = new float[heard.samples * heard.channels];
+                heard.GetData(source, 0);
+                var samples = new float[recording.samples];
+                for (int i = 0; i < samples.Length; i++)
+                {
+                    long at = (long)i * heard.frequency / frequency;
+                    if (at < heard.samples) samples[i] = source[at * heard.channels];
+                }
+                recording.SetData(samples, 0);
+            }
             startedAt = Time.unscaledTime;
             return recording;
         }
@@ -154,8 +174,12 @@ namespace UnityEngine
             return recording != null && Time.unscaledTime - startedAt < recording.length;
         }
 
+        /// <summary>Stops recording: the part of the clip after the time recorded stays silent.</summary>
         public static void End(string deviceName)
         {
+            if (recording == null) return;
+            int recorded = Math.Min(recording.samples, (int)((Time.unscaledTime - startedAt) * recording.frequency));
+            recording.SetData(new float[recording.samples - recorded], recorded);
             recording = null;
         }
     }
