@@ -79,9 +79,9 @@ public class AccessoryInformationPopup : GiuPanel
                 });
                 faceId = (FaceId)messages[UnlockedByButtonForAccessories.ID];
                 titleText.text = string.Format(LanguageManager.Instance.GetTextValue("Popup.InformationPopup.Locked"),
-                    $"{LanguageManager.Instance.GetTextValue("Accessories.Face.")}{faceId.ToString()}").ToUpper();
+                    LanguageManager.Instance.GetTextValue($"Accessories.Face.{faceId.ToString()}")).ToUpper();
                 descriptionText.text = string.Format(LanguageManager.Instance.GetTextValue("Popup.AccessoryInformationPopup.YouCantEquip"),
-                    $"{LanguageManager.Instance.GetTextValue("Accessories.Face.")}{faceId.ToString()}").ToUpper();
+                    LanguageManager.Instance.GetTextValue($"Accessories.Face.{faceId.ToString()}")).ToUpper();
 
             }
             else if (data is Action<HandId>)
@@ -99,9 +99,9 @@ public class AccessoryInformationPopup : GiuPanel
                 });
                 handId = (HandId)messages[UnlockedByButtonForAccessories.ID];
                 titleText.text = string.Format(LanguageManager.Instance.GetTextValue("Popup.InformationPopup.Locked"),
-                    $"{LanguageManager.Instance.GetTextValue("Accessories.Hand.")}{handId.ToString()}").ToUpper();
+                    LanguageManager.Instance.GetTextValue($"Accessories.Hand.{handId.ToString()}")).ToUpper();
                 descriptionText.text = string.Format(LanguageManager.Instance.GetTextValue("Popup.AccessoryInformationPopup.YouCantEquip"),
-                    $"{LanguageManager.Instance.GetTextValue("Accessories.Hand.")}{handId.ToString()}").ToUpper();
+                    LanguageManager.Instance.GetTextValue($"Accessories.Hand.{handId.ToString()}")).ToUpper();
             }
 
             AccesoriesDatabase.UnlockedBy unlocked =

@@ -113,6 +113,7 @@ public class CharacterCustomizationPanelUpgraded : GiuPanel {
 
 	private void OnPreWillClosedAction() {
 		SaveManager.Instance.Save(SaveDataType.MainMenuSaveData, false);
+		SaveManager.Instance.Save(SaveDataType.InGameSaveData, false);
 	}
 
 	protected internal override void OnOpened(Dictionary<object, object> messages = null) {

@@ -74,6 +74,7 @@ public class CharacterSelectionPanelController : GiuPanel
     private void OnPreWillClosedAction()
     {
         SaveManager.Instance.Save(SaveDataType.MainMenuSaveData, false);
+        SaveManager.Instance.Save(SaveDataType.InGameSaveData, false);
     }
 
     private void Start()
@@ -231,6 +232,7 @@ public class CharacterSelectionPanelController : GiuPanel
         Logger.Log("CharSelectionPanel.OnCharacterBought: " + id.ToString());
 		SaveManager.Instance.AddOwnedCharacter(id);
         SaveManager.Instance.SetUsedCharacter(id);
+        currentlyInUsedCharacterId = id;
 
         onCharacterPurchased();
     }

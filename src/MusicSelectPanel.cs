@@ -29,8 +29,7 @@ public class MusicSelectPanel : GiuPanel
 
     List<Disk> disks;
     /// <summary>
-    /// Index into disks. FindIndex yields -1 when the saved music has no disk, and the selected
-    /// &gt;= 0 checks then skip deselecting.
+    /// Index into disks: the first disk when the saved music has none.
     /// </summary>
     int selected = 0;
 
@@ -74,7 +73,7 @@ public class MusicSelectPanel : GiuPanel
         yield return null;
 
         MusicType mt = SaveManager.Instance.GetSelectedMusic();
-        selected = disks.FindIndex(d => d.music.musicType == mt);
+        selected = Mathf.Max(0, disks.FindIndex(d => d.music.musicType == mt));
 
         scrollRectSnap.SetSelectedID(selected);
         ForceScrolling(selected);

@@ -50,7 +50,7 @@ public class WatchAd : GiuPanel
             ConfigDatabase.AdReward reward = null;
             foreach (var adReward in config.adRewards)
             {
-                if (rand <= adReward.chance)
+                if (rand < adReward.chance)
                 {
                     reward = adReward;
                     break;
