@@ -75,7 +75,7 @@ public static class SavWav
             if (Mathf.Abs(samples[i]) < fmin)
                 fmin = samples[i];
             if (Mathf.Abs(samples[i]) > fmax)
-                fmax = samples[i];
+                fmax = Mathf.Abs(samples[i]);
 
             for (int j = 0; j < (ModeBox.Length - 1); j++)
             {
@@ -143,7 +143,7 @@ public static class SavWav
             }
         }
 
-        samples.RemoveRange(i, samples.Count - i);
+        samples.RemoveRange(i + 1, samples.Count - i - 1);
 
         AudioClip clip = AudioClip.Create("TempClip", samples.Count < 1 ? 1 : samples.Count, channels, hz, stream);
 
