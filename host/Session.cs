@@ -91,6 +91,8 @@ namespace Host
                     return "";
                 case "click":
                     return Click(rest);
+                case "drag":
+                    return Drag(rest);
                 case "type":
                     return Type(rest);
                 case "choose":
@@ -140,6 +142,29 @@ namespace Host
                 go.SendMessage("OnMouseDown", null, SendMessageOptions.DontRequireReceiver);
                 go.SendMessage("OnMouseUpAsButton", null, SendMessageOptions.DontRequireReceiver);
             }
+            Frames(1);
+            return "";
+        }
+
+        /// <summary>
+        /// A swipe of DX pixels across the named object, delivered as Unity's event system does: to
+        /// the drag handler on it or on its nearest parent, one frame each for begin, drag and end.
+        /// </summary>
+        private string Drag(string rest)
+        {
+            int space = rest.LastIndexOf(' ');
+            GameObject go = space < 0 ? null : Find(rest.Substring(0, space));
+            Transform t = go == null ? null : go.transform;
+            while (t != null && t.GetComponent<IDragHandler>() == null) t = t.parent;
+            if (t == null) return "no active drag area named " + rest;
+            var delta = new Vector2(float.Parse(rest.Substring(space + 1), CultureInfo.InvariantCulture), 0);
+            var start = new PointerEventData { position = Input.mousePosition };
+            var end = new PointerEventData { position = start.position + delta, delta = delta };
+            t.GetComponent<IBeginDragHandler>()?.OnBeginDrag(start);
+            Frames(1);
+            t.GetComponent<IDragHandler>().OnDrag(end);
+            Frames(1);
+            t.GetComponent<IEndDragHandler>()?.OnEndDrag(end);
             Frames(1);
             return "";
         }

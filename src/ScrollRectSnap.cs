@@ -10,8 +10,7 @@ using UnityEngine.UI;
  * The pages lie evenly along the ScrollRect's horizontal position, page i of `screens` at
  * i / (screens - 1). A drag of the list (or of the edge pads that widen its drag area) starts a
  * scroll; when it ends the list settles on the nearest page, or on the next one in the drag's
- * direction when the drag was a swipe that did not leave its page. The next and previous buttons
- * scroll one page. While the list moves, ScrollingEvent gets the page nearest to its position
+ * direction when the drag was a swipe that did not leave its page. While the list moves, ScrollingEvent gets the page nearest to its position
  * every frame; EndScrollingEvent gets the page it settled on. SetSelectedID jumps to a page
  * without raising any event.
  */
@@ -49,16 +48,6 @@ public class ScrollRectSnap : MonoBehaviour, IBeginDragHandler, IDragHandler, IE
         scrollRect.horizontalNormalizedPosition = PagePosition(id);
     }
 
-    public void NextScreen()
-    {
-        ScrollTo(target + 1);
-    }
-
-    public void PreviousScreen()
-    {
-        ScrollTo(target - 1);
-    }
-
     public void OnBeginDrag(PointerEventData eventData)
     {
         snapping = false;
@@ -81,18 +70,6 @@ public class ScrollRectSnap : MonoBehaviour, IBeginDragHandler, IDragHandler, IE
         }
 
         target = Mathf.Clamp(page, 0, Mathf.Max(0, screens - 1));
-        snapping = true;
-    }
-
-    private void ScrollTo(int page)
-    {
-        if (page < 0 || page >= screens)
-        {
-            return;
-        }
-
-        StartScrollingEvent(target);
-        target = page;
         snapping = true;
     }
 
