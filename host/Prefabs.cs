@@ -117,10 +117,10 @@ namespace Host
             };
         }
 
-        /// <summary>A character: its body, the spots its accessories sit on, its particles, and the Ball, which the game enables in play.</summary>
+        /// <summary>A character: its animator with its sound events, its body, the spots its accessories sit on, its particles, and the Ball, which the game enables in play.</summary>
         private static Ball Ball(CharacterId id, Color color)
         {
-            GameObject go = Ui.Object(id.ToString(), null, typeof(Animator));
+            GameObject go = Ui.Object(id.ToString(), null, typeof(Animator), typeof(CallAudioEvent));
             MeshRenderer body = Ui.Model("Base", go.transform, color);
             MovableAccessories accessories = go.AddComponent<MovableAccessories>();
             accessories.thisCharacter = id;
