@@ -1,9 +1,14 @@
 using UnityEngine;
 
 /*
- * Debug switch: while godMode is on, the ball does not die.
+ * Debug switch: while godMode is on, the ball does not die (the ball controller is kept invincible).
  */
 public class GodMode : MonoBehaviour
 {
     public bool godMode;
+
+    private void Update()
+    {
+        GameController.Instance.ballController.DebugInvincible = godMode;
+    }
 }

@@ -1,8 +1,8 @@
 /*
  * Stand-in for Unity's rendering types: Camera, Material, Shader (globals and keywords kept),
  * Mesh, MeshFilter, Renderer, textures (Texture2D keeps its pixels and encodes a real PNG),
- * RenderTexture, Graphics, GL, TextMesh, colliders, LayerMask and Screen. They keep their values;
- * nothing is drawn, so the screen reads back as black.
+ * RenderTexture, Graphics, GL, TextMesh, colliders, Physics.gravity (nothing is simulated), LayerMask
+ * and Screen. They keep their values; nothing is drawn, so the screen reads back as black.
  */
 using System;
 using System.Collections.Generic;
@@ -424,6 +424,11 @@ namespace UnityEngine
 
     public class SphereCollider : Collider
     {
+    }
+
+    public static class Physics
+    {
+        public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
     }
 
     public static class LayerMask
