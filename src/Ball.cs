@@ -384,9 +384,9 @@ public class Ball : MonoBehaviour {
 	}
 
 	public void SetWillCheckpoint(TileData tileData, float checkpointAtT = 0f) {
-		if (willPickUp != null) {
-			//Already has a TileData, which is never picked up
-			PickUpNow();
+		if (willCheckpoint != null) {
+			//Already has a TileData, whose checkpoint is never saved otherwise
+			CheckpointNow();
 		}
 
 		willCheckpoint = tileData;

@@ -71,6 +71,7 @@ public class Level : MonoBehaviour
         this.tilePrefabProvider = tilePrefabProvider;
         this.tileWidth = tileWidth;
         this.tileHeight = tileHeight;
+        this.smallHeight = smallHeight;
         this.isInEditor = isInEditor;
 
         tiles = new Dictionary<Position, Tile>();

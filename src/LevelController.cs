@@ -155,7 +155,7 @@ public class LevelController : MonoBehaviour, IBeatListener
             TileData tileData = level.LevelData.GetTileGrowingAdjusted(ballPos);
             tile = level.GetTile(tileData.position);
 
-            if (tile != null)
+            if (tile != null && tileData.position != ballPos)
             {
                 JumpedOnTile(tile);
             }

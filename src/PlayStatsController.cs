@@ -58,7 +58,8 @@ public class PlayStatsController : MonoBehaviour
     private void OnJumpedOnTile(Tile tile)
     {
         int positionIndex = tile.data.position.index;
-        playStats.progress = Mathf.Clamp01((float)positionIndex / (float)exitIndex);
+        if (exitIndex > 0)
+            playStats.progress = Mathf.Clamp01((float)positionIndex / (float)exitIndex);
         onPlayStatsChanged.Invoke();
     }
 
@@ -127,7 +128,7 @@ public class PlayStatsController : MonoBehaviour
             recordDict = SaveManager.Instance.GetDailyChallengeProgress().recordsPerLane;
         }
 
-        if (recordDict != null && recordDict.ContainsKey(lane) && recordDict[lane].index < pos.index)
+        if (recordDict != null && (!recordDict.ContainsKey(lane) || recordDict[lane].index < pos.index))
         {
             recordDict[lane] = pos;
         }

@@ -188,6 +188,7 @@ public class GameSaveData
             allCoinsCollected = false;
             pickedUpCoins = new HashSet<PositionForSave>();
             lastDeathPosition = new PositionForSave(-1, -1);
+            recordsPerLane = new Dictionary<int, Position>();
             recordRunNumberOfBeats = int.MaxValue;
             unlockedAndNotShown = false;
         }

@@ -118,6 +118,7 @@ public class SparseMatrixTileData : IEnumerable
             {
                 data.Remove(hash);
                 RecalculateBoundsOnDelete();
+                return;
             }
             data[hash] = value;
             // Bounds only grow here. A tile at (4,2,1) in an empty grid makes length {5,3,2} and
