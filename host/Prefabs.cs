@@ -119,6 +119,15 @@ namespace Host
             });
             database.spikeGlowPrefab = SpikeGlow("Spike Glow");
             database.ceilingSpikeGlowPrefab = SpikeGlow("Ceiling Spike Glow");
+            database.themeEntries = new[]
+            {
+                new ThemeData
+                {
+                    theme = ThemeId.Laboratory,
+                    gameCamera = Asset("Laboratory Camera", () => Ui.Add<Camera>("Laboratory Camera")),
+                    platformGlow = new Material(Shader.Find("Platform Glow")) { color = new Color(0.4f, 1f, 0.9f, 1) }
+                }
+            };
             return database.gameObject;
         }
 
@@ -273,14 +282,15 @@ namespace Host
 
         #region Level, tiles and machines
 
-        /// <summary>A tile of the given type: its column model, coloured by type, and the glow below its platform.</summary>
+        /// <summary>A tile of the given type: its column model, coloured by type, its bounce, and the glow below its platform.</summary>
         private static Tile Tile(TileType type)
         {
             return Asset("Tile " + type, () =>
             {
                 Tile tile = Ui.Add<Tile>("Tile " + type);
                 Color color = type == TileType.Spike || type == TileType.CeilingSpike ? Color.red : type == TileType.Checkpoint ? Color.green : type == TileType.End ? Color.yellow : Color.white;
-                Ui.Model("Cylinder", tile.transform, color);
+                tile.cylinder = Ui.Model("Cylinder", tile.transform, color).transform;
+                tile.boingCurve = new AnimationCurve(new Keyframe(0, 0), new Keyframe(0.2f, -0.15f), new Keyframe(1, 0));
                 tile.belowPlatformGlow = Ui.Add<BelowPlatformGlow>("Below Platform Glow", tile.transform);
                 Ui.Model("Glow", tile.belowPlatformGlow.transform, color);
                 return tile;

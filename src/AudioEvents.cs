@@ -57,7 +57,7 @@ public class AudioEvents : MonoBehaviour
         player.Load(SoundType.Game_Blob_Reveal);
         player.Load(SoundType.Game_Checkpoint);
 
-        MenuController.Instance.onMenuStarted += OnMenuStarted;
+        if (MenuController.Instance != null) MenuController.Instance.onMenuStarted += OnMenuStarted;
         ResultsPanel.onCoinDoubledAnimation += OnCoinDoubledAnimation;
         CallAudioEvent.OnPlaySound += OnPlaySoundCallAudioEvent;
         CallAudioEvent.OnStopSound += OnStopSoundCallAudioEvent;
@@ -97,7 +97,7 @@ public class AudioEvents : MonoBehaviour
             voicemakerPanel.onVoicemakerClosed -= OnMusicSelectClosed;
         }
 
-        MenuController.Instance.onMenuStarted -= OnMenuStarted;
+        if (MenuController.Instance != null) MenuController.Instance.onMenuStarted -= OnMenuStarted;
         ResultsPanel.onCoinDoubledAnimation -= OnCoinDoubledAnimation;
         CallAudioEvent.OnPlaySound -= OnPlaySoundCallAudioEvent;
     }

@@ -38,8 +38,6 @@ namespace Host
             game.ballController.transform.position = new Vector3(0, game.ballController.bouncingVerticalOffset, 0);
             game.inputController = Ui.Add<GameInputController>("Game Input Controller");
             game.cameraController = Ui.Add<CameraController>("Camera Controller");
-            game.cameraController.gameCamera = Ui.Add<Camera>("Game Camera", game.cameraController.transform);
-            game.cameraController.gameCamera.gameObject.tag = "MainCamera";
             game.cameraController.cameraOffset = new Vector3(-2, 4, -7);
             game.cameraController.ballPosOffset = new Vector3(2, 1, 0);
             game.playStatsController = Ui.Add<PlayStatsController>("Play Stats Controller");
