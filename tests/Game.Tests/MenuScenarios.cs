@@ -166,7 +166,7 @@ namespace Game.Tests
             Assert.Contains(MainPanel + "/Coins: \"1000\"", session.Show());
             Assert.Equal(1000, SaveManager.Instance.GetDiamonds());
             Assert.True(SaveManager.Instance.GetLevelProgress(0, 1).finished);
-            Assert.Equal(1f, SaveManager.Instance.GetLevelProgress(1, 0).percent);
+            Assert.Equal(1f, SaveManager.Instance.GetLevelProgress(0, 3).percent);
         }
 
         /// <summary>A corrupt InGameSaveData: the money of the last run is lost to the backup, the other files are kept.</summary>
@@ -178,16 +178,24 @@ namespace Game.Tests
             Assert.Equal(QualityPreset.Low, SaveManager.Instance.GetQualityPreset());
         }
 
-        public static void ShopAndPauseScreens()
+        public static void ShopIsComingSoon()
         {
             Session session = Menu();
             string shop = session.Type("click Shop", "wait 1", "show");
             Assert.Contains("Canvas/MessagePopup/Message: \"" + Text("ComingSoon") + "\"", shop);
-            session.Type("click MessagePopup/Close", "wait 1", "click Pause");
+        }
+
+        /// <summary>The in-game pause screen and its "video for 100 coins" screen, over a stage started from the 3D menu.</summary>
+        public static void GamePauseScreens()
+        {
+            var session = new Session();
+            session.Start((int)Scenes.RandomMenu);
+            session.Type("click Level 1", "wait 4", "click Pause");
             Assert.Equal(0f, Time.timeScale);
-            Assert.Contains("[Canvas/guazai/Watch Video]", session.Show());
+            Assert.Contains("[Canvas/guazai/Watch Video]*", session.Show());
             session.Type("click Watch Video");
-            Assert.Contains("[Canvas/huode100jinbi/OK]", session.Show());
+            Assert.DoesNotContain("guazai", session.Show());
+            Assert.Contains("[Canvas/huode100jinbi/OK]*", session.Show());
             session.Type("click OK");
             Assert.Equal(1f, Time.timeScale);
             Assert.DoesNotContain("huode100jinbi", session.Show());

@@ -57,9 +57,15 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ShopIsComingSoonAndThePauseScreensOpenAndClose()
+        public void ShopIsComingSoon()
         {
-            Isolated.Run(nameof(Scenarios.ShopAndPauseScreens));
+            Isolated.Run(nameof(Scenarios.ShopIsComingSoon));
+        }
+
+        [Fact]
+        public void TheGamesPauseScreenAndItsVideoScreenOpenAndClose()
+        {
+            Isolated.Run(nameof(Scenarios.GamePauseScreens));
         }
 
         [Fact]
