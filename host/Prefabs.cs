@@ -175,15 +175,15 @@ namespace Host
         }
 
         /// <summary>
-        /// The ball's height over a move, in tiles (a hop, higher for jumps), and its squash and
-        /// stretch on landing.
+        /// The ball's height over a move, in tiles (a hop, higher for jumps; none for Appear, the
+        /// move a new ball holds until it first steps), and its squash and stretch on landing.
         /// </summary>
         private static BallCurves BallCurves()
         {
             BallCurves curves = Ui.Add<BallCurves>("Ball Curves");
             curves.entries = new[]
             {
-                Hop(BallActionType.Step, 0.5f), Hop(BallActionType.JumpForward, 1.5f), Hop(BallActionType.JumpUp, 1.5f),
+                Hop(BallActionType.Appear, 0), Hop(BallActionType.Step, 0.5f), Hop(BallActionType.JumpForward, 1.5f), Hop(BallActionType.JumpUp, 1.5f),
                 Hop(BallActionType.SpringNext, 0.5f), Hop(BallActionType.SpringNow, 3f)
             };
             curves.boingScaleCurve = new AnimationCurve(new Keyframe(0, 1), new Keyframe(0.1f, 0.8f), new Keyframe(0.3f, 1.1f), new Keyframe(1, 1));
@@ -567,7 +567,8 @@ namespace Host
 
         /// <summary>
         /// An entry for every track, sound and voice: the menu tracks and the environment sounds
-        /// loop, the rest play once; the things around the track sound in 3D at random pitches.
+        /// loop, the rest play once; the things around the track sound in 3D at random pitches. A
+        /// recorded voice stands for a sound: the death, the ball's reveal, the jumps over in turn.
         /// </summary>
         private static AudioDatabase AudioDatabasePrefab()
         {
@@ -599,7 +600,7 @@ namespace Host
             {
                 type = voice,
                 name = voice == VoiceType.BallKilled ? VoiceName.BallKilled : voice == VoiceType.BallBorn ? VoiceName.BallBorn : VoiceName.BallJump,
-                eqvivalentSoundType = voice == VoiceType.BallKilled ? SoundType.Game_Die : voice == VoiceType.BallBorn ? SoundType.Game_Blob_Reveal : SoundType.None,
+                eqvivalentSoundType = voice == VoiceType.BallKilled ? SoundType.Game_Die : voice == VoiceType.BallBorn ? SoundType.Game_Blob_Reveal : SoundType.JumpOver01 + (voice - VoiceType.Jump001),
                 clipSize = 5,
                 minPitch = 0.9f,
                 maxPitch = 1.1f

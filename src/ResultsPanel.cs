@@ -282,6 +282,7 @@ public class ResultsPanel : GiuPanel {
             SaveManager.Instance.SetCoinsToAmount(iCoin);
             toDoubleCoinText.text = (maxCoin - iCoin).ToString();
         } while (animCoin < maxCoin);
+        SaveManager.Instance.Save(SaveDataType.InGameSaveData, false);
 
         toDoubleCoinText.text = "";
         activeIfdoubleCoins.ForEach(g => g.SetActive(false));

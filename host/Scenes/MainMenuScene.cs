@@ -48,6 +48,7 @@ namespace Host
             ShopPanel(root);
             MusicSelectPanel(root);
             VoicemakerPanel(root);
+            LevelSelectionPanel(root);
             Popups(root);
             manager.blanketAnimator = Ui.Animator("Blanket", root);
             manager.whiteBlanketAnimator = Ui.Animator("White Blanket", root);
@@ -324,6 +325,26 @@ namespace Host
             Ui.Button("Delete", p, panel.ButtonRemoveVoiceFile);
             Ui.Button("Info", p, panel.ButtonVoiceMakerInfoPopup);
             Ui.Back(p);
+        }
+
+        /// <summary>
+        /// The level select in its folder: a button a level pack, a button a level of the pack. No
+        /// code of the game opens it, so no button leads to it.
+        /// </summary>
+        private static void LevelSelectionPanel(Transform root)
+        {
+            var panel = Ui.Panel<LevelSelectionControllerPanel>(root, "Level Selection/Level Selection Controller Panel");
+            LevelPackData[] packs = ((GameObject)Resources.Load("Prefab Database")).GetComponent<PrefabDatabase>().levelPacks;
+            for (int pack = 1; pack <= packs.Length; pack++)
+            {
+                int number = pack;
+                Ui.Button("Pack " + number, panel.transform, () => panel.LevelPack(number));
+            }
+            for (int level = 1; level <= packs.Max(p => p.levelResources.Length); level++)
+            {
+                int number = level;
+                Ui.Button("Level " + number, panel.transform, () => panel.LoadLevel(number));
+            }
         }
 
         private static void Popups(Transform root)
