@@ -248,7 +248,7 @@ public class GenericMessagePopup : GiuPanel
             pageRight.gameObject.SetActive(false);
         }
 
-        messageText.text = data.message[0];
+        ChangePage(0);
         headerText.text = data.header;
 
         if (data.overrideImage)
