@@ -31,11 +31,11 @@ namespace Host
             Resources.Register("Prefab Database", PrefabDatabasePrefab);
             Resources.Register("Daily Event Controller", () => Ui.Add<DailyEventController>("Daily Event Controller").gameObject);
             Resources.Register("SatiricCommentDatabase", SatiricCommentDatabasePrefab);
-            foreach (HatId hat in Ids<HatId>())
+            foreach (HatId hat in Enum.GetValues(typeof(HatId)))
             {
                 Resources.Register("Accessories/Head/" + hat, () => AccessoryModel(hat.ToString()));
             }
-            foreach (HandId hand in Ids<HandId>())
+            foreach (HandId hand in Enum.GetValues(typeof(HandId)))
             {
                 Resources.Register("Accessories/Hand/" + hand + "_L", () => AccessoryModel(hand + "_L"));
                 Resources.Register("Accessories/Hand/" + hand + "_R", () => AccessoryModel(hand + "_R"));
@@ -139,10 +139,10 @@ namespace Host
             return ball;
         }
 
-        /// <summary>A hat or hand model, tinted to its character's colour.</summary>
+        /// <summary>A hat or hand model, tinted to its character's colour; None's is empty (the lists' "no hat" and "no hands" page).</summary>
         private static Object AccessoryModel(string name)
         {
-            GameObject go = Ui.Model(name, null, Color.white).gameObject;
+            GameObject go = name.StartsWith("None") ? Ui.Object(name) : Ui.Model(name, null, Color.white).gameObject;
             go.AddComponent<AccessoryColorHelper>();
             return go;
         }
@@ -271,7 +271,7 @@ namespace Host
                     {
                         name = id.ToString(),
                         id = id,
-                        pref = id == HatId.None ? "" : id.ToString(),
+                        pref = id.ToString(),
                         sinkToHeadValue = 0.1f,
                         rarity = (Rarity)(i % 3),
                         unlockedBy = AccessoryPrice(id == HatId.None, (Rarity)(i % 3))
@@ -281,8 +281,8 @@ namespace Host
                     {
                         name = id.ToString(),
                         id = id,
-                        prefLeftHand = id == HandId.None ? "" : id + "_L",
-                        prefRightHand = id == HandId.None ? "" : id + "_R",
+                        prefLeftHand = id + "_L",
+                        prefRightHand = id + "_R",
                         rarity = (Rarity)(i % 3),
                         unlockedBy = AccessoryPrice(id == HandId.None, (Rarity)(i % 3))
                     }).ToArray();
