@@ -35,6 +35,9 @@ namespace Host
             Resources.Register("SatiricCommentDatabase", SatiricCommentDatabasePrefab);
             Resources.Register("Environment Manager", EnvironmentManagerPrefab);
             Resources.Register("Splines/Curve_01", () => Spline("Curve_01", new Vector3(0, 0, 0), new Vector3(12, 0, 3), new Vector3(24, 0, 0), new Vector3(36, 0, -3), new Vector3(48, 0, 0)));
+            Resources.Register("Splines/Curve_endless_start", () => Spline("Curve_endless_start", new Vector3(0, 0, 0), new Vector3(3, 0, 0), new Vector3(6, 0, 0)));
+            Resources.Register("Splines/Curve_endless_01", () => Spline("Curve_endless_01", new Vector3(0, 0, 0), new Vector3(6, 0, 1), new Vector3(12, 0, 0), new Vector3(18, 0, -1)));
+            Resources.Register("Splines/Curve_endless_02", () => Spline("Curve_endless_02", new Vector3(0, 0, 0), new Vector3(6, 0, -1.5f), new Vector3(12, 0, 0), new Vector3(18, 0, 1.5f)));
             foreach (HatId hat in Ids<HatId>())
             {
                 Resources.Register("Accessories/Head/" + hat, () => AccessoryModel(hat.ToString()));
@@ -469,7 +472,10 @@ namespace Host
             return new List<AccesoriesDatabase.UnlockedBy> { price };
         }
 
-        /// <summary>The endless and daily difficulty settings; the segment files are level data, not scripts.</summary>
+        /// <summary>
+        /// The endless and daily difficulty settings and the segment files (level files named
+        /// endless_&lt;difficulty&gt;_&lt;n&gt;) of each difficulty, all of them in the debug list.
+        /// </summary>
         public static GameObject SegmentDatabase
         {
             get
@@ -477,6 +483,15 @@ namespace Host
                 return Asset("Segment Database", () =>
                 {
                     SegmentDatabase database = Ui.Add<SegmentDatabase>("Segment Database");
+                    database.veryEasySegments.AddRange(Segments("very_easy", 2));
+                    database.easySegments.AddRange(Segments("easy", 1));
+                    database.meduimSegments.AddRange(Segments("medium", 1));
+                    database.hardSegments.AddRange(Segments("hard", 1));
+                    database.veryHardSegments.AddRange(Segments("very_hard", 1));
+                    foreach (var list in new[] { database.veryEasySegments, database.easySegments, database.meduimSegments, database.hardSegments, database.veryHardSegments })
+                    {
+                        database.segments.AddRange(list);
+                    }
                     database.difficultyCurves.Add(new DifficultyCurve { curve = new AnimationCurve(new Keyframe(0, 0), new Keyframe(500, 1)), difficulty = 0.5f });
                     database.noiseEntries.Add(new NoiseEntry { amplitude = 0.1f, frequency = 0.05f });
                     database.weightEntries.Add(Weight(0f, 0.5f, 0.4f, 0.1f, 0f, 0f));
@@ -488,6 +503,11 @@ namespace Host
                     return database;
                 }).gameObject;
             }
+        }
+
+        private static IEnumerable<Segment> Segments(string difficulty, int count)
+        {
+            return Enumerable.Range(1, count).Select(n => new Segment { name = "endless_" + difficulty + "_" + n });
         }
 
         /// <summary>The chances of each difficulty, from very easy to very hard, at a point of the curve.</summary>

@@ -121,11 +121,12 @@ namespace Host
             return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
         }
 
-        /// <summary>The active object whose name or path is the given one.</summary>
+        /// <summary>The active object whose name or path is the given one, else the active button labelled so (a row of a list).</summary>
         public static GameObject Find(string name)
         {
             return Engine.AllGameObjects().FirstOrDefault(g => g.activeInHierarchy && (PathOf(g.transform) == name || PathOf(g.transform).EndsWith("/" + name)))
-                ?? Engine.AllGameObjects().FirstOrDefault(g => g.activeInHierarchy && g.name == name);
+                ?? Engine.AllGameObjects().FirstOrDefault(g => g.activeInHierarchy && g.name == name)
+                ?? Engine.AllGameObjects().FirstOrDefault(g => g.activeInHierarchy && g.GetComponent<Button>() != null && g.GetComponentsInChildren<Text>().Any(t => t.text == name));
         }
 
         private string Click(string name)
@@ -216,6 +217,7 @@ namespace Host
                     else if (c is Toggle toggle) sb.Append('\n').Append(toggle.isOn ? "[x] " : "[ ] ").Append(path).Append(toggle.interactable ? "*" : "");
                     else if (c is Button button) sb.Append("\n[").Append(path).Append(']').Append(button.interactable ? "*" : "");
                     else if (c is Text text) sb.Append('\n').Append(path).Append(": \"").Append(text.text).Append('"');
+                    else if (c is TextMesh mesh) sb.Append('\n').Append(path).Append(": \"").Append(mesh.text).Append('"');
                 }
             }
             foreach (GameObject go in Engine.AllGameObjects())

@@ -1,13 +1,20 @@
-using System;
+using System.Collections;
 using UnityEngine;
 
 /*
- * The lock on a world-map level coin, which breaks apart when the level unlocks.
+ * The lock on a world-map level coin, which breaks off when the level unlocks: Destruct removes it
+ * once the delay (the coin's unlock animation) has passed.
  */
 public class LockDestruct : MonoBehaviour
 {
     public void Destruct(float delay)
     {
-        throw new NotImplementedException();
+        StartCoroutine(DestructAfter(delay));
+    }
+
+    IEnumerator DestructAfter(float delay)
+    {
+        yield return new WaitForSeconds(delay);
+        gameObject.SetActive(false);
     }
 }

@@ -1,8 +1,10 @@
-using System;
 using UnityEngine;
+using ALLETOR.GuiManager;
 
 /*
- * The world map (level selection): reacts to a clicked level coin.
+ * The world map (level selection), on the world map panel: each time the panel opens it switches
+ * the map's shader keyword on and refreshes every level coin (lock, percent, unlock effect); a
+ * clicked open coin is played. The keyword goes off again when the panel closes.
  */
 public class WorldMapController : MonoBehaviour
 {
@@ -14,8 +16,27 @@ public class WorldMapController : MonoBehaviour
         foreach (Transform child in go.transform) SetLayerRecursive(child.gameObject, layer);
     }
 
+    void Awake()
+    {
+        GetComponent<GuiAnimatorControlledByPanel>().onOpenedAction.AddListener(OnMapOpened);
+    }
+
+    void OnMapOpened()
+    {
+        Shader.EnableKeyword("WORLD_MAP");
+        foreach (PlatformCoin coin in GetComponentsInChildren<PlatformCoin>())
+        {
+            coin.UpdateStatus();
+        }
+    }
+
+    void OnDisable()
+    {
+        Shader.DisableKeyword("WORLD_MAP");
+    }
+
     public void PlatformClicked(PlatformCoin coin)
     {
-        throw new NotImplementedException();
+        coin.LoadLevel();
     }
 }

@@ -111,9 +111,63 @@ namespace Host
             Ui.Element<CurrencyDisplay>("Diamonds", parent).currency = CurrencyDisplay.CurrencyType.Diamond;
         }
 
+        /// <summary>
+        /// The world map: a coin a level of the Prefab Database's packs, named after its level file,
+        /// in a row along the road, then the road block at the end of the road.
+        /// </summary>
         private static void WorldMapPanel(Transform root)
         {
-            Ui.Back(Ui.Panel<GiuPanel>(root, "WorldMapPanel").transform);
+            var panel = Ui.Panel<GiuPanel>(root, "WorldMapPanel");
+            WorldMapController map = panel.gameObject.AddComponent<WorldMapController>();
+            map.offsetForPercent = new Vector3(0, 0.5f, 0);
+            LevelPackData[] packs = ((GameObject)Resources.Load("Prefab Database")).GetComponent<PrefabDatabase>().levelPacks;
+            int place = 0;
+            for (int pack = 0; pack < packs.Length; pack++)
+            {
+                for (int level = 0; level < packs[pack].levelResources.Length; level++)
+                {
+                    Coin(map, packs[pack].levelResources[level], pack, level, place++);
+                }
+            }
+            RoadBlock road = Ui.Add<RoadBlock>("Road Block", panel.transform);
+            road.gameObject.AddComponent<BoxCollider>();
+            road.transform.localPosition = new Vector3(place * 3, 0, 0);
+            road.why = "The road to the next theme is still being built.";
+            Ui.Back(panel.transform);
+        }
+
+        /// <summary>
+        /// A level coin: its stamp (the model whose colour marks the pack or the selection), the glow
+        /// while selected, the level number as the results show it (none on the tutorial's), the percent label (moved while selected), the lock that
+        /// breaks when the level unlocks, and the collider that takes the clicks.
+        /// </summary>
+        private static void Coin(WorldMapController map, string levelResource, int pack, int level, int place)
+        {
+            PlatformCoin coin = Ui.Object(levelResource, map.transform, typeof(SphereCollider), typeof(Animator)).AddComponent<PlatformCoin>();
+            coin.transform.localPosition = new Vector3(place * 3, 0, 0);
+            coin.controller = map;
+            coin.levelResource = levelResource;
+            coin.levelPackNumber = pack;
+            coin.levelNumber = level;
+            Ui.Model("Stamp", coin.transform, Color.white);
+            coin.themeDefaultColors = new[] { new Color(0.4f, 1f, 0.9f, 1) };
+            coin.selectedColor = Color.yellow;
+            coin.lockedColor = new Color(0.5f, 0.5f, 0.5f, 1);
+            coin.defaultColor = Color.white;
+            coin.selectedGlow = Ui.Model("Selected Glow", coin.transform, Color.yellow).gameObject;
+            if (place > 0)
+            {
+                coin.levelIndexText = Ui.Add<TextMesh>("Level", coin.transform);
+                coin.levelIndexText.text = place.ToString();
+            }
+            Transform label = Ui.Object("Percent Label", coin.transform).transform;
+            label.localPosition = new Vector3(0, 1, 0);
+            coin.originalPos = label.position;
+            coin.percentText = Ui.Add<TextMesh>("Percent", label);
+            coin.grad = new Gradient { colorKeys = new[] { new GradientColorKey(Color.red, 0), new GradientColorKey(Color.green, 1) } };
+            coin.destructor = Ui.Add<LockDestruct>("Lock", coin.transform);
+            Ui.Add<TextMesh>("Sign", coin.destructor.transform).text = "LOCKED";
+            coin.lockObject = coin.destructor.gameObject;
         }
 
         private static void DailyChallengePanel(Transform root)
