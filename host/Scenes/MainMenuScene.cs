@@ -138,8 +138,9 @@ namespace Host
 
         /// <summary>
         /// A level coin: its stamp (the model whose colour marks the pack or the selection), the glow
-        /// while selected, the level number as the results show it (none on the tutorial's), the percent label (moved while selected), the lock that
-        /// breaks when the level unlocks, and the collider that takes the clicks.
+        /// while selected, the level number as the results show it (none on the tutorial's), the
+        /// percent label (moved while selected), the lock that breaks when the level unlocks, and
+        /// the collider that takes the clicks.
         /// </summary>
         private static void Coin(WorldMapController map, string levelResource, int pack, int level, int place)
         {
@@ -152,8 +153,6 @@ namespace Host
             Ui.Model("Stamp", coin.transform, Color.white);
             coin.themeDefaultColors = new[] { new Color(0.4f, 1f, 0.9f, 1) };
             coin.selectedColor = Color.yellow;
-            coin.lockedColor = new Color(0.5f, 0.5f, 0.5f, 1);
-            coin.defaultColor = Color.white;
             coin.selectedGlow = Ui.Model("Selected Glow", coin.transform, Color.yellow).gameObject;
             if (place > 0)
             {
