@@ -619,5 +619,75 @@ namespace Host
         }
 
         #endregion
+
+        #region Level editor
+
+        /// <summary>
+        /// A tile of the editor's 2D grid: its square, coloured by type, and the caption shown only
+        /// in the editor (the type, a palette entry's name, a growing tile's height).
+        /// </summary>
+        public static Tile Tile2D(TileType type)
+        {
+            return Asset("2D " + type, () =>
+            {
+                Tile tile = Ui.Add<Tile>("2D " + type);
+                Color color = type == TileType.Spike || type == TileType.CeilingSpike ? Color.red : type == TileType.Checkpoint ? Color.green : type == TileType.End ? Color.yellow : Color.white;
+                Ui.Model("Square", tile.transform, color);
+                tile.onlyInEditor = new[] { Ui.Text("Caption", tile.transform, type.ToString()).gameObject };
+                return tile;
+            });
+        }
+
+        /// <summary>A pickup's mark on the 2D grid.</summary>
+        public static Pickup Pickup2D(PickupType type)
+        {
+            return Pickup("2D " + type, type == PickupType.Coin ? new Color(1f, 0.85f, 0.2f, 1) : new Color(0.4f, 0.8f, 1f, 1));
+        }
+
+        /// <summary>The frame drawn over a selected cell of the 2D grid.</summary>
+        public static GameObject SelectionMark
+        {
+            get { return Asset("Selection Mark", () => Ui.Model("Selection Mark", null, Color.cyan).transform).gameObject; }
+        }
+
+        /// <summary>The number on a palette entry.</summary>
+        public static Text IndexText
+        {
+            get { return Asset("Index", () => Ui.Text("Index", null)); }
+        }
+
+        /// <summary>An editor button's tooltip: its first child shows the keys of the button's action.</summary>
+        public static GameObject Tooltip
+        {
+            get
+            {
+                return Asset("Tooltip", () =>
+                {
+                    Image tooltip = Ui.Image("Tooltip", null);
+                    Ui.Text("Keys", tooltip.transform);
+                    return tooltip;
+                }).gameObject;
+            }
+        }
+
+        /// <summary>A row of the key bindings popup: the action, its keys, its extra data and its mouse input.</summary>
+        public static ShortcutListElement ShortcutListElement
+        {
+            get
+            {
+                return Asset("Shortcut List Element", () =>
+                {
+                    Button row = Ui.Button("Shortcut", null);
+                    ShortcutListElement element = row.gameObject.AddComponent<ShortcutListElement>();
+                    element.text = Ui.Text("Action", row.transform);
+                    element.keyText = Ui.Text("Keys", row.transform);
+                    element.otherData = Ui.Element<InputField>("Other Data", row.transform);
+                    element.unityInputDropdown = Ui.Element<Dropdown>("Mouse Input", row.transform);
+                    return element;
+                });
+            }
+        }
+
+        #endregion
     }
 }

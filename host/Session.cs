@@ -74,12 +74,16 @@ namespace Host
                     Frames(1);
                     return "";
                 case "hold":
-                    Point(rest);
-                    Input.Press(KeyCode.Mouse0);
+                    if (IsKey(rest, out KeyCode held)) Input.Press(held);
+                    else
+                    {
+                        Point(rest);
+                        Input.Press(KeyCode.Mouse0);
+                    }
                     Frames(1);
                     return "";
                 case "release":
-                    Input.Release(KeyCode.Mouse0);
+                    Input.Release(IsKey(rest, out KeyCode released) ? released : KeyCode.Mouse0);
                     Frames(1);
                     return "";
                 case "key":
@@ -106,6 +110,13 @@ namespace Host
                 default:
                     return "unknown command: " + words[0];
             }
+        }
+
+        /// <summary>Whether the words name a key (hold LeftShift) rather than a screen point.</summary>
+        private static bool IsKey(string rest, out KeyCode key)
+        {
+            key = KeyCode.None;
+            return rest.Length > 0 && char.IsLetter(rest[0]) && Enum.TryParse(rest, true, out key);
         }
 
         private static void Point(string rest)

@@ -195,8 +195,6 @@ public class Level2DEditorController : MonoBehaviour
         {
             Select(position);
         }
-
-        SelectNextPosition(actionType);
     }
     
     private void OnEditorActionDeactivated(LevelEditorActionType actionType)

@@ -384,7 +384,7 @@ public class LevelEditorController : MonoBehaviour
 
     public bool SaveLevelDataToClipboard(LevelData clipboardLevelData)
     {
-        return SerializedLevelDataManager.SaveLevelData(FileManager.FileType.LevelClipboardSave.ToString(), clipboardLevelData, FileManager.DirectoryType.GameDirectory, FileManager.FileType.LevelClipboardSave);
+        return SerializedLevelDataManager.SaveLevelData(FileManager.FileType.LevelClipboardSave.ToString(), clipboardLevelData, FileManager.DirectoryType.GameDirectory, FileManager.FileType.LevelClipboardSave, true);
     }
 
     public LevelData LoadLevelDataInClipboard()
@@ -469,7 +469,7 @@ public class LevelEditorController : MonoBehaviour
             {
                 for(int h= selectedTileData.position.height - 1; h>=0;h--)
                 {
-                    DeleteTileAtPosition(new Position(selectedTileData.position.index,h,0));
+                    DeleteTileAtPosition(new Position(selectedTileData.position.index,h,selectedTileData.position.layer));
                 }
             }
         }

@@ -4,7 +4,7 @@ using UnityEngine;
 
 /*
  * The level editor's splines: the main game spline, its clones and the assistant splines that
- * scenery is placed along.
+ * scenery is placed along. DeleteAllAssistantGameSpline destroys the assistant splines it holds.
  */
 public class LevelEditorCurvyController : MonoBehaviour
 {
@@ -16,6 +16,8 @@ public class LevelEditorCurvyController : MonoBehaviour
     }
 
     public static LevelEditorCurvyController Instance { get; private set; }
+
+    private List<GameSpline> assistantSplines = new List<GameSpline>();
 
     private void Awake()
     {
@@ -44,7 +46,12 @@ public class LevelEditorCurvyController : MonoBehaviour
 
     public void DeleteAllAssistantGameSpline()
     {
-        throw new NotImplementedException();
+        foreach (GameSpline spline in assistantSplines)
+        {
+            Destroy(spline.gameObject);
+        }
+
+        assistantSplines.Clear();
     }
 
     public List<string> SaveAssistantGameSplines()

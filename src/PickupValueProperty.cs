@@ -58,7 +58,10 @@ public class PickupValueProperty : PropertyWindowElement
         {
             return;
         }
-        // Shows the type stored on the tile picked by the selection change.
+        // Shows the type stored on the tile picked by the selection change, without writing it to
+        // the other selected tiles.
+        pickups.onValueChanged.RemoveListener(OnStateValueChange);
         pickups.value = (int)SelectedTile.pickupData.type;
+        pickups.onValueChanged.AddListener(OnStateValueChange);
     }
 }

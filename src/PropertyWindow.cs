@@ -21,6 +21,7 @@ public class PropertyWindow : MonoBehaviour
         Transform content = GetComponent<ScrollRect>().content.transform;
         // Matched by the removal in OnDestroy.
         Level2DEditorController.Instance.onChangeSelectionEvent += SelectionChange;
+        int row = 0;
         foreach (Transform child in content)
         {
 
@@ -42,11 +43,11 @@ public class PropertyWindow : MonoBehaviour
                 }
                 activeGameObjectForType[propertyWindow.activeForTypes[i]].Add(propertyWindow);
 
-                // The colour follows i, the position in this element's own type list, so the last
-                // type decides: with three types i runs 0, 1, 2 and the element ends on color1.
-                propertyWindow.GetComponent<Image>().color = i %2 == 0 ? color1 : color2;
+                // The colour follows the row, so neighbouring rows alternate.
+                propertyWindow.GetComponent<Image>().color = row %2 == 0 ? color1 : color2;
 
             }
+            row++;
 
         }
     }

@@ -66,6 +66,8 @@ public static class SerializedLevelDataManager
 
     private static LevelData Deserialize(string content)
     {
+        if (string.IsNullOrEmpty(content))
+            return null;
         var data = fsData.Null;
         var res = fsJsonParser.Parse(content, out data);
         if (ALLETOR.DebugMode.IsDebug)

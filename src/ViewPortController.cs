@@ -132,14 +132,6 @@ public class ViewPortController : MonoBehaviour
                 }
                 scrollbars[i].cam[j].rect = rect;
 
-                //except top size
-                if (i > 0)
-                {
-                    Rect rectPrev = scrollbars[i - 1].cam[j].rect;
-                    rectPrev.height = Mathf.Abs(scrollbars[i].factor - scrollbars[i - 1].factor);
-                    scrollbars[i - 1].cam[j].rect = rectPrev;
-                }
-
                 //fix aspect ratio for 3d window
                 if (scrollbars[i].cam[j].GetComponent<CameraWindow>().module == SelectedModule.Editor3D)
                 {

@@ -49,11 +49,4 @@ namespace Host
             Ui.Add<global::LoadingScene>("Loading Scene");
         }
     }
-
-    public static class LevelEditorScene
-    {
-        public static void Build()
-        {
-        }
-    }
 }

@@ -301,9 +301,11 @@ namespace UnityEngine
 
     public static class JsonUtility
     {
+        // Objects are told apart by reference, so the serializer's loop check calls no Equals of the game's own.
         private static readonly Newtonsoft.Json.JsonSerializerSettings settings = new Newtonsoft.Json.JsonSerializerSettings
         {
-            ContractResolver = new FieldsResolver()
+            ContractResolver = new FieldsResolver(),
+            EqualityComparer = ReferenceEqualityComparer.Instance
         };
 
         private class FieldsResolver : Newtonsoft.Json.Serialization.DefaultContractResolver

@@ -117,7 +117,7 @@ namespace UnityEngine
         Layout = 8
     }
 
-    /// <summary>The GUI event being handled in OnGUI (key presses the host feeds in).</summary>
+    /// <summary>The GUI event being handled in OnGUI (the keys pressed and let go in the frame).</summary>
     public class Event
     {
         public static Event current { get; set; }

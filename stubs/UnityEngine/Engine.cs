@@ -1,7 +1,8 @@
 /*
  * Stand-in for the Unity player loop, which these machines lack. It keeps the scene graph, runs the
  * message methods in Unity's order (Awake, OnEnable, Start before the first Update, Update,
- * LateUpdate, OnDisable, OnDestroy), coroutines, Destroy at the end of the frame, scene
+ * LateUpdate, OnGUI for each key event, OnDisable, OnDestroy), coroutines, Destroy at the end of
+ * the frame, scene
  * loads, and Instantiate with serialized-field copies. The host drives it frame by frame.
  * Physics, rendering and the editor are left out.
  */
@@ -274,10 +275,25 @@ namespace UnityEngine
             {
                 if (b is MonoBehaviour mb && mb.started && mb.isActiveAndEnabled) Call(mb, "LateUpdate", null);
             }
+            RunGui();
             RunCoroutines(true);
             ProcessDestroyQueue();
             SceneManagement.SceneManager.ProcessPendingLoad();
             Input.EndFrame();
+        }
+
+        /// <summary>OnGUI once for each key event of the frame, with the event as Event.current.</summary>
+        private static void RunGui()
+        {
+            foreach (Event e in Input.GuiEvents())
+            {
+                Event.current = e;
+                foreach (Behaviour b in ActiveBehaviours())
+                {
+                    if (b is MonoBehaviour mb && mb.started && mb.isActiveAndEnabled) Call(mb, "OnGUI", null);
+                }
+            }
+            Event.current = null;
         }
 
         private static void RunStarts()

@@ -2,7 +2,9 @@
  * Stand-in for Unity's rendering types: Camera, Material, Shader (globals and keywords kept),
  * Mesh, MeshFilter, Renderer, textures (Texture2D keeps its pixels and encodes a real PNG),
  * RenderTexture, Graphics, GL, TextMesh, colliders, Physics.gravity (nothing is simulated), LayerMask
- * and Screen. They keep their values; nothing is drawn, so the screen reads back as black.
+ * and Screen. They keep their values; nothing is drawn, so the screen reads back as black. A Camera
+ * maps screen points to world points as Unity does, through its viewport rect on the screen
+ * (pixelRect, so split views map their own part), orthographic or perspective.
  */
 using System;
 using System.Collections.Generic;

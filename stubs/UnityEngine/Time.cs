@@ -1,6 +1,7 @@
 /*
  * Stand-in for Unity's Time and Input. Time moves a fixed 1/60 s a frame, so runs repeat exactly;
- * Input holds the keys, mouse buttons, pointer position, axes and buttons that the host feeds in.
+ * Input holds the keys, mouse buttons, pointer position, axes and buttons that the host feeds in,
+ * and gives the keys pressed and let go in a frame as the GUI's key events.
  */
 using System.Collections.Generic;
 
@@ -51,7 +52,7 @@ namespace UnityEngine
         private static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
         private static readonly Dictionary<string, KeyCode> buttons = new Dictionary<string, KeyCode>
         {
-            { "Fire1", KeyCode.Mouse0 }, { "Submit", KeyCode.Return }, { "Cancel", KeyCode.Escape }, { "Jump", KeyCode.Space }
+            { "Fire1", KeyCode.Mouse0 }, { "Fire2", KeyCode.Mouse1 }, { "Submit", KeyCode.Return }, { "Cancel", KeyCode.Escape }, { "Jump", KeyCode.Space }
         };
 
         public static Vector3 mousePosition { get; set; }
@@ -86,6 +87,21 @@ namespace UnityEngine
             }
             pressedBeforeFrame.Clear();
             releasedBeforeFrame.Clear();
+        }
+
+        /// <summary>The key events of this frame as OnGUI gets them: keys pressed, then keys let go (mouse buttons are not key events).</summary>
+        internal static List<Event> GuiEvents()
+        {
+            var events = new List<Event>();
+            foreach (KeyCode k in down)
+            {
+                if (k < KeyCode.Mouse0 || k > KeyCode.Mouse6) events.Add(new Event { type = EventType.KeyDown, keyCode = k });
+            }
+            foreach (KeyCode k in up)
+            {
+                if (k < KeyCode.Mouse0 || k > KeyCode.Mouse6) events.Add(new Event { type = EventType.KeyUp, keyCode = k });
+            }
+            return events;
         }
 
         internal static void EndFrame()
