@@ -2,8 +2,8 @@
  * Stand-in for the Unity player loop, which these machines lack. It keeps the scene graph, runs the
  * message methods in Unity's order (Awake, OnEnable, Start before the first Update, Update,
  * LateUpdate, OnGUI for each key event, OnDisable, OnDestroy), coroutines, Destroy at the end of
- * the frame, scene
- * loads, and Instantiate with serialized-field copies. The host drives it frame by frame.
+ * the frame, scene loads, and Instantiate with serialized-field copies. The host drives it frame
+ * by frame.
  * Physics, rendering and the editor are left out.
  */
 using System;

@@ -15,7 +15,7 @@ namespace Game.Tests
     public static partial class Scenarios
     {
         private const string EditorPanel = "Canvas/Level Editor/Level Editor Controller Panel";
-        private const string Rows = "Canvas/Viewports/Properties/Content";
+        private const string PropertyRows = "Canvas/Viewports/Properties/Content";
 
         public static Session Editor()
         {
@@ -26,29 +26,29 @@ namespace Game.Tests
         }
 
         /// <summary>The tap on the 2D view's cell (index, height).</summary>
-        private static string Cell(int index, int height)
+        private static string EditorCell(int index, int height)
         {
             return "tap " + (100 + 100 * index) + " " + (450 + 90 * height);
         }
 
         /// <summary>Focuses the 2D view and selects the cell.</summary>
-        private static Session Focus(this Session session, int index, int height)
+        private static Session Focus2D(this Session session, int index, int height)
         {
-            session.Type(Cell(index, height), Cell(index, height));
+            session.Type(EditorCell(index, height), EditorCell(index, height));
             return session;
         }
 
-        private static TileData At(int index, int height, int layer = 0)
+        private static TileData TileAt(int index, int height, int layer = 0)
         {
             return LevelEditorController.Instance.GetTileDataWithPosition(new Position(index, height, layer));
         }
 
-        private static Position[] Selected()
+        private static Position[] EditorSelection()
         {
             return Level2DEditorController.Instance.SelectedTiles.Select(t => t.position).Distinct().OrderBy(p => p.index).ThenBy(p => p.height).ToArray();
         }
 
-        private static Camera Camera2D
+        private static Camera EditorCamera2D
         {
             get { return Session.Find("2D Editor/2D Camera").GetComponent<Camera>(); }
         }
@@ -59,7 +59,7 @@ namespace Game.Tests
             Assert.StartsWith("scene 5 LevelEditor", shown);
             Assert.Contains(EditorPanel + "/Palette/2D Basic(Clone)/Index(Clone): \"1\"", shown);
             Assert.Contains(EditorPanel + "/Palette/2D Checkpoint(Clone)/Caption: \"Check\"", shown);
-            Assert.Contains(Rows + "/Type/Value: \"Empty\"", shown);
+            Assert.Contains(PropertyRows + "/Type/Value: \"Empty\"", shown);
             Assert.Contains(EditorPanel + "/Info: \"Name: \nSpline Name: null\nEnvironment name: \nLayer: 0\nLength: 0\nSelection: (0, 1, 0)\nPickups: 0\n\"", shown);
             Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "SaveFiles/Profile/profile.json.bytes")));
         }
@@ -67,11 +67,11 @@ namespace Game.Tests
         public static void ClickFocusesThenSelects()
         {
             Session session = Editor();
-            session.Type("key Return", Cell(2, 1));
+            session.Type("key Return", EditorCell(2, 1));
             Assert.Equal(SelectedModule.Editor2D, LevelEditorInputManager.Instance.SelectedModule);
             Assert.Equal(new Position(0, 1, 0), Level2DEditorController.Instance.lastSelectedTileData);
-            Assert.Equal(TileType.Empty, At(0, 1).type);
-            session.Type(Cell(2, 1));
+            Assert.Equal(TileType.Empty, TileAt(0, 1).type);
+            session.Type(EditorCell(2, 1));
             Assert.Equal(new Position(2, 1, 0), Level2DEditorController.Instance.lastSelectedTileData);
             session.Type("tap 200 300");
             Assert.Equal(SelectedModule.Editor3D, LevelEditorInputManager.Instance.SelectedModule);
@@ -79,38 +79,38 @@ namespace Game.Tests
 
         public static void SelectionShowsInTheInfo()
         {
-            string shown = Editor().Focus(1, 1).Type("key RightArrow", "key UpArrow", "show");
+            string shown = Editor().Focus2D(1, 1).Type("key RightArrow", "key UpArrow", "show");
             Assert.Contains("Length: 0\nSelection: (2, 2, 0)\n", shown);
         }
 
         public static void PlaceDeleteAndChangeLayer()
         {
-            Session session = Editor().Focus(1, 1);
-            session.Type("click Palette/2D Start(Clone)", "key Return", Cell(2, 1), "key Alpha5", "key Return");
-            Assert.Equal(TileType.Start, At(1, 1).type);
-            Assert.Equal(TileType.Spike, At(2, 1).type);
-            Assert.Contains(Rows + "/Type/Value: \"Spike\"", session.Show());
+            Session session = Editor().Focus2D(1, 1);
+            session.Type("click Palette/2D Start(Clone)", "key Return", EditorCell(2, 1), "key Alpha5", "key Return");
+            Assert.Equal(TileType.Start, TileAt(1, 1).type);
+            Assert.Equal(TileType.Spike, TileAt(2, 1).type);
+            Assert.Contains(PropertyRows + "/Type/Value: \"Spike\"", session.Show());
             session.Type("key Delete");
-            Assert.Equal(TileType.Empty, At(2, 1).type);
-            string shown = session.Type("key PageUp", "frames 2", Cell(1, 1), "key Return", "show");
+            Assert.Equal(TileType.Empty, TileAt(2, 1).type);
+            string shown = session.Type("key PageUp", "frames 2", EditorCell(1, 1), "key Return", "show");
             Assert.Contains(EditorPanel + "/Layer: \"1\"", shown);
-            Assert.Equal(TileType.Spike, At(1, 1, 1).type);
-            Assert.Equal(TileType.Start, At(1, 1).type);
+            Assert.Equal(TileType.Spike, TileAt(1, 1, 1).type);
+            Assert.Equal(TileType.Start, TileAt(1, 1).type);
         }
 
         public static void EditTileProperties()
         {
-            Session session = Editor().Focus(1, 1);
-            session.Type("key Alpha9", "key Return", "type Checkpoint/Value 7", Cell(2, 1), "key Alpha8", "key Return", "type Growth/Value 3",
-                Cell(3, 1), "key Alpha7", "key Return", "choose Moving/State 0", Cell(4, 1), "key Alpha1", "key Return", "choose Pickup/Value 2");
-            Assert.Equal(7, At(1, 1).checkpointData.checkpointValue);
-            Assert.Equal(3, At(2, 1).growingTileData.growHeight);
-            Assert.Equal(MovingTileState.Left, At(3, 1).movingTileData.state);
-            Assert.Equal(PickupType.Point, At(4, 1).pickupData.type);
-            string shown = session.Type(Cell(2, 1), "show");
-            Assert.Contains(Rows + "/Growth/Value: [3]", shown);
+            Session session = Editor().Focus2D(1, 1);
+            session.Type("key Alpha9", "key Return", "type Checkpoint/Value 7", EditorCell(2, 1), "key Alpha8", "key Return", "type Growth/Value 3",
+                EditorCell(3, 1), "key Alpha7", "key Return", "choose Moving/State 0", EditorCell(4, 1), "key Alpha1", "key Return", "choose Pickup/Value 2");
+            Assert.Equal(7, TileAt(1, 1).checkpointData.checkpointValue);
+            Assert.Equal(3, TileAt(2, 1).growingTileData.growHeight);
+            Assert.Equal(MovingTileState.Left, TileAt(3, 1).movingTileData.state);
+            Assert.Equal(PickupType.Point, TileAt(4, 1).pickupData.type);
+            string shown = session.Type(EditorCell(2, 1), "show");
+            Assert.Contains(PropertyRows + "/Growth/Value: [3]", shown);
             Assert.Contains("Dynamic Tiles/2D VerticalGrowing(Clone)/Caption: \"3\"", shown);
-            Assert.Contains(Rows + "/Checkpoint/Value: [7]", session.Type(Cell(1, 1), "show"));
+            Assert.Contains(PropertyRows + "/Checkpoint/Value: [7]", session.Type(EditorCell(1, 1), "show"));
             Transform rows = Object.FindObjectOfType<PropertyWindow>().GetComponent<ScrollRect>().content;
             Assert.NotEqual(rows.GetChild(0).GetComponent<Image>().color, rows.GetChild(1).GetComponent<Image>().color);
             Assert.Equal(rows.GetChild(0).GetComponent<Image>().color, rows.GetChild(2).GetComponent<Image>().color);
@@ -118,21 +118,21 @@ namespace Game.Tests
 
         public static void CopyCutPasteUndoRedo()
         {
-            Session session = Editor().Focus(1, 1);
-            session.Type("key Alpha5", "key Return", Cell(2, 1), "key Alpha3", "key Return",
-                Cell(1, 1), "key C", Cell(4, 1), "key V", Cell(2, 1), "key C", Cell(5, 1), "key V");
-            Assert.Equal(TileType.Spike, At(4, 1).type);
-            Assert.Equal(TileType.Start, At(5, 1).type);
-            session.Type(Cell(1, 1), "key X", Cell(6, 1), "key V");
-            Assert.Equal(TileType.Empty, At(1, 1).type);
-            Assert.Equal(TileType.Spike, At(6, 1).type);
+            Session session = Editor().Focus2D(1, 1);
+            session.Type("key Alpha5", "key Return", EditorCell(2, 1), "key Alpha3", "key Return",
+                EditorCell(1, 1), "key C", EditorCell(4, 1), "key V", EditorCell(2, 1), "key C", EditorCell(5, 1), "key V");
+            Assert.Equal(TileType.Spike, TileAt(4, 1).type);
+            Assert.Equal(TileType.Start, TileAt(5, 1).type);
+            session.Type(EditorCell(1, 1), "key X", EditorCell(6, 1), "key V");
+            Assert.Equal(TileType.Empty, TileAt(1, 1).type);
+            Assert.Equal(TileType.Spike, TileAt(6, 1).type);
             session.Type("key Z", "frames 3");
-            Assert.Equal(TileType.Empty, At(6, 1).type);
+            Assert.Equal(TileType.Empty, TileAt(6, 1).type);
             session.Type("key Z", "frames 3");
-            Assert.Equal(TileType.Spike, At(1, 1).type);
+            Assert.Equal(TileType.Spike, TileAt(1, 1).type);
             session.Type("key Y", "frames 3");
-            Assert.Equal(TileType.Empty, At(1, 1).type);
-            Assert.Equal(TileType.Start, At(5, 1).type);
+            Assert.Equal(TileType.Empty, TileAt(1, 1).type);
+            Assert.Equal(TileType.Start, TileAt(5, 1).type);
         }
 
         public static void RebindAKey()
@@ -141,8 +141,8 @@ namespace Game.Tests
             session.Type("key K", "wait 1", "click EditKeysPopup/List/Shortcut(Clone)", "click EditKeysPopup/List/Shortcut(Clone)", "wait 1", "key P", "wait 1");
             Assert.Contains("Action: \"CreateTileToSelectedPositions\"\nCanvas/LevelEditor/EditKeysPopup/List/Shortcut(Clone)/Keys: \"P\"", session.Show());
             session.Type("click EditKeysPopup/Close", "wait 1");
-            session.Focus(1, 1).Type("key P", "key Return");
-            Assert.Equal(TileType.Basic, At(1, 1).type);
+            session.Focus2D(1, 1).Type("key P", "key Return");
+            Assert.Equal(TileType.Basic, TileAt(1, 1).type);
             Assert.Equal(new[] { KeyCode.P }, ProfileManager.Instance.profile.userActionsWithKeys[0].keyCodeCombination.keyCodes);
         }
 
@@ -156,14 +156,14 @@ namespace Game.Tests
 
         public static void ArrangeTheViews()
         {
-            Session session = Editor().Focus(1, 1);
-            session.Type("key Keypad6", "key KeypadPlus", Cell(1, 1));
-            Assert.Equal(new Vector3(768, 108, -10), Camera2D.transform.position);
-            Assert.Equal(186, Camera2D.orthographicSize);
+            Session session = Editor().Focus2D(1, 1);
+            session.Type("key Keypad6", "key KeypadPlus", EditorCell(1, 1));
+            Assert.Equal(new Vector3(768, 108, -10), EditorCamera2D.transform.position);
+            Assert.Equal(186, EditorCamera2D.orthographicSize);
             Assert.Equal(new Position(3, 1, 0), Level2DEditorController.Instance.lastSelectedTileData);
             session.Type("key Keypad5", "key F5", "choose Aspect 1", "key F6");
-            Assert.Equal(new Vector3(668, 108, -10), Camera2D.transform.position);
-            Assert.Equal(0.6511891f, Camera2D.rect.y, 4);
+            Assert.Equal(new Vector3(668, 108, -10), EditorCamera2D.transform.position);
+            Assert.Equal(0.6511891f, EditorCamera2D.rect.y, 4);
             Rect view3D = Object.FindObjectOfType<CameraController>().gameCamera.rect;
             Assert.Equal(Screen.height * view3D.height / 3 * 4 / Screen.width, view3D.width, 4);
             string shown = session.Type("key F1", "click Toolbar/View", "key Return", "choose Theme 1", "frames 2", "show");
@@ -182,84 +182,84 @@ namespace Game.Tests
 
         public static void KeysRaiseActionsInTheirModules()
         {
-            Session session = Editor().Focus(1, 1);
+            Session session = Editor().Focus2D(1, 1);
             session.Type("key KeypadPlus");
             Input.SetAxis("Mouse ScrollWheel", 1);
             session.Frames(1);
-            Assert.Equal(156, Camera2D.orthographicSize);
+            Assert.Equal(156, EditorCamera2D.orthographicSize);
             session.Type("tap 1700 600", "key KeypadPlus");
             Input.SetAxis("Mouse ScrollWheel", 1);
             session.Frames(1);
             Assert.Equal(SelectedModule.ControlPanel, LevelEditorInputManager.Instance.SelectedModule);
-            Assert.Equal(156, Camera2D.orthographicSize);
+            Assert.Equal(156, EditorCamera2D.orthographicSize);
             session.Type("key Alpha9", "key Return");
-            Assert.Equal(TileType.Checkpoint, At(1, 1).type);
-            session.Focus(2, 1).Type("key Alpha8", "hold LeftControl", "key Return", "release LeftControl");
-            Assert.Equal(TileType.Empty, At(2, 1).type);
+            Assert.Equal(TileType.Checkpoint, TileAt(1, 1).type);
+            session.Focus2D(2, 1).Type("key Alpha8", "hold LeftControl", "key Return", "release LeftControl");
+            Assert.Equal(TileType.Empty, TileAt(2, 1).type);
         }
 
         public static void SelectionAddsRectanglesAndArrows()
         {
-            Session session = Editor().Focus(1, 1);
-            session.Type("hold LeftControl", Cell(3, 1), "release LeftControl");
-            Assert.Equal(new[] { new Position(1, 1), new Position(3, 1) }, Selected());
-            session.Type("hold LeftShift", Cell(4, 2), "release LeftShift");
-            Assert.Equal(new[] { new Position(1, 1), new Position(3, 1), new Position(3, 2), new Position(4, 1), new Position(4, 2) }, Selected());
+            Session session = Editor().Focus2D(1, 1);
+            session.Type("hold LeftControl", EditorCell(3, 1), "release LeftControl");
+            Assert.Equal(new[] { new Position(1, 1), new Position(3, 1) }, EditorSelection());
+            session.Type("hold LeftShift", EditorCell(4, 2), "release LeftShift");
+            Assert.Equal(new[] { new Position(1, 1), new Position(3, 1), new Position(3, 2), new Position(4, 1), new Position(4, 2) }, EditorSelection());
             session.Type("hold LeftControl", "key RightArrow", "release LeftControl");
-            Assert.Equal(6, Selected().Length);
-            Assert.Equal(new Position(5, 2), Selected().Last());
+            Assert.Equal(6, EditorSelection().Length);
+            Assert.Equal(new Position(5, 2), EditorSelection().Last());
             session.Type("key LeftArrow");
-            Assert.Equal(new[] { new Position(4, 2) }, Selected());
+            Assert.Equal(new[] { new Position(4, 2) }, EditorSelection());
         }
 
         public static void PlaceAndDeleteUndoneAndRedone()
         {
-            Session session = Editor().Focus(1, 1);
-            session.Type("hold LeftShift", Cell(2, 2), "release LeftShift", "key Return", Cell(2, 2), "key Delete");
-            Assert.Equal(new[] { TileType.Basic, TileType.Basic, TileType.Basic, TileType.Empty }, new[] { At(1, 1).type, At(1, 2).type, At(2, 1).type, At(2, 2).type });
+            Session session = Editor().Focus2D(1, 1);
+            session.Type("hold LeftShift", EditorCell(2, 2), "release LeftShift", "key Return", EditorCell(2, 2), "key Delete");
+            Assert.Equal(new[] { TileType.Basic, TileType.Basic, TileType.Basic, TileType.Empty }, new[] { TileAt(1, 1).type, TileAt(1, 2).type, TileAt(2, 1).type, TileAt(2, 2).type });
             session.Type("key Z", "frames 3");
-            Assert.Equal(TileType.Basic, At(2, 2).type);
+            Assert.Equal(TileType.Basic, TileAt(2, 2).type);
             session.Type("key Z", "frames 3");
-            Assert.Equal(TileType.Empty, At(1, 1).type);
+            Assert.Equal(TileType.Empty, TileAt(1, 1).type);
             session.Type("key Y", "frames 3", "key Y", "frames 3");
-            Assert.Equal(TileType.Basic, At(1, 1).type);
-            Assert.Equal(TileType.Empty, At(2, 2).type);
+            Assert.Equal(TileType.Basic, TileAt(1, 1).type);
+            Assert.Equal(TileType.Empty, TileAt(2, 2).type);
         }
 
         public static void ColumnsShiftAndDeleteOnTheirLayer()
         {
-            Session session = Editor().Focus(1, 1);
-            session.Type("key Alpha3", "key Return", Cell(2, 1), "key Alpha5", "key Return", Cell(1, 1), "key Insert");
-            Assert.Equal(new[] { TileType.Empty, TileType.Start, TileType.Spike }, new[] { At(1, 1).type, At(2, 1).type, At(3, 1).type });
+            Session session = Editor().Focus2D(1, 1);
+            session.Type("key Alpha3", "key Return", EditorCell(2, 1), "key Alpha5", "key Return", EditorCell(1, 1), "key Insert");
+            Assert.Equal(new[] { TileType.Empty, TileType.Start, TileType.Spike }, new[] { TileAt(1, 1).type, TileAt(2, 1).type, TileAt(3, 1).type });
             session.Type("click Edit Tools/Shift Left");
-            Assert.Equal(new[] { TileType.Start, TileType.Spike, TileType.Empty }, new[] { At(1, 1).type, At(2, 1).type, At(3, 1).type });
-            session.Type("key PageUp", "frames 2", Cell(1, 0), "hold LeftShift", Cell(1, 2), "release LeftShift", "key Return", Cell(1, 2), "key Backspace");
-            Assert.Equal(new[] { TileType.Empty, TileType.Empty, TileType.Empty }, new[] { At(1, 0, 1).type, At(1, 1, 1).type, At(1, 2, 1).type });
-            Assert.Equal(TileType.Start, At(1, 1).type);
+            Assert.Equal(new[] { TileType.Start, TileType.Spike, TileType.Empty }, new[] { TileAt(1, 1).type, TileAt(2, 1).type, TileAt(3, 1).type });
+            session.Type("key PageUp", "frames 2", EditorCell(1, 0), "hold LeftShift", EditorCell(1, 2), "release LeftShift", "key Return", EditorCell(1, 2), "key Backspace");
+            Assert.Equal(new[] { TileType.Empty, TileType.Empty, TileType.Empty }, new[] { TileAt(1, 0, 1).type, TileAt(1, 1, 1).type, TileAt(1, 2, 1).type });
+            Assert.Equal(TileType.Start, TileAt(1, 1).type);
         }
 
         public static void PasteTakesTheLatestCopy()
         {
-            Session session = Editor().Focus(1, 1);
+            Session session = Editor().Focus2D(1, 1);
             session.Type("key V");
-            Assert.Equal(TileType.Empty, At(1, 1).type);
-            session.Type("key Alpha3", "key Return", Cell(2, 2), "key Alpha5", "key Return", Cell(1, 1), "hold LeftShift", Cell(2, 2), "release LeftShift",
-                "key C", Cell(5, 1), "key V");
-            Assert.Equal(new[] { TileType.Start, TileType.Empty, TileType.Spike }, new[] { At(5, 1).type, At(5, 2).type, At(6, 2).type });
-            session.Type(Cell(2, 2), "key C", Cell(5, 1), "key V");
-            Assert.Equal(TileType.Spike, At(5, 1).type);
+            Assert.Equal(TileType.Empty, TileAt(1, 1).type);
+            session.Type("key Alpha3", "key Return", EditorCell(2, 2), "key Alpha5", "key Return", EditorCell(1, 1), "hold LeftShift", EditorCell(2, 2), "release LeftShift",
+                "key C", EditorCell(5, 1), "key V");
+            Assert.Equal(new[] { TileType.Start, TileType.Empty, TileType.Spike }, new[] { TileAt(5, 1).type, TileAt(5, 2).type, TileAt(6, 2).type });
+            session.Type(EditorCell(2, 2), "key C", EditorCell(5, 1), "key V");
+            Assert.Equal(TileType.Spike, TileAt(5, 1).type);
         }
 
         public static void PropertyRowsOnAMultiSelection()
         {
-            Session session = Editor().Focus(1, 1);
-            session.Type("key Alpha2", "key Return", Cell(2, 1), "key Alpha1", "key Return", "hold LeftControl", Cell(1, 1), "release LeftControl");
-            Assert.Equal(PickupType.Coin, At(1, 1).pickupData.type);
-            Assert.Equal(PickupType.Empty, At(2, 1).pickupData.type);
+            Session session = Editor().Focus2D(1, 1);
+            session.Type("key Alpha2", "key Return", EditorCell(2, 1), "key Alpha1", "key Return", "hold LeftControl", EditorCell(1, 1), "release LeftControl");
+            Assert.Equal(PickupType.Coin, TileAt(1, 1).pickupData.type);
+            Assert.Equal(PickupType.Empty, TileAt(2, 1).pickupData.type);
             session.Type("choose Pickup/Value 2");
-            Assert.Equal(new[] { PickupType.Point, PickupType.Point }, new[] { At(1, 1).pickupData.type, At(2, 1).pickupData.type });
-            session.Type(Cell(3, 1), "key Alpha8", "key Return", Cell(4, 1), "key Return", "hold LeftControl", Cell(3, 1), "release LeftControl", "type Growth/Value -2");
-            Assert.Equal(new[] { -2, -2 }, new[] { At(3, 1).growingTileData.growHeight, At(4, 1).growingTileData.growHeight });
+            Assert.Equal(new[] { PickupType.Point, PickupType.Point }, new[] { TileAt(1, 1).pickupData.type, TileAt(2, 1).pickupData.type });
+            session.Type(EditorCell(3, 1), "key Alpha8", "key Return", EditorCell(4, 1), "key Return", "hold LeftControl", EditorCell(3, 1), "release LeftControl", "type Growth/Value -2");
+            Assert.Equal(new[] { -2, -2 }, new[] { TileAt(3, 1).growingTileData.growHeight, TileAt(4, 1).growingTileData.growHeight });
         }
     }
 }
