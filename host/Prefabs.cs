@@ -34,6 +34,7 @@ namespace Host
             Resources.Register("Daily Event Controller", () => Ui.Add<DailyEventController>("Daily Event Controller").gameObject);
             Resources.Register("SatiricCommentDatabase", SatiricCommentDatabasePrefab);
             Resources.Register("Environment Manager", EnvironmentManagerPrefab);
+            Resources.Register("BatchConfig", Scenery.BatchConfigAsset);
             Resources.Register("Splines/Curve_01", () => Spline("Curve_01", new Vector3(0, 0, 0), new Vector3(12, 0, 3), new Vector3(24, 0, 0), new Vector3(36, 0, -3), new Vector3(48, 0, 0)));
             Resources.Register("Splines/Curve_endless_start", () => Spline("Curve_endless_start", new Vector3(0, 0, 0), new Vector3(3, 0, 0), new Vector3(6, 0, 0)));
             Resources.Register("Splines/Curve_endless_01", () => Spline("Curve_endless_01", new Vector3(0, 0, 0), new Vector3(6, 0, 1), new Vector3(12, 0, 0), new Vector3(18, 0, -1)));
@@ -127,11 +128,21 @@ namespace Host
                 new ThemeData
                 {
                     theme = ThemeId.Laboratory,
-                    gameCamera = Asset("Laboratory Camera", () => Ui.Add<Camera>("Laboratory Camera")),
+                    gameCamera = Asset("Laboratory Camera", GameCamera),
                     platformGlow = new Material(Shader.Find("Platform Glow")) { color = new Color(0.4f, 1f, 0.9f, 1) }
                 }
             };
             return database.gameObject;
+        }
+
+        /// <summary>The theme's game camera: the main camera in game, with its bloom and post-render effect.</summary>
+        private static Camera GameCamera()
+        {
+            Camera camera = Ui.Add<Camera>("Laboratory Camera");
+            camera.gameObject.tag = "MainCamera";
+            camera.gameObject.AddComponent<Bloom>();
+            Scenery.Effect(camera, new Color(0.3f, 0.35f, 0.4f, 1), 40);
+            return camera;
         }
 
         /// <summary>Blob is everyone's from the start; the others are bought with coins or diamonds, or unlocked by a video, by rarity.</summary>
@@ -164,7 +175,7 @@ namespace Host
             accessories.handLeftSpot.Spot = Ui.Object("Left Hand Spot", body.transform);
             accessories.handRightSpot.Spot = Ui.Object("Right Hand Spot", body.transform);
             accessories.colorWithFloatList.Add(new ColorWithFloat { color = color, saturation = 1, brightness = 1, meshRendererList = new List<MeshRenderer> { body } });
-            Ui.Particles("Particles", go.transform);
+            Ui.Particles("Particles", go.transform).gameObject.AddComponent<QualityCheckParticles>().particleType = QualityCheckParticles.ParticleEnum.blobJumpingParticles;
             Ball ball = go.AddComponent<Ball>();
             ball.enabled = false;
             ball.Base = body.transform;
@@ -285,7 +296,11 @@ namespace Host
 
         #region Level, tiles and machines
 
-        /// <summary>A tile of the given type: its column model, coloured by type, its bounce, and the glow below its platform.</summary>
+        /// <summary>
+        /// A tile of the given type: its column model, coloured by type, its bounce, the glow below
+        /// its platform, and its still base, batched once the level stands; a spike's column and glow
+        /// pulse.
+        /// </summary>
         private static Tile Tile(TileType type)
         {
             return Asset("Tile " + type, () =>
@@ -295,7 +310,16 @@ namespace Host
                 tile.cylinder = Ui.Model("Cylinder", tile.transform, color).transform;
                 tile.boingCurve = new AnimationCurve(new Keyframe(0, 0), new Keyframe(0.2f, -0.15f), new Keyframe(1, 0));
                 tile.belowPlatformGlow = Ui.Add<BelowPlatformGlow>("Below Platform Glow", tile.transform);
-                Ui.Model("Glow", tile.belowPlatformGlow.transform, color);
+                MeshRenderer glow = Ui.Model("Glow", tile.belowPlatformGlow.transform, color);
+                Scenery.Batched("Base", tile.transform, Scenery.TileBase, "Level").transform.localScale = new Vector3(1, 0.2f, 1);
+                if (type == TileType.Spike || type == TileType.CeilingSpike)
+                {
+                    SpikeTileGlowEmission pulse = tile.gameObject.AddComponent<SpikeTileGlowEmission>();
+                    pulse.spike = tile.cylinder.GetComponent<MeshRenderer>();
+                    pulse.glow = glow;
+                    pulse.spike.sharedMaterial.SetFloat("_Emmision", 1);
+                    glow.sharedMaterial.SetFloat("_Emmision", 0.5f);
+                }
                 return tile;
             });
         }
@@ -311,6 +335,7 @@ namespace Host
                 pickup.coinMaterial = pickup.meshRenderer.sharedMaterial;
                 pickup.pickupParticle = Ui.Particles("Particle", pickup.transform).gameObject;
                 pickup.animator = pickup.gameObject.AddComponent<Animator>();
+                Scenery.AnimatorCheck(pickup.gameObject, QualityCheckAnimator.AnimatorEnum.coinAnimation);
                 return pickup;
             });
         }

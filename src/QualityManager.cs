@@ -81,6 +81,7 @@ public class QualityManager : MonoBehaviour
     }
     private void SetResolution(QualitySettingsData preset)
     {
+        if (Application.platform != RuntimePlatform.Android) return;
         int resX, resY;
         GetScreenDim(out resX, out resY);
         Debug.Log("Display  is [" + resX + "x" + resY + "]");

@@ -44,6 +44,8 @@ namespace Host
             game.startMachine = Ui.Add<StartMachineController>("Start Machine Controller");
             game.startMachine.machinePrefab = Prefabs.StartMachine;
             Ui.Add<GodMode>("God Mode");
+            Background background = Ui.Add<Background>("Background");
+            background.flarePosObject = Ui.Object("Flare", background.transform);
             Object.Instantiate(Prefabs.SegmentDatabase).name = "Segment Database";
             Object.Instantiate(Prefabs.ColorDatabase).name = "Color Database";
 

@@ -18,7 +18,10 @@ namespace Host
         {
             Camera main = Ui.Add<Camera>("Main Camera");
             main.gameObject.tag = "MainCamera";
-            main.gameObject.AddComponent<PostRenderEffect>();
+            main.gameObject.AddComponent<Bloom>();
+            main.gameObject.AddComponent<ShaderQuality>().quallityType = TypeShaderQuallity.high;
+            Scenery.Effect(main, new Color(0.4f, 0.4f, 0.45f, 1), 30);
+            Scenery.MenuProps();
             Camera gui = Ui.Add<Camera>("Gui Camera");
             gui.orthographic = true;
             gui.gameObject.AddComponent<GuiCamera>().guiCamera = gui;
@@ -59,6 +62,7 @@ namespace Host
             var panel = Ui.Panel<MainMenuControllerPanel>(root, "Main Menu Controller Panel");
             Transform p = panel.transform;
             Currencies(p);
+            Scenery.MenuDecorations(p);
             panel.gameModeText = Ui.Text("Mode", p);
             panel.playToggleGroup = Ui.Element<MyToggleGroup>("Modes", p);
             Transform modes = panel.playToggleGroup.transform;
@@ -134,6 +138,8 @@ namespace Host
             road.gameObject.AddComponent<BoxCollider>();
             road.transform.localPosition = new Vector3(place * 3, 0, 0);
             road.why = "The road to the next theme is still being built.";
+            Scenery.Effect(Ui.Add<Camera>("menu Main Camera", panel.transform), new Color(0.5f, 0.45f, 0.35f, 1), 60);
+            Scenery.WorldMapEnvironment(panel.transform);
             Ui.Back(panel.transform);
         }
 

@@ -33,8 +33,18 @@ namespace Host
         public static QualityManager QualityManager()
         {
             QualityManager quality = Ui.Add<QualityManager>("Quality Manager");
-            quality.lowPreset = new QualitySettingsData { preset = QualityPreset.Low, targetFPS = 30, resolutionMultiplier = 0.5f, outline = false, useRamp = false, showBlur = false };
-            quality.mediumPreset = new QualitySettingsData { preset = QualityPreset.Medium, resolutionMultiplier = 0.75f };
+            quality.lowPreset = new QualitySettingsData
+            {
+                preset = QualityPreset.Low, targetFPS = 30, resolutionMultiplier = 0.5f, outline = false, useRamp = false, showBlur = false,
+                showMenuParticles = false, showMenuAnimations = false, showBlobParticles = false, showBlobBirthDeathParticles = false, animatePickups = false,
+                platformParticles = false, cameraInGameParticle = false, showEnvironmentParticles = false, showEnvironmentAnimations = false, coinParticle = false,
+                environmentLOD = 2, tileLOD = 1, glowMaxDistanceSqr = 100, glowFadeDistanceSqr = 64
+            };
+            quality.mediumPreset = new QualitySettingsData
+            {
+                preset = QualityPreset.Medium, targetFPS = 45, resolutionMultiplier = 0.75f, showMenuParticles = false, showBlobBirthDeathParticles = false,
+                cameraInGameParticle = false, showEnvironmentParticles = false, environmentLOD = 1
+            };
             quality.highPreset = new QualitySettingsData { preset = QualityPreset.High };
             return quality;
         }

@@ -1,7 +1,7 @@
 /*
  * Stand-in for the Unity player loop, which these machines lack. It keeps the scene graph, runs the
  * message methods in Unity's order (Awake, OnEnable, Start before the first Update, Update,
- * LateUpdate, OnDisable, OnDestroy), coroutines, Destroy at the end of the frame, scene
+ * LateUpdate, each camera's OnPostRender, OnDisable, OnDestroy), coroutines, Destroy at the end of the frame, scene
  * loads, and Instantiate with serialized-field copies. The host drives it frame by frame.
  * Physics, rendering and the editor are left out.
  */
@@ -273,6 +273,14 @@ namespace UnityEngine
             foreach (Behaviour b in ActiveBehaviours())
             {
                 if (b is MonoBehaviour mb && mb.started && mb.isActiveAndEnabled) Call(mb, "LateUpdate", null);
+            }
+            foreach (Behaviour b in ActiveBehaviours())
+            {
+                if (!(b is Camera camera) || !camera.isActiveAndEnabled) continue;
+                foreach (MonoBehaviour mb in camera.GetComponents<MonoBehaviour>())
+                {
+                    if (mb.started && mb.isActiveAndEnabled) Call(mb, "OnPostRender", null);
+                }
             }
             RunCoroutines(true);
             ProcessDestroyQueue();

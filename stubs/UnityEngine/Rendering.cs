@@ -134,17 +134,24 @@ namespace UnityEngine
     public sealed class Mesh : Object
     {
         private int[][] submeshes = { new int[0] };
+        private Vector3[] vertexArray = new Vector3[0], normalArray = new Vector3[0];
+        private Vector4[] tangentArray = new Vector4[0];
+        private Color[] colorArray = new Color[0];
+        private Vector2[] uvArray = new Vector2[0], uv2Array = new Vector2[0], uv3Array = new Vector2[0], uv4Array = new Vector2[0];
 
-        public Vector3[] vertices { get; set; } = new Vector3[0];
-        public Vector3[] normals { get; set; } = new Vector3[0];
-        public Vector4[] tangents { get; set; } = new Vector4[0];
-        public Color[] colors { get; set; } = new Color[0];
-        public Vector2[] uv { get; set; } = new Vector2[0];
-        public Vector2[] uv2 { get; set; } = new Vector2[0];
-        public Vector2[] uv3 { get; set; } = new Vector2[0];
-        public Vector2[] uv4 { get; set; } = new Vector2[0];
+        // Each channel is read and written as a copy, as Unity does; null clears it.
+        public Vector3[] vertices { get { return Copy(vertexArray); } set { vertexArray = Copy(value); } }
+        public Vector3[] normals { get { return Copy(normalArray); } set { normalArray = Copy(value); } }
+        public Vector4[] tangents { get { return Copy(tangentArray); } set { tangentArray = Copy(value); } }
+        public Color[] colors { get { return Copy(colorArray); } set { colorArray = Copy(value); } }
+        public Vector2[] uv { get { return Copy(uvArray); } set { uvArray = Copy(value); } }
+        public Vector2[] uv2 { get { return Copy(uv2Array); } set { uv2Array = Copy(value); } }
+        public Vector2[] uv3 { get { return Copy(uv3Array); } set { uv3Array = Copy(value); } }
+        public Vector2[] uv4 { get { return Copy(uv4Array); } set { uv4Array = Copy(value); } }
 
-        public int vertexCount => vertices.Length;
+        private static T[] Copy<T>(T[] array) => array == null ? new T[0] : (T[])array.Clone();
+
+        public int vertexCount => vertexArray.Length;
 
         public int subMeshCount
         {
@@ -159,7 +166,7 @@ namespace UnityEngine
         public int[] triangles
         {
             get { return submeshes.SelectMany(s => s).ToArray(); }
-            set { submeshes = new[] { value ?? new int[0] }; }
+            set { submeshes = new[] { Copy(value) }; }
         }
 
         public int[] GetTriangles(int submesh) => (int[])submeshes[submesh].Clone();
@@ -167,7 +174,7 @@ namespace UnityEngine
         public void SetTriangles(int[] triangles, int submesh)
         {
             if (submesh >= submeshes.Length) subMeshCount = submesh + 1;
-            submeshes[submesh] = triangles;
+            submeshes[submesh] = Copy(triangles);
         }
 
         public void SetUVs(int channel, List<Vector3> uvs)
@@ -184,10 +191,10 @@ namespace UnityEngine
 
         public void Clear(bool keepVertexLayout)
         {
-            vertices = normals = new Vector3[0];
-            tangents = new Vector4[0];
-            colors = new Color[0];
-            uv = uv2 = uv3 = uv4 = new Vector2[0];
+            vertexArray = normalArray = new Vector3[0];
+            tangentArray = new Vector4[0];
+            colorArray = new Color[0];
+            uvArray = uv2Array = uv3Array = uv4Array = new Vector2[0];
             submeshes = new[] { new int[0] };
         }
     }
