@@ -1,9 +1,9 @@
 /*
  * Stand-in for the Unity player loop, which these machines lack. It keeps the scene graph, runs the
  * message methods in Unity's order (Awake, OnEnable, Start before the first Update, Update,
- * LateUpdate, OnGUI for each key event, OnDisable, OnDestroy), coroutines, Destroy at the end of
- * the frame, scene loads, and Instantiate with serialized-field copies. The host drives it frame
- * by frame.
+ * LateUpdate, each camera's OnPostRender, OnGUI for each key event, OnDisable, OnDestroy),
+ * coroutines, Destroy at the end of the frame, scene loads, and Instantiate with serialized-field
+ * copies. The host drives it frame by frame.
  * Physics, rendering and the editor are left out.
  */
 using System;
@@ -274,6 +274,14 @@ namespace UnityEngine
             foreach (Behaviour b in ActiveBehaviours())
             {
                 if (b is MonoBehaviour mb && mb.started && mb.isActiveAndEnabled) Call(mb, "LateUpdate", null);
+            }
+            foreach (Behaviour b in ActiveBehaviours())
+            {
+                if (!(b is Camera camera) || !camera.isActiveAndEnabled) continue;
+                foreach (MonoBehaviour mb in camera.GetComponents<MonoBehaviour>())
+                {
+                    if (mb.started && mb.isActiveAndEnabled) Call(mb, "OnPostRender", null);
+                }
             }
             RunGui();
             RunCoroutines(true);
