@@ -1,7 +1,7 @@
 /*
  * Copies an object into a new T by reading its public fields through reflection. Arrays get a
- * shallow Array.Clone. Other collections are rebuilt as a List<> or LinkedList<> of their first
- * generic argument. Every other value or item is replaced by its own Clone result when it
+ * shallow Array.Clone. Other collections are rebuilt as a new collection of their own type (lists
+ * by Add, dictionaries by key, others by AddLast or Add). Every other value or item is replaced by its own Clone result when it
  * implements ICloneableClass, and is otherwise copied as the same reference.
  */
 using System.Collections;
@@ -106,19 +106,19 @@ public static class ClassCloneCreator
 			{
 				var collection = (ICollection)field.GetValue(t);
 				
-				// The element type is the first generic argument, for example int for a List<int>.
-				var argType = field.GetValue(t).GetType().GetGenericArguments()[0];
-				
-				ICollection list;
+				ICollection list = (ICollection)Activator.CreateInstance(collection.GetType());
 				if(IsIList(collection))
 				{
-					list = GetList(argType);
 					foreach (var item in collection)
 						((IList)list).Add(Clone(item));
 				}
+				else if(collection is IDictionary)
+				{
+					foreach (DictionaryEntry entry in (IDictionary)collection)
+						((IDictionary)list).Add(entry.Key, Clone(entry.Value));
+				}
 				else
 				{
-					list = GetLinkedList(argType);
 
 					foreach (var item in collection)
 					{
@@ -126,8 +126,8 @@ public static class ClassCloneCreator
 						foreach (var method in methods)
 						{
 							// This selects AddLast(T), which returns a node, rather than
-							// AddLast(LinkedListNode<T>), which returns void.
-							if (method.Name.Equals("AddLast") && !method.ReturnType.Name.Equals("Void"))
+							// AddLast(LinkedListNode<T>), which returns void, or a set's Add(T).
+							if ((method.Name.Equals("AddLast") && !method.ReturnType.Name.Equals("Void")) || (method.Name.Equals("Add") && method.GetParameters().Length == 1))
 								method.Invoke(list, new[] { Clone(item) });
 						}
 					}

@@ -46,11 +46,14 @@ public class DailyChallengeBuilder : MonoBehaviour
         // total can overshoot it.
         while (totalTiles < data.numberOfTiles)
         {
-            string[] sections = null;
+            string[] sections = GetNextDifficultySections(data.weight.weights.Where(w => w.difficulty <= Difficulty.EASY).Sum(w => w.weight),
+                data.weight.weights.Where(w => w.difficulty == Difficulty.MEDIUM).Sum(w => w.weight),
+                data.weight.weights.Where(w => w.difficulty >= Difficulty.HARD).Sum(w => w.weight));
             
             var sectionFileName = GetRandomSection(sections);
             
             var nextSection = LevelData.CreateFromSave(sectionFileName);
+            nextSection.tiles.RecalculateBoundsOnDelete();
 
             totalTiles += (nextSection.tiles.GetLength(0) - 1 /*for overlapping end tiles*/);
             
@@ -194,9 +197,9 @@ public class DailyChallengeBuilder : MonoBehaviour
 
         var resulotTiles = new SparseMatrixTileData();
 
-        for (var i = 0; i < resulotTiles.GetLength(0); i++)
+        for (var i = 0; i < currentLength + appendumLength - 1; i++)
         {
-            for (var j = 0; j < resulotTiles.GetLength(1); j++)
+            for (var j = 0; j < Mathf.Max(currentHeight, appendumHeight); j++)
             {
                 if (i < currentLength)
                 {

@@ -114,16 +114,16 @@ public class EndlessController : MonoBehaviour
         SegmentDatabase.Instance.InitWithSeed(data.seed, data.weight);
         LevelData newSegment = new LevelData();
         newSegment.tiles = new SparseMatrixTileData();
-        for (int i = 0; i < data.numberOfTiles;)
+        for (int i = rightMost.index; i < data.numberOfTiles;)
         {
-            Segment name = SegmentDatabase.Instance.RandomSegment(rightMost.index);
+            Segment name = SegmentDatabase.Instance.RandomSegment(i);
             LevelData newSegmentData = SegmentDatabase.Instance.ReadSegment(name);
             saveData.segments.Add(newSegmentData);
 
             newSegmentData.tiles.RecalculateBoundsOnDelete();
-            // The loop advances by each segment's own right-most index, and bounds are
-            // recalculated first so that value is current.
-            i += newSegmentData.tiles.GetRightMost().index;
+            // The loop advances as BuildSegment moves rightMost: past the segment's own right-most
+            // index plus its one-column gap, and bounds are recalculated first so that value is current.
+            i += newSegmentData.tiles.GetRightMost().index + 1;
         }
         return saveData;
     }

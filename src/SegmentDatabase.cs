@@ -51,6 +51,7 @@ public class SegmentDatabase : MonoBehaviour
                     val += weightEntries[i].weights[j].weight;
 
                 }
+                if (val == 0) break;
                 if (val < 1.05f)
                 {
                     for (int j = 0; j < weightEntries[i].weights.Count; j++)

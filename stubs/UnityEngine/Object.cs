@@ -45,6 +45,11 @@ namespace UnityEngine
             return instanceId;
         }
 
+        public int GetInstanceID()
+        {
+            return instanceId;
+        }
+
         public static implicit operator bool(Object o)
         {
             return o != null;

@@ -1,0 +1,25 @@
+using Xunit;
+
+namespace Game.Tests
+{
+    public class UncalledApiTests
+    {
+        [Fact]
+        public void TextListCloneFlatLevelEncryptionAndWavHelpersWork()
+        {
+            Isolated.Run(nameof(Scenarios.TextListAndDataHelpers));
+        }
+
+        [Fact]
+        public void DeviceChecksAnswerOffTheDeviceAndTheBusyPopupCountsItsWaits()
+        {
+            Isolated.Run(nameof(Scenarios.DeviceChecksAndTheBusyPopup));
+        }
+
+        [Fact]
+        public void MusicSelectLevelFallAndLevelFilesByNameWorkInAStage()
+        {
+            Isolated.Run(nameof(Scenarios.MusicSelectFallDownAndLevelFiles));
+        }
+    }
+}
