@@ -21,5 +21,11 @@ namespace Game.Tests
         {
             Isolated.Run(nameof(Scenarios.MusicSelectFallDownAndLevelFiles));
         }
+
+        [Fact]
+        public void ADailyFileBuiltOfflineIsTheTrackTheDailyRunPlays()
+        {
+            Isolated.Run(nameof(Scenarios.DailyFilesBuiltOfflineArePlayed));
+        }
     }
 }
