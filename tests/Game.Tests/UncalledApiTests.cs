@@ -27,5 +27,11 @@ namespace Game.Tests
         {
             Isolated.Run(nameof(Scenarios.DailyFilesBuiltOfflineArePlayed));
         }
+
+        [Fact]
+        public void TheRuntimeEditorSavesAndLoadsItsProjectResourcesAndASceneWithItsSelection()
+        {
+            Isolated.Run(nameof(Scenarios.RuntimeEditorProjectSceneAndFiles));
+        }
     }
 }

@@ -269,7 +269,8 @@ namespace Battlehub.RTSaveLoad
 
         internal static IEnumerable<FieldInfo> SerializedFields(Type type)
         {
-            for (Type t = type; t != null && t.Assembly != typeof(Object).Assembly; t = t.BaseType)
+            // The engine's own Object classes hold their state in properties, so their fields are left out.
+            for (Type t = type; t != null && !(t.Assembly == typeof(Object).Assembly && typeof(Object).IsAssignableFrom(t)); t = t.BaseType)
             {
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
