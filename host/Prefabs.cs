@@ -47,6 +47,10 @@ namespace Host
                 Resources.Register("Accessories/Hand/" + hand + "_L", () => AccessoryModel(hand + "_L"));
                 Resources.Register("Accessories/Hand/" + hand + "_R", () => AccessoryModel(hand + "_R"));
             }
+            foreach (string item in EnvironmentItems)
+            {
+                Resources.Register(item, () => EnvironmentItem(item));
+            }
         }
 
         /// <summary>Every value of an enum but None (0).</summary>
@@ -710,5 +714,17 @@ namespace Host
         }
 
         #endregion
+
+        /// <summary>The scenery prefabs the editor's theme configs name: a bush, a rock and a tree a theme.</summary>
+        public static IEnumerable<string> EnvironmentItems
+        {
+            get { return Enum.GetValues(typeof(ThemeId)).Cast<ThemeId>().SelectMany(theme => new[] { theme + "_Bush", theme + "_Rock", theme + "_Tree" }); }
+        }
+
+        /// <summary>A blank scenery prefab, its footprint radius one unit.</summary>
+        private static Object EnvironmentItem(string name)
+        {
+            return Ui.Model(name, null, new Color(0.3f, 0.6f, 0.3f, 1)).gameObject.AddComponent<EnvironmentItem>().gameObject;
+        }
     }
 }

@@ -349,9 +349,9 @@ public class FileManager
             {
                 foreach (var s in Directory.GetFiles(path, "*" + levelFileExtension))
                 {
-                    // Takes the part after the last backslash as the file name, then drops
+                    // Takes the part after the last slash or backslash as the file name, then drops
                     // everything from the first dot, which also removes .bytes.
-                    var v = s.Split('\\');
+                    var v = s.Split('\\', '/');
                     fileNames.AddLast(v[v.Length - 1].Split('.')[0]);
                 }
             }

@@ -298,6 +298,7 @@ public class LevelEditorController : MonoBehaviour
 
         LevelEditorTestData levelEditorTestData = new LevelEditorTestData();
         levelEditorTestData.levelName = data.levelName;
+        levelEditorTestData.themeId = data.levelData.themeId;
         levelEditorTestData.overrideStartPosition = false;
 
         levelEditorLevelData.Add("LevelEditorTestData", levelEditorTestData);
@@ -311,6 +312,7 @@ public class LevelEditorController : MonoBehaviour
 
         LevelEditorTestData levelEditorTestData = new LevelEditorTestData();
         levelEditorTestData.levelName = data.levelName;
+        levelEditorTestData.themeId = data.levelData.themeId;
         levelEditorTestData.overrideStartPosition = true;
         levelEditorTestData.startPosition = startPosition;
         levelEditorTestData.endless = endless;

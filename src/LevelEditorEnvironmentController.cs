@@ -25,6 +25,7 @@ public class LevelEditorEnvironmentController : MonoBehaviour
     public EnvironmentControllerData data;
 
     private string lastGeneratedPrefabDataType;
+    private float scaleMultiplier;
 
     public IEnumerator LoadEnvironment(string name)
     {
@@ -169,7 +170,8 @@ public class LevelEditorEnvironmentController : MonoBehaviour
 
     private bool ValidPosition(bool newSpline, LevelEditorEnvironmentConfig.ThemeData.EnvironmentSplineData splineData, LevelEditorEnvironmentConfig.ThemeData.EnvironmentSplineData.EnvironmentPrefabData prefabData, Vector3 wordPosition, float distance, int layer)
     {
-        float itemMinSize = EnvironmentManager.Instance.GetEnvironmentPrefabData(prefabData.environmentPrefab).radius * GetRandNumber(prefabData.environmentPrefabMinMaxScaleMultiplier);
+        scaleMultiplier = GetRandNumber(prefabData.environmentPrefabMinMaxScaleMultiplier);
+        float itemMinSize = EnvironmentManager.Instance.GetEnvironmentPrefabData(prefabData.environmentPrefab).radius * scaleMultiplier;
         // Distance checker :
         if (newSpline == false)
         {
@@ -256,14 +258,14 @@ public class LevelEditorEnvironmentController : MonoBehaviour
 
         Vector3 vector = wordPosition;
 
-        Vector3 scale = EnvironmentManager.Instance.GetEnvironmentPrefabData(prefabData.environmentPrefab).defaultScale * GetRandNumber(prefabData.environmentPrefabMinMaxScaleMultiplier) * splineData.defaultEnvironmentScaleMultiplier;
+        Vector3 scale = EnvironmentManager.Instance.GetEnvironmentPrefabData(prefabData.environmentPrefab).defaultScale * scaleMultiplier * splineData.defaultEnvironmentScaleMultiplier;
 
 
         EnvironmentItemData environmentItemData = new EnvironmentItemData(
             prefabData.environmentPrefab,
             vector,
             scale,
-            GetRandNumber(prefabData.environmentPrefabMinMaxScaleMultiplier) * splineData.defaultEnvironmentScaleMultiplier,
+            scaleMultiplier * splineData.defaultEnvironmentScaleMultiplier,
             rotation);
 
         EnvironmentItem newItem = EnvironmentManager.Instance.CreateEnvironmentItem(environmentItemData);

@@ -233,6 +233,7 @@ public class LevelEditorMainGuiController : MonoBehaviour
         else
         {
             FileManager.onExistsFileNotOverrideEvent += this.OnOverrideNeccessary;
+            testFromStart = testFromSelection = testAsEndless = false;
             LevelEditorController.Instance.SaveLevel(false);
             FileManager.onExistsFileNotOverrideEvent -= this.OnOverrideNeccessary;
         }
@@ -317,7 +318,7 @@ public class LevelEditorMainGuiController : MonoBehaviour
 
     private void RecoverPopupDelete(String name)
     {
-        LevelEditorController.Instance.RemoveLevel(name, FileManager.DirectoryType.GameDirectory, FileManager.FileType.LevelSave);
+        LevelEditorController.Instance.RemoveLevel(name, FileManager.DirectoryType.GameDirectory, FileManager.FileType.LevelBackupSave);
     }
     #endregion
 
@@ -382,6 +383,7 @@ public class LevelEditorMainGuiController : MonoBehaviour
         else
         {
             FileManager.onExistsFileNotOverrideEvent += this.OnOverrideNeccessary;
+            testFromStart = testFromSelection = testAsEndless = false;
             testFromStart = true;
             if (LevelEditorController.Instance.SaveLevel(false))
             {
@@ -400,6 +402,7 @@ public class LevelEditorMainGuiController : MonoBehaviour
         else
         {
             FileManager.onExistsFileNotOverrideEvent += this.OnOverrideNeccessary;
+            testFromStart = testFromSelection = testAsEndless = false;
             testFromSelection = true;
             if (LevelEditorController.Instance.SaveLevel(false))
             {
@@ -418,6 +421,7 @@ public class LevelEditorMainGuiController : MonoBehaviour
         else
         {
             FileManager.onExistsFileNotOverrideEvent += this.OnOverrideNeccessary;
+            testFromStart = testFromSelection = testAsEndless = false;
             testFromSelection = true;
             testAsEndless = true;
             if (LevelEditorController.Instance.SaveLevel(false))

@@ -42,7 +42,9 @@ public class OpenFilePopup : GiuPanel {
     public static string DELETE_DELEGATE = "DELETE_DELEGATE";
 
     /// <summary>
-    /// No-op defaults; OnOpened only replaces them with non-null values that pass the type check.
+    /// No-op defaults; OnOpened replaces OnOkay only with a non-null value that passes the type
+    /// check, and sets OnDelete to the message's callback or to null, so a list without one gets no
+    /// delete listener.
     /// </summary>
     Action<string> OnOkay = (string a) => {
     }, OnDelete = (string a) => {
@@ -66,9 +68,7 @@ public class OpenFilePopup : GiuPanel {
 
             tmp = null;
             messages.TryGetValue(DELETE_DELEGATE, out tmp);
-            if (tmp is Action<string>) {
-                OnDelete = tmp as Action<string>;
-            }
+            OnDelete = tmp as Action<string>;
 
             tmp = null;
         }

@@ -3,8 +3,8 @@
  * dataPath is Assets/ in the project folder (the one holding Game.sln, found above the working
  * folder or the program); persistentDataPath comes from PERSISTENT_DATA_PATH, else a folder under
  * the user's home. PlayerPrefs live in a file there.
- * Resources finds text assets under any Resources folder under Assets and the prefabs the host
- * registers. The platform is a desktop player.
+ * Resources finds text assets under any Resources folder under Assets (read afresh on each load,
+ * not cached) and the prefabs the host registers. The platform is a desktop player.
  */
 using System;
 using System.Collections.Generic;
@@ -216,14 +216,12 @@ namespace UnityEngine
             {
                 asset = Engine.CreateAsset(build);
                 if (asset != null) asset.name = asset.name ?? Path.GetFileName(path);
+                if (asset != null) loaded[path] = asset;
+                return asset;
             }
-            else
-            {
-                string file = FindFile(path);
-                if (file != null) asset = new TextAsset(File.ReadAllBytes(file)) { name = Path.GetFileNameWithoutExtension(file) };
-            }
-            if (asset != null) loaded[path] = asset;
-            return asset;
+            // A text asset is read afresh each time: the editor writes files under Resources while it runs.
+            string file = FindFile(path);
+            return file == null ? null : new TextAsset(File.ReadAllBytes(file)) { name = Path.GetFileNameWithoutExtension(file) };
         }
 
         private static IEnumerable<string> ResourceFolders()
