@@ -97,5 +97,36 @@ namespace Game.Tests
         {
             Isolated.Run(nameof(Scenarios.PropertyRowsOnAMultiSelection));
         }
+    
+
+        [Fact]
+        public void LevelFilesAreRefusedSavedOverwrittenOnOkSavedAsRenamedOpenedAndDeleted()
+        {
+            Isolated.Run(nameof(Scenarios.LevelFiles));
+        }
+
+        [Fact]
+        public void SavesLeaveTimestampedBackupsThatAreRecoveredAndDeleted()
+        {
+            Isolated.Run(nameof(Scenarios.BackupsAndRecovery));
+        }
+
+        [Fact]
+        public void ATestFromTheSelectionPlaysTheLevelInItsThemeAndReturnsToTheEditor()
+        {
+            Isolated.Run(nameof(Scenarios.TestPlayAndBack));
+        }
+
+        [Fact]
+        public void ACancelledOverwriteBeforeATestStartsNoTestOnALaterSave()
+        {
+            Isolated.Run(nameof(Scenarios.CancelledTestNotRunByALaterSave));
+        }
+
+        [Fact]
+        public void TheEnvironmentIsGeneratedAlongTheLoadedSplineSavedClearedAndBackWithItsSplines()
+        {
+            Isolated.Run(nameof(Scenarios.EnvironmentAndSplines));
+        }
     }
 }
