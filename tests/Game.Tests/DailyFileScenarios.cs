@@ -1,7 +1,8 @@
 /*
  * Test body of the offline daily builders: DailyChallengeBuilder's track from the section lists, and
  * the segments GetAllDailyLevelData picks, saved as the day's daily file, are the track the daily
- * run plays.
+ * run plays. The builder's track carries no spline, and the run lays each saved segment along its
+ * layer-0 spline, so the caller gives it the daily warm-up's spline before saving it.
  */
 using System;
 using System.Collections;
@@ -33,7 +34,7 @@ namespace Game.Tests
         public static void DailyFilesBuiltOfflineArePlayed()
         {
             Session session = Menu();
-            var data = new DailyChallengeData(new DateTime(2091, 3, 4), SegmentDatabase.Instance.dailyWeightEntries[0], 3, 40, DailyChallengeDifficulty.Easy);
+            var data = new DailyChallengeData(new DateTime(2091, 3, 4), SegmentDatabase.Instance.dailyWeightEntries[0], 3, 40, DailyChallengeDifficulty.Medium);
             var day = new DailyChallengeData(new DateTime(2091, 3, 4), SegmentDatabase.Instance.dailyWeightEntries[0], 50, 100, DailyChallengeDifficulty.Easy);
             string generated = DailyTrack(session, new DateTime(2091, 3, 4), DailyChallengeDifficulty.Easy);
 
@@ -46,6 +47,16 @@ namespace Game.Tests
             Assert.True(built.ListPickups(PickupType.Coin).Count() <= 3);
             Assert.Equal(TileType.Start, built.tiles[0, 1, 0].type);
             Assert.True(built.tiles.GetLength(0) >= data.numberOfTiles + 10);
+            // The run lays the built track one column past its own warm-up (index 4) and ends it with an End tile.
+            var shifted = built.tiles.Cast<TileData>().Where(t => t.type != TileType.Empty).OrderBy(t => t.position.index).ThenBy(t => t.position.height).ToList();
+            string expected = string.Join(" ", shifted.Select(t => (t.position.index + 5) + "/" + t.position.height + t.type + t.pickupData.type));
+            TileData last = shifted.Last();
+            built.AddSpline(0, new SplineData("Curve_endless_start"));
+            var file = new DailyChallengeSaveData();
+            file.segments.Add(built);
+            string played = PlayDailyFile(session, data, file);
+            Assert.StartsWith("0/1StartEmpty 1/1BasicEmpty 2/1BasicEmpty 3/1BasicEmpty 4/1BasicEmpty " + expected, played);
+            Assert.EndsWith(expected + " " + (last.position.index + 6) + "/" + last.position.height + TileType.End + PickupType.Empty, played);
 
             EndlessController endless = EndlessController.Instance;
             endless.GenerateFirst();
