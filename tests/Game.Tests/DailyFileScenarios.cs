@@ -2,7 +2,8 @@
  * Test body of the offline daily builders: DailyChallengeBuilder's track from the section lists, and
  * the segments GetAllDailyLevelData picks, saved as the day's daily file, are the track the daily
  * run plays. The builder's track carries no spline, and the run lays each saved segment along its
- * layer-0 spline, so the caller gives it the daily warm-up's spline before saving it.
+ * layer-0 spline, so the caller gives it the daily warm-up's spline before saving it. Then the
+ * segment lists read from the level files, and a spline edited point by point and loaded back.
  */
 using System;
 using System.Collections;
@@ -63,6 +64,53 @@ namespace Game.Tests
             // The saved run decides its End tile by its own count (BuildDaily from a save), so the tracks agree up to the day's tile count.
             Func<string, string> upToCount = t => string.Join(" ", t.Split(' ').Where(x => int.Parse(x.Split('/')[0]) < day.numberOfTiles));
             Assert.Equal(upToCount(generated), upToCount(PlayDailyFile(session, day, endless.GetAllDailyLevelData(day))));
+        }
+
+        private static string Points(GameSpline spline)
+        {
+            return string.Join(" ", spline.CurvySpline.ControlPointsList.Select(p => p.transform.position.ToString()));
+        }
+
+        public static void SegmentListsAndSplineEditing()
+        {
+            Session session = Menu();
+            SegmentDatabase segments = SegmentDatabase.Instance;
+            segments.TryToLoadDataAutomatically();
+            Assert.Equal(new[] { "endless_very_easy_1", "endless_very_easy_2" }, segments.veryEasySegments.Select(s => s.name));
+            Assert.Equal(new[] { "endless_easy_1" }, segments.easySegments.Select(s => s.name));
+            Assert.Equal(new[] { "endless_medium_1" }, segments.meduimSegments.Select(s => s.name));
+            Assert.Equal(new[] { "endless_hard_1" }, segments.hardSegments.Select(s => s.name));
+            Assert.Equal(new[] { "endless_very_hard_1" }, segments.veryHardSegments.Select(s => s.name));
+            string[] all = { "endless_very_easy_1", "endless_very_easy_2", "endless_easy_1", "endless_medium_1", "endless_hard_1", "endless_very_hard_1" };
+            Assert.Equal(all, segments.segments.Select(s => s.name));
+            segments.TestEverything();
+            Assert.Equal(all, segments.test.Select(p => p.name));
+            Assert.Equal(all, all.Select(a => segments.RandomSegment(0).name));
+
+            GameSpline spline = UnityEngine.Object.Instantiate(Resources.Load<GameSpline>("Splines/Curve_endless_start"));
+            spline.Initialize();
+            spline.AddLastControlPoint(new Vector3(9, 0, 0));
+            spline.SetLastControlPointPosition(new Vector3(9, 0, 2));
+            Assert.Equal(new Vector3(9, 0, 2), spline.GetCurvySplineLastSegmentPosition());
+            Assert.Equal(new Vector3(0, 0, 0), spline.AddFirstControlPoint().transform.position);
+            Assert.Equal(Points(spline), string.Join(" ", new[] { new Vector3(0, 0, 0), new Vector3(0, 0, 0), new Vector3(3, 0, 0), new Vector3(6, 0, 0), new Vector3(9, 0, 2) }));
+            var second = spline.CurvySpline.ControlPointsList[2];
+            Vector3 middle = spline.CurvySpline.InterpolateByDistance((second.Distance + spline.CurvySpline.ControlPointsList[3].Distance) / 2f);
+            Assert.Equal(middle, spline.AddNextControlPoint(second, Vector3.zero).transform.position);
+            Assert.Equal(new Vector3(6, 0, 0), spline.CurvySpline.ControlPointsList[4].transform.position);
+            spline.DeleteControlPoint(spline.CurvySpline.ControlPointsList[0]);
+            spline.DeleteLastControlPoint();
+            Assert.Equal(string.Join(" ", new[] { new Vector3(0, 0, 0), new Vector3(3, 0, 0), middle, new Vector3(6, 0, 0) }), Points(spline));
+
+            var loader = new GameObject("Spline Loader").AddComponent<GamesSplineLoader>();
+            loader.gameSplinePrefab = Resources.Load<GameSpline>("Splines/Curve_01");
+            GameSpline loaded = loader.InstantiateGameSpline(spline.ToGameSplineData());
+            session.Wait(1);
+            Assert.Equal(Points(spline), Points(loaded));
+
+            spline.StartCoroutine(spline.OffsetControlPointsListWihtTangent(2, -1, 1, new Vector3(0, 0, -1)));
+            session.Wait(1);
+            Assert.Equal(string.Join(" ", new[] { new Vector3(0, 0, -3), new Vector3(0, 0, -2), new Vector3(3, 0, -2), middle + new Vector3(0, 0, -2), new Vector3(6, 0, -2), new Vector3(6, 0, -1) }), Points(spline));
         }
     }
 }

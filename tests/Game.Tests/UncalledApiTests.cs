@@ -29,6 +29,12 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void SegmentListsComeFromTheLevelFilesAndASplineEditsPointByPointAndLoadsBack()
+        {
+            Isolated.Run(nameof(Scenarios.SegmentListsAndSplineEditing));
+        }
+
+        [Fact]
         public void TheRuntimeEditorSavesAndLoadsItsProjectResourcesAndASceneWithItsSelection()
         {
             Isolated.Run(nameof(Scenarios.RuntimeEditorProjectSceneAndFiles));
