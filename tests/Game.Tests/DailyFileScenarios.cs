@@ -1,7 +1,9 @@
 /*
  * Test body of the offline daily builders: DailyChallengeBuilder's track from the section lists, and
  * the segments GetAllDailyLevelData picks, saved as the day's daily file, are the track the daily
- * run plays.
+ * run plays. The builder's track carries no spline, and the run lays each saved segment along its
+ * layer-0 spline, so the caller gives it the daily warm-up's spline before saving it. Then the
+ * segment lists read from the level files, and a spline edited point by point and loaded back.
  */
 using System;
 using System.Collections;
@@ -33,7 +35,7 @@ namespace Game.Tests
         public static void DailyFilesBuiltOfflineArePlayed()
         {
             Session session = Menu();
-            var data = new DailyChallengeData(new DateTime(2091, 3, 4), SegmentDatabase.Instance.dailyWeightEntries[0], 3, 40, DailyChallengeDifficulty.Easy);
+            var data = new DailyChallengeData(new DateTime(2091, 3, 4), SegmentDatabase.Instance.dailyWeightEntries[0], 3, 40, DailyChallengeDifficulty.Medium);
             var day = new DailyChallengeData(new DateTime(2091, 3, 4), SegmentDatabase.Instance.dailyWeightEntries[0], 50, 100, DailyChallengeDifficulty.Easy);
             string generated = DailyTrack(session, new DateTime(2091, 3, 4), DailyChallengeDifficulty.Easy);
 
@@ -46,12 +48,69 @@ namespace Game.Tests
             Assert.True(built.ListPickups(PickupType.Coin).Count() <= 3);
             Assert.Equal(TileType.Start, built.tiles[0, 1, 0].type);
             Assert.True(built.tiles.GetLength(0) >= data.numberOfTiles + 10);
+            // The run lays the built track one column past its own warm-up (index 4) and ends it with an End tile.
+            var shifted = built.tiles.Cast<TileData>().Where(t => t.type != TileType.Empty).OrderBy(t => t.position.index).ThenBy(t => t.position.height).ToList();
+            string expected = string.Join(" ", shifted.Select(t => (t.position.index + 5) + "/" + t.position.height + t.type + t.pickupData.type));
+            TileData last = shifted.Last();
+            built.AddSpline(0, new SplineData("Curve_endless_start"));
+            var file = new DailyChallengeSaveData();
+            file.segments.Add(built);
+            string played = PlayDailyFile(session, data, file);
+            Assert.StartsWith("0/1StartEmpty 1/1BasicEmpty 2/1BasicEmpty 3/1BasicEmpty 4/1BasicEmpty " + expected, played);
+            Assert.EndsWith(expected + " " + (last.position.index + 6) + "/" + last.position.height + TileType.End + PickupType.Empty, played);
 
             EndlessController endless = EndlessController.Instance;
             endless.GenerateFirst();
             // The saved run decides its End tile by its own count (BuildDaily from a save), so the tracks agree up to the day's tile count.
             Func<string, string> upToCount = t => string.Join(" ", t.Split(' ').Where(x => int.Parse(x.Split('/')[0]) < day.numberOfTiles));
             Assert.Equal(upToCount(generated), upToCount(PlayDailyFile(session, day, endless.GetAllDailyLevelData(day))));
+        }
+
+        private static string Points(GameSpline spline)
+        {
+            return string.Join(" ", spline.CurvySpline.ControlPointsList.Select(p => p.transform.position.ToString()));
+        }
+
+        public static void SegmentListsAndSplineEditing()
+        {
+            Session session = Menu();
+            SegmentDatabase segments = SegmentDatabase.Instance;
+            segments.TryToLoadDataAutomatically();
+            Assert.Equal(new[] { "endless_very_easy_1", "endless_very_easy_2" }, segments.veryEasySegments.Select(s => s.name));
+            Assert.Equal(new[] { "endless_easy_1" }, segments.easySegments.Select(s => s.name));
+            Assert.Equal(new[] { "endless_medium_1" }, segments.meduimSegments.Select(s => s.name));
+            Assert.Equal(new[] { "endless_hard_1" }, segments.hardSegments.Select(s => s.name));
+            Assert.Equal(new[] { "endless_very_hard_1" }, segments.veryHardSegments.Select(s => s.name));
+            string[] all = { "endless_very_easy_1", "endless_very_easy_2", "endless_easy_1", "endless_medium_1", "endless_hard_1", "endless_very_hard_1" };
+            Assert.Equal(all, segments.segments.Select(s => s.name));
+            segments.TestEverything();
+            Assert.Equal(all, segments.test.Select(p => p.name));
+            Assert.Equal(all, all.Select(a => segments.RandomSegment(0).name));
+
+            GameSpline spline = UnityEngine.Object.Instantiate(Resources.Load<GameSpline>("Splines/Curve_endless_start"));
+            spline.Initialize();
+            spline.AddLastControlPoint(new Vector3(9, 0, 0));
+            spline.SetLastControlPointPosition(new Vector3(9, 0, 2));
+            Assert.Equal(new Vector3(9, 0, 2), spline.GetCurvySplineLastSegmentPosition());
+            Assert.Equal(new Vector3(0, 0, 0), spline.AddFirstControlPoint().transform.position);
+            Assert.Equal(Points(spline), string.Join(" ", new[] { new Vector3(0, 0, 0), new Vector3(0, 0, 0), new Vector3(3, 0, 0), new Vector3(6, 0, 0), new Vector3(9, 0, 2) }));
+            var second = spline.CurvySpline.ControlPointsList[2];
+            Vector3 middle = spline.CurvySpline.InterpolateByDistance((second.Distance + spline.CurvySpline.ControlPointsList[3].Distance) / 2f);
+            Assert.Equal(middle, spline.AddNextControlPoint(second, Vector3.zero).transform.position);
+            Assert.Equal(new Vector3(6, 0, 0), spline.CurvySpline.ControlPointsList[4].transform.position);
+            spline.DeleteControlPoint(spline.CurvySpline.ControlPointsList[0]);
+            spline.DeleteLastControlPoint();
+            Assert.Equal(string.Join(" ", new[] { new Vector3(0, 0, 0), new Vector3(3, 0, 0), middle, new Vector3(6, 0, 0) }), Points(spline));
+
+            var loader = new GameObject("Spline Loader").AddComponent<GamesSplineLoader>();
+            loader.gameSplinePrefab = Resources.Load<GameSpline>("Splines/Curve_01");
+            GameSpline loaded = loader.InstantiateGameSpline(spline.ToGameSplineData());
+            session.Wait(1);
+            Assert.Equal(Points(spline), Points(loaded));
+
+            spline.StartCoroutine(spline.OffsetControlPointsListWihtTangent(2, -1, 1, new Vector3(0, 0, -1)));
+            session.Wait(1);
+            Assert.Equal(string.Join(" ", new[] { new Vector3(0, 0, -3), new Vector3(0, 0, -2), new Vector3(3, 0, -2), middle + new Vector3(0, 0, -2), new Vector3(6, 0, -2), new Vector3(6, 0, -1) }), Points(spline));
         }
     }
 }
