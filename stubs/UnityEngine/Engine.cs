@@ -1,10 +1,11 @@
 /*
  * Stand-in for the Unity player loop, which these machines lack. It keeps the scene graph, runs the
- * message methods in Unity's order (Awake, OnEnable, Start before the first Update, Update,
- * LateUpdate, each camera's OnPostRender, OnGUI for each key event, OnDisable, OnDestroy),
+ * message methods in Unity's order (Awake, OnEnable, Start before the first Update, the trigger
+ * events (Triggers.cs), Update, LateUpdate, each camera's OnPostRender, OnGUI for each key event,
+ * OnDisable, OnDestroy),
  * coroutines, Destroy at the end of the frame, scene loads, and Instantiate with serialized-field
  * copies. The host drives it frame by frame.
- * Physics, rendering and the editor are left out.
+ * Physics beyond trigger overlaps, rendering and the editor are left out.
  */
 using System;
 using System.Collections;
@@ -67,6 +68,7 @@ namespace UnityEngine
             Time.Reset();
             Input.Reset();
             Resources.Reset();
+            Triggers.Reset();
         }
 
         #region Components and lifecycle
@@ -266,6 +268,7 @@ namespace UnityEngine
             Time.Advance();
             Input.BeginFrame();
             RunStarts();
+            Triggers.Step();
             foreach (Behaviour b in ActiveBehaviours())
             {
                 if (b is MonoBehaviour mb && mb.started && mb.isActiveAndEnabled) Call(mb, "Update", null);

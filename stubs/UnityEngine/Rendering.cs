@@ -1,7 +1,7 @@
 /*
  * Stand-in for Unity's rendering types: Camera, Material, Shader (globals and keywords kept),
  * Mesh, MeshFilter, Renderer, textures (Texture2D keeps its pixels and encodes a real PNG),
- * RenderTexture, Graphics, GL, TextMesh, colliders, Physics.gravity (nothing is simulated), LayerMask
+ * RenderTexture, Graphics, GL, TextMesh, colliders (their trigger events in Triggers.cs), Physics.gravity (nothing is simulated), LayerMask
  * and Screen. They keep their values; nothing is drawn, so the screen reads back as black. A Camera
  * maps screen points to world points as Unity does, through its viewport rect on the screen
  * (pixelRect, so split views map their own part), orthographic or perspective.
@@ -425,6 +425,7 @@ namespace UnityEngine
     public class Collider : Component
     {
         public Bounds bounds => new Bounds(transform.position, transform.lossyScale);
+        public bool isTrigger;
     }
 
     public class BoxCollider : Collider
