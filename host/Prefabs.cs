@@ -163,7 +163,7 @@ namespace Host
             };
         }
 
-        /// <summary>A character: its animator with its sound events, its body, the spots its accessories sit on, its particles, and the Ball, which the game enables in play.</summary>
+        /// <summary>A character: its animator with its sound events, its body, the spots its accessories sit on, its particles, its collider for the landing pads, and the Ball, which the game enables in play.</summary>
         private static Ball Ball(CharacterId id, Color color)
         {
             GameObject go = Ui.Object(id.ToString(), null, typeof(Animator), typeof(CallAudioEvent));
@@ -176,6 +176,7 @@ namespace Host
             accessories.handRightSpot.Spot = Ui.Object("Right Hand Spot", body.transform);
             accessories.colorWithFloatList.Add(new ColorWithFloat { color = color, saturation = 1, brightness = 1, meshRendererList = new List<MeshRenderer> { body } });
             Ui.Particles("Particles", go.transform).gameObject.AddComponent<QualityCheckParticles>().particleType = QualityCheckParticles.ParticleEnum.blobJumpingParticles;
+            Scenery.BallBody(go);
             Ball ball = go.AddComponent<Ball>();
             ball.enabled = false;
             ball.Base = body.transform;
@@ -298,8 +299,8 @@ namespace Host
 
         /// <summary>
         /// A tile of the given type: its column model, coloured by type, its bounce, the glow below
-        /// its platform, and its still base, batched once the level stands; a spike's column and glow
-        /// pulse.
+        /// its platform, its still base, batched once the level stands, and its landing pad; a
+        /// spike's column and glow pulse.
         /// </summary>
         private static Tile Tile(TileType type)
         {
@@ -312,6 +313,7 @@ namespace Host
                 tile.belowPlatformGlow = Ui.Add<BelowPlatformGlow>("Below Platform Glow", tile.transform);
                 MeshRenderer glow = Ui.Model("Glow", tile.belowPlatformGlow.transform, color);
                 Scenery.Batched("Base", tile.transform, Scenery.TileBase, "Level").transform.localScale = new Vector3(1, 0.2f, 1);
+                Scenery.LandingPad(tile.transform);
                 if (type == TileType.Spike || type == TileType.CeilingSpike)
                 {
                     SpikeTileGlowEmission pulse = tile.gameObject.AddComponent<SpikeTileGlowEmission>();

@@ -2,10 +2,14 @@
  * The scenery the scenes and prefabs carry, with blank placeholder art: a box mesh for what is
  * batched into combined meshes, the BatchConfig asset, the quality switches on particles,
  * animators and the world map's environment, the cameras' post-render effects and the
- * decorations placed on them.
+ * decorations placed on them, the tiles' landing pads, the character list's blurred view and the
+ * game's moving decorations.
  */
 using System.Collections.Generic;
+using FluffyUnderware.Curvy;
+using FluffyUnderware.Curvy.Controllers;
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace Host
 {
@@ -164,6 +168,90 @@ namespace Host
                     return env;
                 }));
             }
+        }
+
+        /// <summary>
+        /// A tile's landing pad: a trigger on the tile's top, its animator told when the ball lands
+        /// on it and jumps off, and its dust.
+        /// </summary>
+        public static OnTriggerAnim LandingPad(Transform tile)
+        {
+            OnTriggerAnim pad = Ui.Add<OnTriggerAnim>("Pad", tile);
+            pad.transform.localScale = new Vector3(0.5f, 0.2f, 0.5f);
+            pad.gameObject.AddComponent<BoxCollider>().isTrigger = true;
+            pad.animator = pad.gameObject.AddComponent<Animator>();
+            pad.particle = Ui.Particles("Dust", pad.transform);
+            return pad;
+        }
+
+        /// <summary>The ball's body for the landing pads: a small collider on a Rigidbody.</summary>
+        public static void BallBody(GameObject ball)
+        {
+            ball.AddComponent<Rigidbody>();
+            Ui.Add<SphereCollider>("Collider", ball.transform).transform.localScale = new Vector3(0.3f, 0.3f, 0.3f);
+        }
+
+        /// <summary>
+        /// A list shown through a camera: the camera renders into the view's texture and blurs it
+        /// while the quality shows blur.
+        /// </summary>
+        public static curvedListStuff CurvedList(string name, Transform parent)
+        {
+            curvedListStuff view = Ui.Element<RawImage>(name, parent).gameObject.AddComponent<curvedListStuff>();
+            view.GetComponent<RectTransform>().sizeDelta = new Vector2(800, 400);
+            view.camera = Ui.Add<Camera>(name + " Camera");
+            view.camera.gameObject.AddComponent<CurvedListRawImage>().material = new Material(Shader.Find("Curved List Blur")) { name = "Curved List Blur" };
+            view.camera.gameObject.AddComponent<QualityCheckBlur>();
+            return view;
+        }
+
+        /// <summary>
+        /// The game's moving decorations around the track: shapes drifting out of a ring, flyers
+        /// on free paths, floors gliding along a path, and a lamp set on its spot.
+        /// </summary>
+        public static void Decorations(Transform parent)
+        {
+            PsychoObjectSpawner drift = Ui.Add<PsychoObjectSpawner>("Drifting Shapes", parent);
+            drift.poolObjects = new[]
+            {
+                new PsychoPoolObjects { prefabs = Engine.CreateAsset(() => Ui.Model("Shape Cube", null, new Color(0.6f, 0.4f, 0.9f, 1)).gameObject), randomWeight = 2 },
+                new PsychoPoolObjects { prefabs = Engine.CreateAsset(() => Ui.Model("Shape Ring", null, new Color(0.4f, 0.9f, 0.8f, 1)).gameObject), randomWeight = 1 }
+            };
+
+            MoveCurvyController flyers = Ui.Add<MoveCurvyController>("Flyers", parent);
+            for (int i = 0; i < 2; i++)
+            {
+                flyers.splines.Add(Path("Flyer Path " + i, flyers.transform, new Vector3(-20, 6 + i * 3, 12), new Vector3(0, 8 + i * 3, 16), new Vector3(20, 6 + i * 3, 12)));
+                SplineController flyer = Ui.Add<SplineController>("Flyer " + i, flyers.transform);
+                Ui.Model("Body", flyer.transform, Color.white).gameObject.AddComponent<Animator>();
+                flyers.curvyControllers.Add(flyer);
+            }
+
+            MoveOnCurvySpline floors = Ui.Add<MoveOnCurvySpline>("Moving Floors", parent);
+            floors.speed = 0.25f;
+            floors.gapObjects = 0.1f;
+            floors.splines = new List<CurvySpline> { Path("Floor Path", floors.transform, new Vector3(-10, -3, 6), new Vector3(0, -2, 8), new Vector3(10, -3, 6)) };
+            floors.objectsToMove = new List<GameObject>();
+            for (int i = 0; i < 3; i++)
+            {
+                floors.objectsToMove.Add(Ui.Model("Floor " + i, floors.transform, new Color(0.5f, 0.5f, 0.6f, 1)).gameObject);
+            }
+
+            ObjectSpawner lamp = Ui.Add<ObjectSpawner>("Lamp Spot", parent);
+            lamp.prefabToInstantiate = Engine.CreateAsset(() => Ui.Model("Lamp", null, new Color(1f, 0.9f, 0.6f, 1)).gameObject);
+            lamp.localPosition = new Vector3(0, 2, 10);
+            lamp.localScale = new Vector3(1, 3, 1);
+        }
+
+        /// <summary>A spline through the given points, relative to its parent.</summary>
+        private static CurvySpline Path(string name, Transform parent, params Vector3[] points)
+        {
+            CurvySpline spline = Ui.Add<CurvySpline>(name, parent);
+            for (int i = 0; i < points.Length; i++)
+            {
+                Ui.Add<CurvySplineSegment>("CP" + i, spline.transform).transform.localPosition = points[i];
+            }
+            return spline;
         }
     }
 }

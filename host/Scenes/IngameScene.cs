@@ -1,9 +1,9 @@
 /*
  * The in-game scene (3): the GameController with the prefabs it instantiates and the controllers
- * it drives (beat, level, ball, input, camera, stats, start machine), and the UI canvas whose
- * IngameGuiManager finds the HUD, the dead and results panels and the popups below it by their
- * ids. The HUD holds the pause button with its pause screen and the "video for 100 coins" screen.
- * Started without scene data, the scene plays its default level.
+ * it drives (beat, level, ball, input, camera, stats, start machine), the background with its
+ * decorations, and the UI canvas whose IngameGuiManager finds the HUD, the dead and results panels
+ * and the popups below it by their ids. The HUD holds the pause button with its pause screen and
+ * the "video for 100 coins" screen. Started without scene data, the scene plays its default level.
  */
 using ALLETOR.GuiManager;
 using UnityEngine;
@@ -46,6 +46,7 @@ namespace Host
             Ui.Add<GodMode>("God Mode");
             Background background = Ui.Add<Background>("Background");
             background.flarePosObject = Ui.Object("Flare", background.transform);
+            Scenery.Decorations(background.transform);
             Object.Instantiate(Prefabs.SegmentDatabase).name = "Segment Database";
             Object.Instantiate(Prefabs.ColorDatabase).name = "Color Database";
 

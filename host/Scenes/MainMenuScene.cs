@@ -215,6 +215,7 @@ namespace Host
             Currencies(p);
             panel.scrollRectSnap = Ui.Element<ScrollRectSnap>("Characters", p);
             panel.content = Ui.Object("Grid", panel.scrollRectSnap.transform, typeof(RectTransform));
+            Scenery.CurvedList("Character List View", p);
             panel.characterContainerPrefab = Prefabs.CharacterContainer;
             panel.tapiPrefab = Prefabs.EdgePad;
             panel.mid = Vector3.zero;

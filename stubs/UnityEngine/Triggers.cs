@@ -31,15 +31,15 @@ namespace UnityEngine
         /// <summary>Tests every pair that can raise trigger events and sends the events of the frame.</summary>
         internal static void Step()
         {
-            List<Collider> colliders = Engine.AllGameObjects().Where(go => go.activeInHierarchy).SelectMany(go => go.GetComponents<Collider>()).ToList();
+            Collider[] colliders = Engine.AllGameObjects().Where(go => go.activeInHierarchy).SelectMany(go => go.GetComponents<Collider>()).ToArray();
+            bool[] body = colliders.Select(c => c.GetComponentInParent<Rigidbody>() != null).ToArray();
             var now = new HashSet<(Collider, Collider)>();
-            for (int i = 0; i < colliders.Count; i++)
+            for (int i = 0; i < colliders.Length; i++)
             {
-                for (int j = i + 1; j < colliders.Count; j++)
+                for (int j = i + 1; j < colliders.Length; j++)
                 {
                     Collider a = colliders[i], b = colliders[j];
-                    if (!(a.isTrigger || b.isTrigger) || a.gameObject == b.gameObject) continue;
-                    if (a.GetComponentInParent<Rigidbody>() == null && b.GetComponentInParent<Rigidbody>() == null) continue;
+                    if (!(a.isTrigger || b.isTrigger) || !(body[i] || body[j]) || a.gameObject == b.gameObject) continue;
                     if (Overlap(a.bounds, b.bounds)) now.Add((a, b));
                 }
             }
