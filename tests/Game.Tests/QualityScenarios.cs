@@ -74,5 +74,23 @@ namespace Game.Tests
             Assert.Equal(QualityPreset.High, SaveManager.Instance.GetQualityPreset());
             AssertMenuQuality(60, 10000, true, true, true);
         }
+
+        /// <summary>
+        /// The QUALITY_* keywords follow the menu camera's ShaderQuality, set by name through Parse;
+        /// nothing in the game links them to the presets, so a preset leaves them as they are.
+        /// </summary>
+        public static void ShaderQualityKeywords()
+        {
+            Session session = Menu();
+            ShaderQuality shaderQuality = Object.FindObjectOfType<ShaderQuality>();
+            shaderQuality.Parse("low");
+            session.Frames(1);
+            Assert.True(Shader.IsKeywordEnabled("QUALITY_LOW"));
+            Assert.False(Shader.IsKeywordEnabled("QUALITY_HIGH"));
+            QualityManager.Instance.SetQuality(QualityPreset.High);
+            session.Frames(1);
+            Assert.True(Shader.IsKeywordEnabled("QUALITY_LOW"));
+            Assert.Equal(TypeShaderQuallity.low, shaderQuality.quallityType);
+        }
     }
 }

@@ -21,5 +21,11 @@ namespace Game.Tests
         {
             Isolated.Run(nameof(Scenarios.QualityFromTheHardwareDetection));
         }
+
+        [Fact]
+        public void TheShaderQualityKeywordsFollowTheirComponentAndNotThePresets()
+        {
+            Isolated.Run(nameof(Scenarios.ShaderQualityKeywords));
+        }
     }
 }
