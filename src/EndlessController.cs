@@ -142,8 +142,10 @@ public class EndlessController : MonoBehaviour
             segment.tiles.Trim();
 
             int shiftY = levelController.level.LevelData.CalculateShiftOnY(segment);
-            idx += segment.tiles.GetRightMost().index;
-            // The segment that carries idx to numberOfTiles or beyond is built with a finish tile.
+            idx += segment.tiles.GetRightMost().index + 1;
+            // idx follows rightMost as BuildSegment moves it, one column past the segment's
+            // right-most index. The segment that carries idx to numberOfTiles or beyond is built
+            // with a finish tile.
             bool end = idx >= data.numberOfTiles;
             yield return StartCoroutine(BuildSegment(rightMost.index, shiftY, segment, end));
 
@@ -172,9 +174,10 @@ public class EndlessController : MonoBehaviour
             int shiftY = levelController.level.LevelData.CalculateShiftOnY(newSegmentData);
 
 
-            // For example, rightMost 4, a segment whose right-most index is 12, and 15 tiles gives
-            // 16 ≥ 15, so this segment ends the track.
-            bool end = rightMost.index + newSegmentData.tiles.GetRightMost().index >= data.numberOfTiles;
+            // BuildSegment places the segment one column past rightMost, as the loop counts it. For
+            // example, rightMost 4, a segment whose right-most index is 10, and 15 tiles gives
+            // 4 + 10 + 1 = 15 ≥ 15, so this segment ends the track.
+            bool end = rightMost.index + newSegmentData.tiles.GetRightMost().index + 1 >= data.numberOfTiles;
             yield return StartCoroutine(BuildSegment(rightMost.index, shiftY, newSegmentData, end));
         }
         SegmentDatabase.Instance.ReduceCoins(levelController.level, data.numberOfCoins);

@@ -36,8 +36,8 @@ namespace Game.Tests
         {
             Session session = Menu();
             var data = new DailyChallengeData(new DateTime(2091, 3, 4), SegmentDatabase.Instance.dailyWeightEntries[0], 3, 40, DailyChallengeDifficulty.Medium);
-            var day = new DailyChallengeData(new DateTime(2091, 3, 4), SegmentDatabase.Instance.dailyWeightEntries[0], 50, 100, DailyChallengeDifficulty.Easy);
-            string generated = DailyTrack(session, new DateTime(2091, 3, 4), DailyChallengeDifficulty.Easy);
+            var day = new DailyChallengeData(new DateTime(2026, 12, 23), SegmentDatabase.Instance.dailyWeightEntries[0], 50, 100, DailyChallengeDifficulty.Easy);
+            string generated = DailyTrack(session, new DateTime(2026, 12, 23), DailyChallengeDifficulty.Easy);
 
             var sections = new GameObject("Sections").AddComponent<SectionDatabase>();
             sections.easySections = new[] { "endless_easy_1", "endless_very_easy_1" };
@@ -61,9 +61,9 @@ namespace Game.Tests
 
             EndlessController endless = EndlessController.Instance;
             endless.GenerateFirst();
-            // The saved run decides its End tile by its own count (BuildDaily from a save), so the tracks agree up to the day's tile count.
-            Func<string, string> upToCount = t => string.Join(" ", t.Split(' ').Where(x => int.Parse(x.Split('/')[0]) < day.numberOfTiles));
-            Assert.Equal(upToCount(generated), upToCount(PlayDailyFile(session, day, endless.GetAllDailyLevelData(day))));
+            // The saved run ends its last segment with the End tile as the generated run does, on a day whose last segment
+            // lands exactly on the tile count too.
+            Assert.Equal(generated, PlayDailyFile(session, day, endless.GetAllDailyLevelData(day)));
         }
 
         private static string Points(GameSpline spline)

@@ -180,6 +180,10 @@ namespace Game.Tests
             Assert.Equal(easy, DailyTrack(session, day.AddHours(23), DailyChallengeDifficulty.Easy));
             Assert.NotEqual(easy, DailyTrack(session, day.AddDays(1), DailyChallengeDifficulty.Easy));
             Assert.NotEqual(easy, DailyTrack(session, day, DailyChallengeDifficulty.Medium));
+            // The easy track of 2026-12-23 has its last segment land exactly on its tile count: it still ends there.
+            string landing = DailyTrack(session, new DateTime(2026, 12, 23), DailyChallengeDifficulty.Easy);
+            Assert.Single(landing.Split(' '), t => t.Contains("End"));
+            Assert.EndsWith("End" + PickupType.Empty, landing);
         }
 
         /// <summary>Medium opens after easy is completed on three days (twice on one day counts once), hard after medium on three.</summary>
