@@ -70,4 +70,18 @@ public class TileData
     {
         return new TileData(this);
     }
+
+    /// <summary>
+    /// A tile stands for its cell: two tiles at the same position are equal, so a selection of
+    /// clones finds and removes the cell's own tile.
+    /// </summary>
+    public override bool Equals(object obj)
+    {
+        return obj is TileData other && position == other.position;
+    }
+
+    public override int GetHashCode()
+    {
+        return position.GetHashCode();
+    }
 }

@@ -45,7 +45,7 @@ namespace Game.Tests
 
         private static Position[] EditorSelection()
         {
-            return Level2DEditorController.Instance.SelectedTiles.Select(t => t.position).Distinct().OrderBy(p => p.index).ThenBy(p => p.height).ToArray();
+            return Level2DEditorController.Instance.SelectedTiles.Select(t => t.position).OrderBy(p => p.index).ThenBy(p => p.height).ToArray();
         }
 
         private static Camera EditorCamera2D
@@ -164,8 +164,18 @@ namespace Game.Tests
             session.Type("key Keypad5", "key F5", "choose Aspect 1", "key F6");
             Assert.Equal(new Vector3(668, 108, -10), EditorCamera2D.transform.position);
             Assert.Equal(0.6511891f, EditorCamera2D.rect.y, 4);
-            Rect view3D = Object.FindObjectOfType<CameraController>().gameCamera.rect;
+            Camera camera3D = Object.FindObjectOfType<CameraController>().gameCamera;
+            Rect view3D = camera3D.rect;
             Assert.Equal(Screen.height * view3D.height / 3 * 4 / Screen.width, view3D.width, 4);
+            // The 3D view's camera zooms, moves and drags with the right button while its view has the input, and the 2D one stays.
+            session.Type("tap 200 300", "key KeypadPlus", "hold Keypad6", "wait 1", "release Keypad6");
+            Assert.Equal(58, camera3D.fieldOfView);
+            Assert.Equal(new Vector3(406, 4, -12), camera3D.transform.position);
+            Assert.Equal(new Vector3(668, 108, -10), EditorCamera2D.transform.position);
+            session.Type("hold Mouse1", "tap 300 300", "frames 5", "release Mouse1");
+            Assert.Equal(404, camera3D.transform.position.x, 1);
+            session.Type("key Keypad5");
+            Assert.Equal(new Vector3(6, 4, -12), camera3D.transform.position);
             string shown = session.Type("key F1", "click Toolbar/View", "key Return", "choose Theme 1", "frames 2", "show");
             Assert.Contains(EditorPanel + "/View Tools/Zoom In/Tooltip(Clone)/Keys: \"KeypadPlus\"", shown);
             Assert.DoesNotContain("Edit Tools", shown);
@@ -201,15 +211,20 @@ namespace Game.Tests
         public static void SelectionAddsRectanglesAndArrows()
         {
             Session session = Editor().Focus2D(1, 1);
-            session.Type("hold LeftControl", EditorCell(3, 1), "release LeftControl");
+            // The Ctrl press is itself a free select under the pointer, and a free select of a selected cell takes it out.
+            session.Type("hold LeftControl");
+            Assert.Empty(EditorSelection());
+            session.Type(EditorCell(3, 1), EditorCell(2, 1), EditorCell(2, 1), EditorCell(1, 1), "release LeftControl");
             Assert.Equal(new[] { new Position(1, 1), new Position(3, 1) }, EditorSelection());
-            session.Type("hold LeftShift", EditorCell(4, 2), "release LeftShift");
-            Assert.Equal(new[] { new Position(1, 1), new Position(3, 1), new Position(3, 2), new Position(4, 1), new Position(4, 2) }, EditorSelection());
+            session.Type("hold LeftShift", EditorCell(4, 2));
+            Assert.Equal(8, EditorSelection().Length);
+            // A second Shift tap replaces the last rectangle.
+            session.Type(EditorCell(2, 2), "release LeftShift");
+            Assert.Equal(new[] { new Position(1, 1), new Position(1, 2), new Position(2, 1), new Position(2, 2), new Position(3, 1) }, EditorSelection());
             session.Type("hold LeftControl", "key RightArrow", "release LeftControl");
-            Assert.Equal(6, EditorSelection().Length);
-            Assert.Equal(new Position(5, 2), EditorSelection().Last());
+            Assert.Equal(new[] { new Position(1, 1), new Position(1, 2), new Position(2, 1), new Position(3, 1), new Position(3, 2) }, EditorSelection());
             session.Type("key LeftArrow");
-            Assert.Equal(new[] { new Position(4, 2) }, EditorSelection());
+            Assert.Equal(new[] { new Position(2, 2) }, EditorSelection());
         }
 
         public static void PlaceAndDeleteUndoneAndRedone()
@@ -253,12 +268,12 @@ namespace Game.Tests
         public static void PropertyRowsOnAMultiSelection()
         {
             Session session = Editor().Focus2D(1, 1);
-            session.Type("key Alpha2", "key Return", EditorCell(2, 1), "key Alpha1", "key Return", "hold LeftControl", EditorCell(1, 1), "release LeftControl");
+            session.Type("key Alpha2", "key Return", EditorCell(2, 1), "key Alpha1", "key Return", "hold LeftControl", EditorCell(1, 1), EditorCell(2, 1), "release LeftControl");
             Assert.Equal(PickupType.Coin, TileAt(1, 1).pickupData.type);
             Assert.Equal(PickupType.Empty, TileAt(2, 1).pickupData.type);
             session.Type("choose Pickup/Value 2");
             Assert.Equal(new[] { PickupType.Point, PickupType.Point }, new[] { TileAt(1, 1).pickupData.type, TileAt(2, 1).pickupData.type });
-            session.Type(EditorCell(3, 1), "key Alpha8", "key Return", EditorCell(4, 1), "key Return", "hold LeftControl", EditorCell(3, 1), "release LeftControl", "type Growth/Value -2");
+            session.Type(EditorCell(3, 1), "key Alpha8", "key Return", EditorCell(4, 1), "key Return", "hold LeftControl", EditorCell(3, 1), EditorCell(4, 1), "release LeftControl", "type Growth/Value -2");
             Assert.Equal(new[] { -2, -2 }, new[] { TileAt(3, 1).growingTileData.growHeight, TileAt(4, 1).growingTileData.growHeight });
         }
     }
