@@ -1,9 +1,9 @@
-using UnityEngine;
-
 /*
  * Recolours an accessory to its character's colour: every renderer of the accessory gets its own
  * material tinted.
  */
+using UnityEngine;
+
 public class AccessoryColorHelper : MonoBehaviour
 {
     public void Colorize(Color color)

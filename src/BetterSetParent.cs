@@ -1,8 +1,8 @@
-using UnityEngine;
-
 /*
  * Re-parents a transform and resets its local position, rotation and scale.
  */
+using UnityEngine;
+
 public static class BetterSetParent
 {
     public static void SetParentAndZero(Transform child, Transform parent)

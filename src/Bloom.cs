@@ -1,8 +1,8 @@
-using UnityEngine;
-
 /*
  * The camera's bloom post effect, with its flare node.
  */
+using UnityEngine;
+
 public class Bloom : MonoBehaviour
 {
     public bool enableBloom = true;

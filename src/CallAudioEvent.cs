@@ -1,12 +1,12 @@
-using System;
-using UnityEngine;
-
 /*
  * Hook for animation events on characters: raises the static sound events that AudioEvents
  * plays, stops or pauses. A played sound is placed at this object. Animation events reach a
  * disabled component too, so a disabled one (every character but the one shown in the character
  * selection) raises nothing.
  */
+using System;
+using UnityEngine;
+
 public class CallAudioEvent : MonoBehaviour
 {
     public static Action<SoundType, Transform> OnPlaySound = (s, t) => { };

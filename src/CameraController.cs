@@ -1,6 +1,3 @@
-using System.Collections;
-using UnityEngine;
-
 /*
  * The game camera rig that follows the ball. Initialize puts the camera of the level's theme under
  * the rig, in place of the one it had (the level editor runs it again when the theme changes and
@@ -9,6 +6,9 @@ using UnityEngine;
  * cameraOffset and ballPosOffset are the offsets while playing, and CameraLerpPos eases the camera
  * to other ones, faster the higher the speed.
  */
+using System.Collections;
+using UnityEngine;
+
 public class CameraController : MonoBehaviour
 {
     public Camera gameCamera;

@@ -1,8 +1,10 @@
 /*
  * Copies an object into a new T by reading its public fields through reflection. Arrays get a
- * shallow Array.Clone. Other collections are rebuilt as a new collection of their own type (lists
- * by Add, dictionaries by key, others by AddLast or Add). Every other value or item is replaced by its own Clone result when it
- * implements ICloneableClass, and is otherwise copied as the same reference.
+ * shallow Array.Clone. Collections (ICollection) are rebuilt as a new collection of their own
+ * type: lists by Add, dictionaries by key, others by their AddLast(T) or one-argument Add, so a
+ * queue or a stack comes back empty. Every other value or item, a HashSet among them (it is no
+ * ICollection), is replaced by its own Clone result when it implements ICloneableClass, and is
+ * otherwise copied as the same reference.
  */
 using System.Collections;
 using System.Collections.Generic;

@@ -1,9 +1,9 @@
-using UnityEngine;
-using UnityEngine.UI;
-
 /*
  * The credits scroller of the options panel: each open starts it again from the top.
  */
+using UnityEngine;
+using UnityEngine.UI;
+
 public class CreditsController : MonoBehaviour
 {
     public ScrollRect scrollRect;

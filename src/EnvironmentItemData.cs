@@ -1,10 +1,10 @@
-using System;
-using UnityEngine;
-
 /*
  * One placed scenery item of an editor level: its prefab name, position, scale, scale multiplier
  * and rotation.
  */
+using System;
+using UnityEngine;
+
 [Serializable]
 public class EnvironmentItemData
 {

@@ -1,9 +1,3 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
-using FluffyUnderware.Curvy;
-using UnityEngine;
-
 /*
  * Loads and builds a level's scenery along its splines (the placed items and the ground), per
  * theme. An environment file (EnvironmentSaveFiles/<name>, a LevelEnvironmentData) lists items by
@@ -13,6 +7,12 @@ using UnityEngine;
  * and go with it. The ground is one ground prefab per tile width along a spline, standing at the
  * level's lowest tile height.
  */
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using FluffyUnderware.Curvy;
+using UnityEngine;
+
 public class EnvironmentManager : MonoBehaviour
 {
     /// <summary>

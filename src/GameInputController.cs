@@ -1,6 +1,3 @@
-using System.Collections.Generic;
-using UnityEngine;
-
 /*
  * Turns taps, holds and the back key into input events for its listeners (the ball, the game, the
  * in-game panel) while input is enabled. A touch going down is a Jump (the ball keeps its time
@@ -9,6 +6,9 @@ using UnityEngine;
  * (Android's back key) is Back. Each event reaches every listener before the next event is sent, so
  * the ball has the tap's time when the indicator asks for it.
  */
+using System.Collections.Generic;
+using UnityEngine;
+
 public class GameInputController : MonoBehaviour
 {
     public bool inputEnaled = true;

@@ -1,8 +1,8 @@
-using UnityEngine;
-
 /*
  * Debug switch: while godMode is on, the ball does not die (the ball controller is kept invincible).
  */
+using UnityEngine;
+
 public class GodMode : MonoBehaviour
 {
     public bool godMode;

@@ -1,8 +1,8 @@
-using UnityEngine;
-
 /*
  * Holds the camera that renders the UI.
  */
+using UnityEngine;
+
 public class GuiCamera : MonoBehaviour
 {
     public static GuiCamera Instance { get; private set; }

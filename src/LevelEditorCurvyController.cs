@@ -1,6 +1,3 @@
-using System.Collections.Generic;
-using UnityEngine;
-
 /*
  * The level editor's splines: the main game spline of the edited layer (a prefab of
  * Resources/Splines that becomes the layer's spline in the level data), the clones of the level's
@@ -9,6 +6,9 @@ using UnityEngine;
  * files (GameSplineSaveFiles/<environment>_<kind>_<i>) and loaded back onto a copy of the main
  * spline, since a prefab cannot be written while the game runs (FileManager.SavePrefab).
  */
+using System.Collections.Generic;
+using UnityEngine;
+
 public class LevelEditorCurvyController : MonoBehaviour
 {
     public enum SplineType

@@ -1,11 +1,11 @@
-using System;
-using System.Collections.Generic;
-using FullSerializer;
-
 /*
  * The saved scenery of an editor level: its theme, the placed items and the names of the
  * assistant splines and main-spline clones.
  */
+using System;
+using System.Collections.Generic;
+using FullSerializer;
+
 [Serializable]
 [fsObject]
 public class LevelEnvironmentData

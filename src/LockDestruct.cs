@@ -1,10 +1,10 @@
-using System.Collections;
-using UnityEngine;
-
 /*
  * The lock on a world-map level coin, which breaks off when the level unlocks: Destruct removes it
  * once the delay (the coin's unlock animation) has passed.
  */
+using System.Collections;
+using UnityEngine;
+
 public class LockDestruct : MonoBehaviour
 {
     public void Destruct(float delay)

@@ -1,10 +1,10 @@
-using System;
-using UnityEngine;
-
 /*
  * The project's log: messages, coloured messages (rich-text colour tags), warnings, errors and
  * exceptions, written to Unity's Debug log.
  */
+using System;
+using UnityEngine;
+
 public static class Logger
 {
     public static void Log(object message)

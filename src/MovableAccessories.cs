@@ -1,6 +1,3 @@
-using System.Collections.Generic;
-using UnityEngine;
-
 /*
  * On each character prefab: which character it is, the spots its hat, face and hands attach to,
  * the accessories it wears, and the colour parts for customisation. The statics hold the hat and
@@ -11,6 +8,9 @@ using UnityEngine;
  * Triggered kicks the movable ones to a random offset, from which they spring back; the Ball
  * turns move off when it dies and moves them itself.
  */
+using System.Collections.Generic;
+using UnityEngine;
+
 public class MovableAccessories : MonoBehaviour
 {
     public static HatId hatAccesorySelected;

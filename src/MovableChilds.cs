@@ -1,8 +1,8 @@
-using System;
-
 /*
  * A child part of an accessory that moves with it.
  */
+using System;
+
 [Serializable]
 public class MovableChilds
 {

@@ -1,11 +1,11 @@
-using System;
-using UnityEngine;
-using UnityEngine.UI;
-
 /*
  * An on/off row of the options panel. A click on its button flips the state, shows onObject or
  * offObject to match, then raises onClickAction, so handlers read the new IsOn.
  */
+using System;
+using UnityEngine;
+using UnityEngine.UI;
+
 public class OptionsItem : MonoBehaviour
 {
     public Action onClickAction = () => { };

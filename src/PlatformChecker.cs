@@ -1,10 +1,10 @@
-using UnityEngine;
-
 /*
  * The build flavour this copy of the game runs as: Android on an Android device, else the test
  * build (a player off the device, which still takes the native audio path where an entry asks
  * for it).
  */
+using UnityEngine;
+
 public static class PlatformChecker
 {
     public static PlatformTypes? PlatformType

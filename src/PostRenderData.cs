@@ -1,10 +1,10 @@
-using System;
-using UnityEngine;
-
 /*
  * Settings of the animated post-render overlay: its textures and colours, the flip-book grid and
  * step time, and the scrolling speeds of the continuous mode.
  */
+using System;
+using UnityEngine;
+
 [Serializable]
 public class PostRenderData
 {

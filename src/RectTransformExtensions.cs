@@ -1,8 +1,8 @@
-using UnityEngine;
-
 /*
  * Size helpers for RectTransform.
  */
+using UnityEngine;
+
 public static class RectTransformExtensions
 {
     public static float GetHeight(this RectTransform rectTransform)

@@ -1,8 +1,3 @@
-using System;
-using UnityEngine;
-using UnityEngine.EventSystems;
-using UnityEngine.UI;
-
 /*
  * A horizontal scroll list that snaps to one item a screen (characters, accessories, music
  * disks), raising events when scrolling starts, goes on and ends, with the index of the target.
@@ -14,6 +9,11 @@ using UnityEngine.UI;
  * every frame; EndScrollingEvent gets the page it settled on. SetSelectedID jumps to a page
  * without raising any event.
  */
+using System;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
 [RequireComponent(typeof(ScrollRect))]
 public class ScrollRectSnap : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler
 {

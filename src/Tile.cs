@@ -1,8 +1,3 @@
-using System.Collections;
-using System.Collections.Generic;
-using UnityEngine;
-using UnityEngine.UI;
-
 /*
  * The spawned view of a tile in the level (3D in game, 2D in the editor): it reacts to the ball
  * (pickup, fall, grow, bounce, checkpoint) and shows editor indicators. Initialize puts the tile's
@@ -11,6 +6,11 @@ using UnityEngine.UI;
  * cylinder child, hanging down from the tile's top: one unit wide and high at scale one. Moves,
  * growth and the bounce last one beat.
  */
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+
 public class Tile : MonoBehaviour
 {
     public TileData data;

@@ -1,12 +1,12 @@
-using System;
-using FullSerializer;
-
 /*
  * One tile of a level: its grid position, type and the payloads of the types that carry one
  * (pickup, horizontal move, vertical growth, checkpoint). IsEmpty says whether the tile stands
  * empty in the workspace; it follows the type unless the workspace overrides it (growing and
  * moving tiles), and ClearIsEmpty or Revert drop the override.
  */
+using System;
+using FullSerializer;
+
 [Serializable]
 [fsObject]
 public class TileData

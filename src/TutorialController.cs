@@ -1,10 +1,10 @@
-using UnityEngine;
-
 /*
  * Keeps the in-game tutorial's progress: the section being taught (0-3; the game's GUI manager
  * advances it and saves it) and whether the section was done perfectly, which for section 0 means
  * the ball jumped jumpsForPerfectSection times in the run. Every run starts its count anew.
  */
+using UnityEngine;
+
 public class TutorialController : MonoBehaviour
 {
     public int tutorialSection;

@@ -1,11 +1,11 @@
-using UnityEngine;
-using ALLETOR.GuiManager;
-
 /*
  * The world map (level selection), on the world map panel: each time the panel opens it switches
  * the map's shader keyword on and refreshes every level coin (lock, percent, unlock effect); a
  * clicked open coin is played. The keyword goes off again when the panel closes.
  */
+using UnityEngine;
+using ALLETOR.GuiManager;
+
 public class WorldMapController : MonoBehaviour
 {
     public Vector3 offsetForPercent;
