@@ -179,7 +179,7 @@ namespace Host
             accessories.handLeftSpot.Spot = Ui.Object("Left Hand Spot", body.transform);
             accessories.handRightSpot.Spot = Ui.Object("Right Hand Spot", body.transform);
             accessories.colorWithFloatList.Add(new ColorWithFloat { color = color, saturation = 1, brightness = 1, meshRendererList = new List<MeshRenderer> { body } });
-            Ui.Particles("Particles", go.transform).gameObject.AddComponent<QualityCheckParticles>().particleType = QualityCheckParticles.ParticleEnum.blobJumpingParticles;
+            Scenery.CheckedParticles("Particles", go.transform, QualityCheckParticles.ParticleEnum.blobJumpingParticles);
             Scenery.BallBody(go);
             Ball ball = go.AddComponent<Ball>();
             ball.enabled = false;
@@ -188,8 +188,8 @@ namespace Host
             ball.scaleCurve = new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 1));
             ball.scaleCurveOutro = new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 1));
             ball.positionCurve = new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 1));
-            ball.BlobSplashPs = Asset("Blob Splash", () => Ui.Particles("Blob Splash", null)).gameObject;
-            ball.splashCamPs = Asset("Splash Cam", () => Ui.Particles("Splash Cam", null)).gameObject;
+            ball.BlobSplashPs = Asset("Blob Splash", () => Scenery.CheckedParticles("Blob Splash", null, QualityCheckParticles.ParticleEnum.blobBirthAndDeathParticles)).gameObject;
+            ball.splashCamPs = Asset("Splash Cam", () => Scenery.CheckedParticles("Splash Cam", null, QualityCheckParticles.ParticleEnum.cameraInGameParticle)).gameObject;
             return ball;
         }
 
@@ -748,10 +748,13 @@ namespace Host
             get { return Enum.GetValues(typeof(ThemeId)).Cast<ThemeId>().SelectMany(theme => new[] { theme + "_Bush", theme + "_Rock", theme + "_Tree" }); }
         }
 
-        /// <summary>A blank scenery prefab, its footprint radius one unit.</summary>
+        /// <summary>A blank scenery prefab, its footprint radius one unit, with its animator and the animator's quality check.</summary>
         private static Object EnvironmentItem(string name)
         {
-            return Ui.Model(name, null, new Color(0.3f, 0.6f, 0.3f, 1)).gameObject.AddComponent<EnvironmentItem>().gameObject;
+            GameObject item = Ui.Model(name, null, new Color(0.3f, 0.6f, 0.3f, 1)).gameObject;
+            item.AddComponent<Animator>();
+            Scenery.AnimatorCheck(item, QualityCheckAnimator.AnimatorEnum.environmentPrefabsAnimations);
+            return item.AddComponent<EnvironmentItem>().gameObject;
         }
     }
 }

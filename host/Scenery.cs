@@ -85,6 +85,14 @@ namespace Host
             return check;
         }
 
+        /// <summary>A particle system whose own quality check shows or hides it.</summary>
+        public static ParticleSystem CheckedParticles(string name, Transform parent, QualityCheckParticles.ParticleEnum type)
+        {
+            ParticleSystem particles = Ui.Particles(name, parent);
+            particles.gameObject.AddComponent<QualityCheckParticles>().particleType = type;
+            return particles;
+        }
+
         /// <summary>The quality check of an animator on the object or below it.</summary>
         public static QualityCheckAnimator AnimatorCheck(GameObject go, QualityCheckAnimator.AnimatorEnum type)
         {
@@ -180,7 +188,7 @@ namespace Host
             pad.transform.localScale = new Vector3(0.5f, 0.2f, 0.5f);
             pad.gameObject.AddComponent<BoxCollider>().isTrigger = true;
             pad.animator = pad.gameObject.AddComponent<Animator>();
-            pad.particle = Ui.Particles("Dust", pad.transform);
+            pad.particle = CheckedParticles("Dust", pad.transform, QualityCheckParticles.ParticleEnum.platformParticles);
             return pad;
         }
 

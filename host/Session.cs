@@ -19,6 +19,9 @@ namespace Host
     {
         public bool Ended { get; private set; }
 
+        /// <summary>The control held down by `hold NAME`, until `release`.</summary>
+        private IPointerUpHandler heldControl;
+
         public Session()
         {
             Engine.Reset();
@@ -75,6 +78,11 @@ namespace Host
                     return "";
                 case "hold":
                     if (IsKey(rest, out KeyCode held)) Input.Press(held);
+                    else if (Handler<IPointerDownHandler>(rest) is IPointerDownHandler control)
+                    {
+                        control.OnPointerDown(new PointerEventData { position = Input.mousePosition });
+                        heldControl = control as IPointerUpHandler;
+                    }
                     else
                     {
                         Point(rest);
@@ -83,7 +91,12 @@ namespace Host
                     Frames(1);
                     return "";
                 case "release":
-                    Input.Release(IsKey(rest, out KeyCode released) ? released : KeyCode.Mouse0);
+                    if (!IsKey(rest, out KeyCode released) && heldControl != null)
+                    {
+                        heldControl.OnPointerUp(new PointerEventData { position = Input.mousePosition });
+                        heldControl = null;
+                    }
+                    else Input.Release(IsKey(rest, out released) ? released : KeyCode.Mouse0);
                     Frames(1);
                     return "";
                 case "key":
@@ -158,6 +171,15 @@ namespace Host
             return "";
         }
 
+        /// <summary>The handler of type T on the named active object or its nearest parent that has one.</summary>
+        private static T Handler<T>(string name) where T : class
+        {
+            GameObject go = name.Length == 0 ? null : Find(name);
+            Transform t = go == null ? null : go.transform;
+            while (t != null && t.GetComponent<T>() == null) t = t.parent;
+            return t == null ? null : t.GetComponent<T>();
+        }
+
         /// <summary>
         /// A swipe of DX pixels across the named object, delivered as Unity's event system does: to
         /// the drag handler on it or on its nearest parent, one frame each for begin, drag and end.
@@ -165,10 +187,9 @@ namespace Host
         private string Drag(string rest)
         {
             int space = rest.LastIndexOf(' ');
-            GameObject go = space < 0 ? null : Find(rest.Substring(0, space));
-            Transform t = go == null ? null : go.transform;
-            while (t != null && t.GetComponent<IDragHandler>() == null) t = t.parent;
-            if (t == null) return "no active drag area named " + rest;
+            IDragHandler handler = space < 0 ? null : Handler<IDragHandler>(rest.Substring(0, space));
+            if (handler == null) return "no active drag area named " + rest;
+            Component t = (Component)handler;
             var delta = new Vector2(float.Parse(rest.Substring(space + 1), CultureInfo.InvariantCulture), 0);
             var start = new PointerEventData { position = Input.mousePosition };
             var end = new PointerEventData { position = start.position + delta, delta = delta };

@@ -75,6 +75,7 @@ namespace Host
             panel.percent = Ui.Text("Percent", p).gameObject.AddComponent<PercentProgress>();
             panel.percent.percentageText = panel.percent.GetComponent<Text>();
             panel.coinsCurrencyText = Ui.Text("Coins", p);
+            Scenery.CheckedParticles("Coin Particle", panel.coinsCurrencyText.transform, QualityCheckParticles.ParticleEnum.coinDisplayParticle);
             panel.tapToContinueObject = Ui.Text("Tap To Continue", p, "TAP TO CONTINUE").gameObject;
             panel.tutorialHolder = Ui.Object("Tutorial", p, typeof(RectTransform));
             panel.tutorialText = Ui.Text("Text", panel.tutorialHolder.transform);

@@ -8,6 +8,7 @@ using System.Linq;
 using ALLETOR.GuiManager;
 using UnityEngine;
 using UnityEngine.Events;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 namespace Host
@@ -234,7 +235,26 @@ namespace Host
             panel.unlockButton = Ui.Element<UnlockedByButton>("Unlock Button", panel.unlockedByHolder.transform);
             panel.unlockButton.panel = panel;
             UnlockButtons(panel.unlockButton);
+            RotateButtons(p, panel.StartRotateLeft, panel.EndRotateLeft, panel.StartRotateRight, panel.EndRotateRight);
             Ui.Back(p);
+        }
+
+        /// <summary>The held buttons that turn the shown character, each an event trigger calling its start on pointer down and its end on pointer up.</summary>
+        private static void RotateButtons(Transform parent, UnityAction startLeft, UnityAction endLeft, UnityAction startRight, UnityAction endRight)
+        {
+            EventTrigger left = Ui.Button("Rotate Left", parent).gameObject.AddComponent<EventTrigger>();
+            Trigger(left, EventTriggerType.PointerDown, e => startLeft());
+            Trigger(left, EventTriggerType.PointerUp, e => endLeft());
+            EventTrigger right = Ui.Button("Rotate Right", parent).gameObject.AddComponent<EventTrigger>();
+            Trigger(right, EventTriggerType.PointerDown, e => startRight());
+            Trigger(right, EventTriggerType.PointerUp, e => endRight());
+        }
+
+        private static void Trigger(EventTrigger trigger, EventTriggerType id, UnityAction<BaseEventData> call)
+        {
+            var entry = new EventTrigger.Entry { eventID = id };
+            entry.callback.AddListener(call);
+            trigger.triggers.Add(entry);
         }
 
         private static void Rarities(Transform parent, out GameObject common, out GameObject rare, out GameObject legendary)
@@ -285,6 +305,8 @@ namespace Host
             panel.unlockByButton.panel = panel;
             UnlockButtons(panel.unlockByButton);
             Ui.Button("Reset", p, panel.Reset);
+            RotateButtons(p, panel.StartRotateLeft, panel.EndRotateLeft, panel.StartRotateRight, panel.EndRotateRight);
+            Trigger(Ui.Image("Rotate Area", p).gameObject.AddComponent<EventTrigger>(), EventTriggerType.Drag, panel.Rotate);
             Ui.Back(p);
         }
 

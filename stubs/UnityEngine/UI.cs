@@ -1,8 +1,8 @@
 /*
  * Stand-in for UnityEngine.UI and UnityEngine.EventSystems: UI components hold their state and
  * raise their events (Text.text, Button.onClick, Toggle.isOn, InputField.text and onEndEdit,
- * Dropdown options and value). Nothing is laid out or drawn; drag handlers get the pointer data
- * they are given.
+ * Dropdown options and value). Nothing is laid out or drawn; drag and pointer handlers (an
+ * EventTrigger's entries among them) get the pointer data they are given.
  */
 using System;
 using System.Collections.Generic;
@@ -38,6 +38,53 @@ namespace UnityEngine.EventSystems
     public interface IEndDragHandler : IEventSystemHandler
     {
         void OnEndDrag(PointerEventData eventData);
+    }
+
+    public interface IPointerDownHandler : IEventSystemHandler
+    {
+        void OnPointerDown(PointerEventData eventData);
+    }
+
+    public interface IPointerUpHandler : IEventSystemHandler
+    {
+        void OnPointerUp(PointerEventData eventData);
+    }
+
+    public enum EventTriggerType
+    {
+        PointerDown = 2,
+        PointerUp = 3,
+        Drag = 5
+    }
+
+    /// <summary>A scene's event trigger: each pointer event it gets calls the callbacks of its entries for that event.</summary>
+    public class EventTrigger : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IDragHandler
+    {
+        [Serializable]
+        public class TriggerEvent : UnityEvent<BaseEventData>
+        {
+        }
+
+        [Serializable]
+        public class Entry
+        {
+            public EventTriggerType eventID;
+            public TriggerEvent callback = new TriggerEvent();
+        }
+
+        public List<Entry> triggers = new List<Entry>();
+
+        private void Execute(EventTriggerType id, BaseEventData eventData)
+        {
+            foreach (Entry entry in triggers)
+            {
+                if (entry.eventID == id) entry.callback.Invoke(eventData);
+            }
+        }
+
+        public void OnPointerDown(PointerEventData eventData) => Execute(EventTriggerType.PointerDown, eventData);
+        public void OnPointerUp(PointerEventData eventData) => Execute(EventTriggerType.PointerUp, eventData);
+        public void OnDrag(PointerEventData eventData) => Execute(EventTriggerType.Drag, eventData);
     }
 
     public abstract class UIBehaviour : MonoBehaviour

@@ -3,7 +3,9 @@
  * or diamonds, selecting, trying on and wearing hats and hands, each kept after a restart.
  */
 using System;
+using System.Linq;
 using Host;
+using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
@@ -103,6 +105,34 @@ namespace Game.Tests
             else SaveManager.Instance.AddDiamonds(1);
             session.Type(button, "wait 1");
             Assert.Equal(0, currency == "Coin" ? SaveManager.Instance.GetTotalCollectedCoins() : SaveManager.Instance.GetDiamonds());
+        }
+
+        private static float Turn(Component model)
+        {
+            return model.transform.rotation.eulerAngles.y;
+        }
+
+        /// <summary>A held rotate button turns the shown character until it is let go, in both panels; a drag over the customisation model turns it too.</summary>
+        public static void RotateControlsTurnTheCharacter()
+        {
+            Session session = Menu();
+            session.Type("click Characters", "wait 1");
+            SampleCharacter blob = UnityEngine.Object.FindObjectsOfType<SampleCharacter>().Single(c => c.id == CharacterId.Blob);
+            float start = Turn(blob);
+            session.Type("hold Rotate Left", "wait 1");
+            float held = Turn(blob);
+            Assert.InRange(held - start, 85, 95);
+            session.Type("release", "wait 1");
+            Assert.Equal(held, Turn(blob), 0);
+
+            session.Type("click Hats", "wait 1");
+            MovableAccessories model = Model(CustomPanel + "/Character");
+            start = Turn(model);
+            session.Type("hold Rotate Right", "wait 0.5", "release", "wait 1");
+            float turned = Turn(model);
+            Assert.InRange((start - turned + 360) % 360, 45, 55);
+            session.Type("drag Rotate Area 50", "wait 1");
+            Assert.True(Turn(model) < turned);
         }
 
         public static void CustomiseTryOnBuyEquipAndReset()

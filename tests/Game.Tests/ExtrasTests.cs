@@ -31,6 +31,12 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void HeldRotateButtonsAndADragTurnTheShownCharacter()
+        {
+            Isolated.Run(nameof(Scenarios.RotateControlsTurnTheCharacter));
+        }
+
+        [Fact]
         public void HatsWornOrTakenOffAreKeptPerCharacter()
         {
             RunInOneSaveFolder(nameof(Scenarios.HatsEquippedAndTakenOffPerCharacter), nameof(Scenarios.HatsKeptPerCharacterAfterRestart));

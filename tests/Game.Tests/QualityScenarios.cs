@@ -46,10 +46,16 @@ namespace Game.Tests
             AssertMenuQuality(60, 10000, true, true, true);
         }
 
-        /// <summary>Each preset's switches on the game's objects, saved before the stage or changed in it: the ball's particles, the coins' animators.</summary>
+        /// <summary>
+        /// Each preset's switches on the game's objects, saved before the stage or changed in it: the ball's particles and its
+        /// birth and death splash, the splash before the camera, the tiles' dust, the coin display's particle, the coins' animators.
+        /// </summary>
         public static void QualityPresetsInAStage()
         {
             Session session = Stage(2, () => SaveManager.Instance.SetQualityPreset(QualityPreset.Low));
+            GameObject cameraSplash = Object.Instantiate(Game.ballController.ball.splashCamPs);
+            OnTriggerAnim[] pads = Object.FindObjectsOfType<OnTriggerAnim>();
+            Assert.NotEmpty(pads);
             foreach (QualityPreset preset in new[] { QualityPreset.Low, QualityPreset.Medium, QualityPreset.High })
             {
                 if (preset != QualityPreset.Low) QualityManager.Instance.SetQuality(preset);
@@ -57,6 +63,10 @@ namespace Game.Tests
                 QualitySettingsData data = QualityManager.Instance.GetQuality();
                 Assert.Equal(preset, data.preset);
                 Assert.Equal(data.showBlobParticles, Game.ballController.ball.transform.Find("Particles").gameObject.activeSelf);
+                Assert.Equal(data.showBlobBirthDeathParticles, Game.ballController.ball.transform.Find("Blob Splash(Clone)").gameObject.activeSelf);
+                Assert.Equal(data.cameraInGameParticle, cameraSplash.activeSelf);
+                Assert.All(pads, pad => Assert.Equal(data.platformParticles, pad.particle.gameObject.activeSelf));
+                Assert.Equal(data.coinParticle, Found("Canvas/Ingame/Ingame Panel/Coins/Coin Particle").activeSelf);
                 Pickup[] coins = Object.FindObjectsOfType<Pickup>();
                 Assert.NotEmpty(coins);
                 Assert.All(coins, coin => Assert.Equal(data.animatePickups, coin.animator.enabled));
