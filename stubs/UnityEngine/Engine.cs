@@ -1,8 +1,8 @@
 /*
  * Stand-in for the Unity player loop, which these machines lack. It keeps the scene graph, runs the
  * message methods in Unity's order (Awake, OnEnable, Start before the first Update, the trigger
- * events (Triggers.cs), Update, LateUpdate, each camera's OnPostRender, OnGUI for each key event,
- * OnDisable, OnDestroy),
+ * events (Triggers.cs), Update, the animators' clips and their events (Animation.cs), LateUpdate,
+ * each camera's OnPostRender, OnGUI for each key event, OnDisable, OnDestroy),
  * coroutines, Destroy at the end of the frame, scene loads, and Instantiate with serialized-field
  * copies. The host drives it frame by frame.
  * Physics beyond trigger overlaps, rendering and the editor are left out.
@@ -274,7 +274,12 @@ namespace UnityEngine
                 if (b is MonoBehaviour mb && mb.started && mb.isActiveAndEnabled) Call(mb, "Update", null);
             }
             RunCoroutines(false);
-            foreach (Behaviour b in ActiveBehaviours())
+            List<Behaviour> behaviours = ActiveBehaviours();
+            foreach (Behaviour b in behaviours)
+            {
+                if (b is Animator animator && animator.isActiveAndEnabled) animator.Advance();
+            }
+            foreach (Behaviour b in behaviours)
             {
                 if (b is MonoBehaviour mb && mb.started && mb.isActiveAndEnabled) Call(mb, "LateUpdate", null);
             }
