@@ -393,7 +393,11 @@ namespace Host
             }
         }
 
-        /// <summary>The machine that brings the ball in at the start and takes it at the end.</summary>
+        /// <summary>
+        /// The machine that brings the ball in at the start and takes it at the end. Its clips' events
+        /// splash and drop the ball when it comes in full, and suck the ball in when it comes in empty;
+        /// a skip of the intro enters a state with none.
+        /// </summary>
         public static StartMachine StartMachine
         {
             get
@@ -402,6 +406,9 @@ namespace Host
                 {
                     StartMachine machine = Ui.Model("Start Machine", null, new Color(0.5f, 0.5f, 0.5f, 1)).gameObject.AddComponent<StartMachine>();
                     machine.animator = machine.gameObject.AddComponent<Animator>();
+                    machine.animator.AddClip("full", 5, ("RotateShootPS", 4), ("GameControllerDropBall", 5));
+                    machine.animator.AddClip("skipIntro", 0);
+                    machine.animator.AddClip("empty", 7, ("Suckin", 1), ("BallSuckin", 1.5f), ("StopSuckin", 7));
                     machine.splashParticle = Ui.Particles("Splash", machine.transform);
                     machine.suckInParticle = Ui.Particles("Suck In", machine.transform);
                     machine.spawnPoint = Ui.Object("Spawn Point", machine.transform).transform;

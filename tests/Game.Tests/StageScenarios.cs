@@ -93,6 +93,24 @@ namespace Game.Tests
             Assert.Equal("Laboratory_01", Game.stageData.levelResource);
         }
 
+        /// <summary>With no tap the start machine's clip drops the ball; at the end the end machine's clip takes it in.</summary>
+        public static void IntroAndOutroByTheMachinesClips()
+        {
+            Session session = Stage(2);
+            session.Wait(1.5f);
+            Assert.Equal(GameState.BallAppeared, Game.state);
+            Assert.Contains("~ Game Controller/Audio Events(Clone)/Game_Blob_Reveal: Game_Blob_Reveal", session.Show());
+            session.PlayToTheEnd();
+            StartMachine end = Game.startMachine._endMachine;
+            session.Wait(1);
+            Assert.Equal(GameState.FinishedSuccess, Game.state);
+            Assert.True(end.suckInParticle.isPlaying);
+            session.Wait(9);
+            Assert.False(end.suckInParticle.isPlaying);
+            Assert.True(end.animator.IsTriggerSet("emptyOut"));
+            Assert.False(Game.ballController.ball.enabled);
+        }
+
         /// <summary>Coins, the checkpoint and the end; the progress, coins and the next level's unlock are saved.</summary>
         public static void PlayAStage()
         {

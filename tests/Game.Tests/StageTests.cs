@@ -25,6 +25,12 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void WithNoTapTheMachineDropsTheBallAndAtTheEndTakesItIn()
+        {
+            Isolated.Run(nameof(Scenarios.IntroAndOutroByTheMachinesClips));
+        }
+
+        [Fact]
         public void TheHudFollowsTheRunAndAPauseStopsItUntilResumed()
         {
             Isolated.Run(nameof(Scenarios.HudAndPause));
