@@ -174,5 +174,20 @@ namespace Game.Tests
                 Assert.Contains("Environment_ZzE10_Assistant_1", splines);
             });
         }
+
+        /// <summary>A shipped level opens in the editor with its environment, and its stage places the same scenery.</summary>
+        public static void ShippedLevelEnvironment()
+        {
+            Session session = Editor();
+            session.Type("key O", "wait 0.5", "click Laboratory_01", "click OpenFilePopup/OK", "wait 3");
+            Assert.Equal("Environment_Laboratory_01", LevelEditorController.Instance.EnvironmentName);
+            int count = LevelEditorEnvironmentController.Instance.data.levelEnvironmentData.environmentItemDataList.Count;
+            Assert.True(count > 0);
+            Assert.Equal(count, EnvironmentItems.Length);
+            session.Start((int)Scenes.RandomMenu);
+            session.Type("wait 0.1", "click Level 2", "wait 4");
+            Assert.Equal("Laboratory_01", GameController.Instance.stageData.levelResource);
+            Assert.Equal(count, EnvironmentItems.Length);
+        }
     }
 }

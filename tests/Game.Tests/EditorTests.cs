@@ -128,5 +128,11 @@ namespace Game.Tests
         {
             Isolated.Run(nameof(Scenarios.EnvironmentAndSplines));
         }
+
+        [Fact]
+        public void AShippedLevelOpensInTheEditorWithItsEnvironmentAndItsStagePlacesIt()
+        {
+            Isolated.Run(nameof(Scenarios.ShippedLevelEnvironment));
+        }
     }
 }
