@@ -48,14 +48,16 @@ namespace Game.Tests
 
         /// <summary>
         /// Each preset's switches on the game's objects, saved before the stage or changed in it: the ball's particles and its
-        /// birth and death splash, the splash before the camera, the tiles' dust, the coin display's particle, the coins' animators.
+        /// birth and death splash, the splash before the camera, the tiles' dust, the coin display's particle, the coins' and the scenery's animators.
         /// </summary>
         public static void QualityPresetsInAStage()
         {
             Session session = Stage(2, () => SaveManager.Instance.SetQualityPreset(QualityPreset.Low));
             GameObject cameraSplash = Object.Instantiate(Game.ballController.ball.splashCamPs);
             OnTriggerAnim[] pads = Object.FindObjectsOfType<OnTriggerAnim>();
+            EnvironmentItem[] scenery = Object.FindObjectsOfType<EnvironmentItem>();
             Assert.NotEmpty(pads);
+            Assert.NotEmpty(scenery);
             foreach (QualityPreset preset in new[] { QualityPreset.Low, QualityPreset.Medium, QualityPreset.High })
             {
                 if (preset != QualityPreset.Low) QualityManager.Instance.SetQuality(preset);
@@ -67,6 +69,7 @@ namespace Game.Tests
                 Assert.Equal(data.cameraInGameParticle, cameraSplash.activeSelf);
                 Assert.All(pads, pad => Assert.Equal(data.platformParticles, pad.particle.gameObject.activeSelf));
                 Assert.Equal(data.coinParticle, Found("Canvas/Ingame/Ingame Panel/Coins/Coin Particle").activeSelf);
+                Assert.All(scenery, item => Assert.Equal(data.showEnvironmentAnimations, item.GetComponent<Animator>().enabled));
                 Pickup[] coins = Object.FindObjectsOfType<Pickup>();
                 Assert.NotEmpty(coins);
                 Assert.All(coins, coin => Assert.Equal(data.animatePickups, coin.animator.enabled));
