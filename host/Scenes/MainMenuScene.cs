@@ -239,7 +239,10 @@ namespace Host
             Ui.Back(p);
         }
 
-        /// <summary>The held buttons that turn the shown character, each an event trigger calling its start on pointer down and its end on pointer up.</summary>
+        /// <summary>
+        /// The held buttons that turn the shown character, each an event trigger calling its start on
+        /// pointer down and its end on pointer up.
+        /// </summary>
         private static void RotateButtons(Transform parent, UnityAction startLeft, UnityAction endLeft, UnityAction startRight, UnityAction endRight)
         {
             EventTrigger left = Ui.Button("Rotate Left", parent).gameObject.AddComponent<EventTrigger>();
