@@ -91,12 +91,13 @@ namespace Host
                     Frames(1);
                     return "";
                 case "release":
-                    if (!IsKey(rest, out KeyCode released) && heldControl != null)
+                    bool isKey = IsKey(rest, out KeyCode released);
+                    if (!isKey && heldControl != null)
                     {
                         heldControl.OnPointerUp(new PointerEventData { position = Input.mousePosition });
                         heldControl = null;
                     }
-                    else Input.Release(IsKey(rest, out released) ? released : KeyCode.Mouse0);
+                    else Input.Release(isKey ? released : KeyCode.Mouse0);
                     Frames(1);
                     return "";
                 case "key":
