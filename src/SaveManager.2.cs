@@ -96,14 +96,16 @@ public class SaveManager : MonoBehaviour
             {
                 case DailyChallengeDifficulty.Easy:
                     saveDatabase.InGameSave.dailyChallenge.numberOfEasyCompleted++;
-                    if(saveDatabase.InGameSave.dailyChallenge.numberOfEasyCompleted >= ConfigDatabase.Instance.dailyNumberOfCompletionNeededToUnlockNextDifficulty.noOfEasy)
+                    if(saveDatabase.InGameSave.dailyChallenge.numberOfEasyCompleted >= ConfigDatabase.Instance.dailyNumberOfCompletionNeededToUnlockNextDifficulty.noOfEasy
+                        && !IsDailyChallengeDifficultyUnlocked(DailyChallengeDifficulty.Medium))
                     {
                         UnlockDailyChallengeDifficulty(DailyChallengeDifficulty.Medium);
                     }
                     break;
                 case DailyChallengeDifficulty.Medium:
                     saveDatabase.InGameSave.dailyChallenge.numberOfMediumCompleted++;
-                    if(saveDatabase.InGameSave.dailyChallenge.numberOfMediumCompleted >= ConfigDatabase.Instance.dailyNumberOfCompletionNeededToUnlockNextDifficulty.noOfMedium)
+                    if(saveDatabase.InGameSave.dailyChallenge.numberOfMediumCompleted >= ConfigDatabase.Instance.dailyNumberOfCompletionNeededToUnlockNextDifficulty.noOfMedium
+                        && !IsDailyChallengeDifficultyUnlocked(DailyChallengeDifficulty.Hard))
                     {
                         UnlockDailyChallengeDifficulty(DailyChallengeDifficulty.Hard);
                     }

@@ -624,6 +624,8 @@ public class SaveDatabase : MonoBehaviour {
         {
             try
             {
+                if (!doSave)
+                    content = GameSaveDatabase.Serialize(saveDataType, gameSaveDatabase[saveDataType]);
                 GameSaveDatabase.Deserialize(saveDataType, content);
                 SaveContentToFile(backupFilePath, content);
             }
@@ -663,8 +665,10 @@ public class SaveDatabase : MonoBehaviour {
 
             if (gameSaveDatabase[saveDataType] == null)
             {
-                CreateEmptySaveOnDisk();
-                break;
+                var emptySaveDatabase = new GameSaveDatabase();
+                emptySaveDatabase.CreateEmpty();
+                gameSaveDatabase[saveDataType] = emptySaveDatabase[saveDataType];
+                Save(saveDataType, true);
             }
         }
 
@@ -696,7 +700,15 @@ public class SaveDatabase : MonoBehaviour {
             }
             var content = LoadContentFromFile(backupFilePath);
 
-            saveData = GameSaveDatabase.Deserialize(saveDataType, content);
+            try
+            {
+                saveData = GameSaveDatabase.Deserialize(saveDataType, content);
+            }
+            catch (System.Exception backupException)
+            {
+                Logger.LogException(backupException);
+                return null;
+            }
         }
         return saveData;
     }
@@ -815,7 +827,7 @@ public class GameSaveDatabase
     {
         switch (Application.platform) {
             case RuntimePlatform.Android:
-                internalStoragePath = "/storage/emulated/0";
+                internalStoragePath = AndroidStorage.GetInternalStoragePath();
                 externalStoragePath = GetSdPath();
                 Logger.Log("Internal path:" + internalStoragePath);
                 Logger.Log("External path:" + externalStoragePath);

@@ -60,6 +60,7 @@ public static class SerializedLevelDataManager
         var res = _serializer.TrySerialize(serializedLevelData, out data);
         if (ALLETOR.DebugMode.IsDebug)
             res.AssertSuccessWithoutWarnings();
+        res.AssertSuccess();
 
         return fsJsonPrinter.CompressedJson(data);
     }
@@ -72,10 +73,12 @@ public static class SerializedLevelDataManager
         var res = fsJsonParser.Parse(content, out data);
         if (ALLETOR.DebugMode.IsDebug)
             res.AssertSuccessWithoutWarnings();
+        res.AssertSuccess();
         var levelData = default(LevelData);
         res = _serializer.TryDeserialize(data, ref levelData);
         if (ALLETOR.DebugMode.IsDebug)
             res.AssertSuccessWithoutWarnings();
+        res.AssertSuccess();
         return levelData;
     }
 

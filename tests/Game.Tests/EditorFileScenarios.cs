@@ -85,6 +85,9 @@ namespace Game.Tests
                 Assert.Equal(2, row);
                 Session.Find("OpenFilePopup/List").GetComponentsInChildren<FileListElement>().First(e => e.text.text == "ZzE7c").deleteButton.onClick.Invoke();
                 Assert.False(File.Exists(ResourcesFile("LevelSaveFiles", "ZzE7c")));
+                // A cut-off level file is refused, not read as empty data.
+                File.WriteAllText(ResourcesFile("LevelSaveFiles", "ZzE7"), "{\"tiles\": {\"x\": [1, 2");
+                Assert.ThrowsAny<System.Exception>(() => SerializedLevelDataManager.LoadLevelData("ZzE7", FileManager.DirectoryType.ResourcesDirectory, FileManager.FileType.LevelSave));
             });
         }
 

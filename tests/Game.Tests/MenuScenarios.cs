@@ -178,6 +178,23 @@ namespace Game.Tests
             Assert.Equal(QualityPreset.Low, SaveManager.Instance.GetQualityPreset());
         }
 
+        /// <summary>InGameSaveData and its backup both corrupt: that save starts empty, the options are kept.</summary>
+        public static void CorruptSaveAndBackupStartThatSaveEmpty()
+        {
+            foreach (string name in new[] { "InGameSaveData", "InGameSaveData_backup" })
+                File.WriteAllText(Path.Combine(Application.persistentDataPath, name), "not a save");
+            Session session = Menu();
+            Assert.Contains(MainPanel + "/Coins: \"0\"", session.Show());
+            Assert.Equal(QualityPreset.Low, SaveManager.Instance.GetQualityPreset());
+        }
+
+        public static void BackupAllSavesThenCorruptOne()
+        {
+            Menu();
+            SaveManager.Instance.SaveAllBackup();
+            File.WriteAllText(Path.Combine(Application.persistentDataPath, "InGameSaveData"), "not a save");
+        }
+
         public static void ShopIsComingSoon()
         {
             Session session = Menu();

@@ -54,6 +54,16 @@ namespace Game.Tests
             Isolated.Run(nameof(Scenarios.OptionsChangeAndSave), folder);
             Isolated.Run(nameof(Scenarios.GiveMoneyAndUnlockLevels), folder);
             Isolated.Run(nameof(Scenarios.CorruptSaveFallsBackToBackup), folder);
+            Isolated.Run(nameof(Scenarios.CorruptSaveAndBackupStartThatSaveEmpty), folder);
+        }
+
+        [Fact]
+        public void ABackupOfAllSavesIsReadWhenASaveIsCorrupt()
+        {
+            string folder = NewSaveFolder();
+            Isolated.Run(nameof(Scenarios.GiveMoneyAndUnlockLevels), folder);
+            Isolated.Run(nameof(Scenarios.BackupAllSavesThenCorruptOne), folder);
+            Isolated.Run(nameof(Scenarios.MoneyAndLevelsKeptAfterRestart), folder);
         }
 
         [Fact]

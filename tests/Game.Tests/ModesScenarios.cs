@@ -204,6 +204,10 @@ namespace Game.Tests
                 }
                 Assert.Contains("[" + Daily + next + "/Play]*", session.Show());
             }
+            // Easy completed on a later day does not announce medium again.
+            SaveManager.Instance.SetDailyChallengeUnlockedNotification(DailyChallengeDifficulty.Medium, false);
+            SaveManager.Instance.BallKilledOnDaily(DailyChallengeDifficulty.Easy, new Position(10, 1, 0), 100);
+            Assert.False(SaveManager.Instance.GetDailyChallengeUnlockedNotificationIsNeededToShow(DailyChallengeDifficulty.Medium));
         }
 
         /// <summary>The day's difficulty, percent and coins are kept on the same day and cleared on the next; the wallet keeps the coins.</summary>
