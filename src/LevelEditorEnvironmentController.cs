@@ -54,8 +54,15 @@ public class LevelEditorEnvironmentController : MonoBehaviour
             data.assistantSplinesLayers = new List<Splines>();
             if (data.levelEnvironmentData.assistantSplines != null)
             {
+                // The saved assistant splines run main clone by main clone, as generated: one layer each.
+                int splinesPerLayer = data.levelEnvironmentData.assistantSplines.Count / Math.Max(1, data.mainAssistantSplines.Count);
                 foreach (string splineName in data.levelEnvironmentData.assistantSplines)
                 {
+                    if (splines.Count == splinesPerLayer)
+                    {
+                        data.assistantSplinesLayers.Add(new Splines(splines));
+                        splines = new List<GameSpline>();
+                    }
                     splines.Add(LevelEditorCurvyController.Instance.LoadGameSplinePrefab(splineName, LevelEditorCurvyController.SplineType.Assitanat));
                 }
             }
@@ -315,7 +322,7 @@ public class LevelEditorEnvironmentController : MonoBehaviour
             float random = UnityEngine.Random.Range(0f, 1f);
             LevelEditorEnvironmentConfig.ThemeData.EnvironmentSplineData.EnvironmentPrefabData data = prefabDataList[UnityEngine.Random.Range(0, prefabDataList.Count)];
 
-            if (data.weight >= random && (data.environmentPrefab != lastGeneratedPrefabDataType || prefabDataList.Count == 1))
+            if (data.weight >= random && (data.environmentPrefab != lastGeneratedPrefabDataType || prefabDataList.TrueForAll(p => p.environmentPrefab == data.environmentPrefab || p.weight <= 0)))
             {
                 lastGeneratedPrefabDataType = data.environmentPrefab;
                 selectedData = data;

@@ -175,6 +175,22 @@ namespace Game.Tests
             });
         }
 
+        /// <summary>An environment of two layers' splines opens with each layer's assistant splines apart.</summary>
+        public static void EnvironmentOfTwoLayers()
+        {
+            CleanAssets(() =>
+            {
+                Session session = NewLevel("ZzE11", "Alpha3", "Alpha1", "Alpha4");
+                session.Type("tap 200 300", "click Open Curve", "wait 0.5", "click Curve_01", "click OpenFilePopup/OK", "wait 2", EditorCell(1, 1), EditorCell(1, 1),
+                    "key PageUp", "frames 2", "tap 200 300", "click Open Curve", "wait 0.5", "click Curve_01", "click OpenFilePopup/OK", "wait 2",
+                    "click Main Splines", "wait 0.5", "click Assistant Splines", "wait 1", "click Save Environment", "wait 1.2", "click Save", "wait 1.2",
+                    "click Open", "wait 0.5", "click ZzE11", "click OpenFilePopup/OK", "wait 3");
+                var layers = LevelEditorEnvironmentController.Instance.data.assistantSplinesLayers;
+                Assert.Equal(new[] { "Environment_ZzE11_Assistant_2", "Environment_ZzE11_Assistant_3" }, layers[1].assistantSplines.Select(s => s.SplineName));
+                Assert.Equal(2, layers.Count);
+            });
+        }
+
         /// <summary>A shipped level opens in the editor with its environment, and its stage places the same scenery.</summary>
         public static void ShippedLevelEnvironment()
         {
