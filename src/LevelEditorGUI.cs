@@ -68,6 +68,11 @@ public class LevelEditorGUI : GiuPanel {
         LevelEditorInputManager.Instance.onEditorActionActivatedWithOtherdata += OnEditorActionActivated;
         LevelEditorController.Instance.onChangedLevelEditorData += OnPropertiesChanged;
         Level2DEditorController.Instance.onChangeSelectionEvent += OnChangeSelection;
+        foreach (Transform platform in parentForPlatforms.transform)
+        {
+            Destroy(platform.gameObject);
+        }
+        parentForPlatforms.Clear();
         for (int i = 0; i < Prefab2DDatabase.Instance.entriesForEditor.Count; i++)
         {
             var tile = Instantiate(Prefab2DDatabase.Instance.GetTilePrefab(Prefab2DDatabase.Instance.entriesForEditor[i].type), parentForPlatforms.transform, false);
@@ -219,6 +224,7 @@ public class LevelEditorGUI : GiuPanel {
         LevelEditorInputManager.Instance.onEditorActionActivatedWithOtherdata -= OnEditorActionActivated;
         LevelEditorController.Instance.onChangedLevelEditorData -= OnPropertiesChanged;
         Level2DEditorController.Instance.onChangeSelectionEvent -= OnChangeSelection;
+        LevelEditorController.Instance.onLevelLoadedEvent -= OnLevelLoadedEvent;
     }
 
 }

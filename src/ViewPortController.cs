@@ -222,7 +222,11 @@ public class ViewPortScrollbar : MonoBehaviour, IDragHandler
         ViewPortController.ScrollEntry scrEntry = new ViewPortController.ScrollEntry();
         scrEntry.factor = factor;
         scrEntry.scroller = this;
-        controller.scrollbars.Add(scrEntry);
-        controller.OnScroll(factor, layer);
+        // The entries stay in layer order whichever scrollbar starts first.
+        int index = controller.scrollbars.FindIndex(e => e.scroller.layer > layer);
+        if (index < 0)
+            index = controller.scrollbars.Count;
+        controller.scrollbars.Insert(index, scrEntry);
+        controller.OnScroll(factor, index);
     }
 }
