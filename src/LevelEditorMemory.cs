@@ -29,7 +29,7 @@ public class LevelEditorMemory : MonoBehaviour
             }
             if (instance == null)
             {
-                LevelEditorMemory i = Instantiate(Resources.Load("Level Memory")) as LevelEditorMemory;
+                LevelEditorMemory i = Instantiate(Resources.Load<LevelEditorMemory>("Level Memory"));
                 i.transform.parent = LevelEditorController.Instance.transform;
                 instance = i;
             }
