@@ -610,7 +610,7 @@ public class LevelEditorController : MonoBehaviour
             yield return new WaitForSeconds(1f);
         }
 
-        StartCoroutine(LoadLevel(editorTestData.levelName));
+        yield return StartCoroutine(LoadLevel(editorTestData.levelName));
         SetTheme(editorTestData.themeId);
     }
 
