@@ -5,6 +5,7 @@
  */
 using System.IO;
 using System.Linq;
+using ALLETOR.GuiManager;
 using Host;
 using UnityEngine;
 using UnityEngine.UI;
@@ -275,6 +276,39 @@ namespace Game.Tests
             Assert.Equal(new[] { PickupType.Point, PickupType.Point }, new[] { TileAt(1, 1).pickupData.type, TileAt(2, 1).pickupData.type });
             session.Type(EditorCell(3, 1), "key Alpha8", "key Return", EditorCell(4, 1), "key Return", "hold LeftControl", EditorCell(3, 1), EditorCell(4, 1), "release LeftControl", "type Growth/Value -2");
             Assert.Equal(new[] { -2, -2 }, new[] { TileAt(3, 1).growingTileData.growHeight, TileAt(4, 1).growingTileData.growHeight });
+        }
+
+        /// <summary>The palette is built once when its panel opens again; the panes' splitters keep their layer order whichever starts first.</summary>
+        public static void PaletteReopenedAndSplittersInAnyOrder()
+        {
+            Session session = Editor();
+            GuiPanelManager.Instance.OpenPanel("Level Editor/Level Editor Controller Panel");
+            session.Type("frames 2", "key Alpha2");
+            Assert.Equal(9, Session.Find(EditorPanel + "/Palette").transform.childCount);
+            Assert.NotNull(Session.Find(EditorPanel + "/Palette/2D Basic(Clone)/Chosen"));
+            Assert.Equal(PickupType.Coin, LevelEditorMainGuiController.Instance.selected.pickupData.type);
+
+            var viewports = new GameObject("Panes", typeof(RectTransform), typeof(ViewPortController)).GetComponent<ViewPortController>();
+            viewports.transform.SetParent(Session.Find("Canvas").transform, false);
+            foreach (int layer in new[] { 1, 0 })
+            {
+                var splitter = new GameObject("Splitter", typeof(RectTransform), typeof(ViewPortScrollbar)).GetComponent<ViewPortScrollbar>();
+                splitter.layer = layer;
+                splitter.transform.SetParent(viewports.transform, false);
+            }
+            session.Frames(1);
+            Assert.Equal(new[] { 0, 1 }, viewports.scrollbars.Select(e => e.scroller.layer));
+        }
+
+        /// <summary>Without a memory in the scene, the undo memory comes from its Resources prefab.</summary>
+        public static void UndoMemoryFromItsPrefab()
+        {
+            Session session = Editor();
+            Resources.Register("Level Memory", () => new GameObject("Level Memory", typeof(LevelEditorMemory)));
+            Object.Destroy(Object.FindObjectOfType<LevelEditorMemory>().gameObject);
+            session.Focus2D(1, 1).Type("key Return", "key RightArrow", "key Return", "key Z", "frames 3");
+            Assert.Equal(new[] { TileType.Basic, TileType.Empty }, new[] { TileAt(1, 1).type, TileAt(2, 1).type });
+            Assert.Same(LevelEditorController.Instance.transform, LevelEditorMemory.Instance.transform.parent);
         }
     }
 }

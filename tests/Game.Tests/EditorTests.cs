@@ -100,6 +100,18 @@ namespace Game.Tests
     
 
         [Fact]
+        public void ThePaletteIsBuiltOnceOnAReopenAndSplittersKeepTheirLayerOrder()
+        {
+            Isolated.Run(nameof(Scenarios.PaletteReopenedAndSplittersInAnyOrder));
+        }
+
+        [Fact]
+        public void TheUndoMemoryComesFromItsPrefabWhenTheSceneHasNone()
+        {
+            Isolated.Run(nameof(Scenarios.UndoMemoryFromItsPrefab));
+        }
+
+        [Fact]
         public void LevelFilesAreRefusedSavedOverwrittenOnOkSavedAsRenamedOpenedAndDeleted()
         {
             Isolated.Run(nameof(Scenarios.LevelFiles));
@@ -133,6 +145,12 @@ namespace Game.Tests
         public void AShippedLevelOpensInTheEditorWithItsEnvironmentAndItsStagePlacesIt()
         {
             Isolated.Run(nameof(Scenarios.ShippedLevelEnvironment));
+        }
+
+        [Fact]
+        public void AnEnvironmentOfTwoLayersOpensWithEachLayersAssistantSplines()
+        {
+            Isolated.Run(nameof(Scenarios.EnvironmentOfTwoLayers));
         }
     }
 }
