@@ -78,7 +78,7 @@ public class MoveCurvyController : MonoBehaviour
             }
             else
             {
-                if (usedSplines.Count < splines.Count)
+                if (usedSplines.Count < splines.Count && enabledCurvyControllers.Count < curvyControllers.Count)
                     StartCoroutine(StartSplineController());
             }
         }

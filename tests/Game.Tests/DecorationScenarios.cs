@@ -79,6 +79,15 @@ namespace Game.Tests
             Assert.True(Vector3.Distance(one.Spline.InterpolateByDistance(one.RelativePosition * one.Spline.Length), one.transform.position) < 0.001f);
         }
 
+        /// <summary>With a path more than there are flyers, every flyer flies and the game goes on.</summary>
+        public static void MorePathsThanFlyers()
+        {
+            Session session = Stage(2);
+            Object.FindObjectOfType<MoveCurvyController>().splines.Add(Object.FindObjectOfType<MoveOnCurvySpline>().splines[0]);
+            session.Wait(5);
+            Assert.Equal(2, Object.FindObjectsOfType<SplineController>().Count(flyer => flyer.transform.GetChild(0).gameObject.activeSelf));
+        }
+
         /// <summary>The floors glide along their path, each shown while on it.</summary>
         public static void FloorsAlongTheirPath()
         {

@@ -26,6 +26,7 @@ namespace Game.Tests
         public void FlyersMoveAlongFreePaths()
         {
             Isolated.Run(nameof(Scenarios.FlyersOnTheirPaths));
+            Isolated.Run(nameof(Scenarios.MorePathsThanFlyers));
         }
 
         [Fact]
