@@ -263,14 +263,16 @@ public class EndlessController : MonoBehaviour
 
         this.rightMost = levelController.level.LevelData.tiles.GetRightMost();
 
-        // Environment and ground are created only once the new spline reports it is initialized.
-        yield return new WaitWhile(() => !next.IsInitialized);
+        // Environment and ground are created only once the new spline reports it is initialized;
+        // a segment without a layer-0 spline gets neither.
+        yield return new WaitWhile(() => next != null && !next.IsInitialized);
         var environmentName = data.environmentName;
-        if(!string.IsNullOrEmpty(environmentName))
+        if(next != null && !string.IsNullOrEmpty(environmentName))
         {
             StartCoroutine(EnvironmentManager.Instance.LoadEnvironment(environmentName, next, ns.OnEnvLoadSuccess, () => { }, 20 ));
         }
-        EnvironmentManager.Instance.CreateGround(next);
+        if (next != null)
+            EnvironmentManager.Instance.CreateGround(next);
         if (end)
         {
             // The End tile is placed one index past the segment's local right edge, before the
@@ -298,7 +300,8 @@ public class EndlessController : MonoBehaviour
         // a reference to this runtime segment.
         if (levelController.level.Tiles.ContainsKey(this.rightMost))
         {
-            levelController.level.Tiles[this.rightMost].stuffToDestroy.Add(levelController.level.GetLastSegment().spline.gameObject);
+            if (next != null)
+                levelController.level.Tiles[this.rightMost].stuffToDestroy.Add(levelController.level.GetLastSegment().spline.gameObject);
             levelController.level.Tiles[this.rightMost].segment = ns;
         }
 

@@ -336,7 +336,7 @@ public class Level : MonoBehaviour
                 }
                 
                 Vector3 vector;
-                if (GameController.Instance != null && GameController.Instance.IsDailyChallenge && segment != null)
+                if (GameController.Instance != null && GameController.Instance.IsDailyChallenge && segment != null && segment.spline != null)
                 {
                     distanceToPosition = (position.index - segment.start.index) * tileWidth;
                     tangentByDistance = segment.spline.GetTangentByDistance(distanceToPosition);
@@ -524,7 +524,7 @@ public class Level : MonoBehaviour
 
         if (!currentTile.beautifySeparator)
         {
-            if (tiles.ContainsKey(new Position(position.index, position.height + 1, 0)))  // This is not the start of the column, return
+            if (tiles.ContainsKey(new Position(position.index, position.height + 1, position.layer)))  // This is not the start of the column, return
             {
                 return;
             }

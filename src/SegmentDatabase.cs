@@ -254,7 +254,7 @@ public class SegmentDatabase : MonoBehaviour
                 return weightEntries[i];
             }
         }
-        return weightEntries[0];
+        return difficulty < weightEntries[0].difficulty ? weightEntries[0] : weightEntries[weightEntries.Count - 1];
     }
 }
 [Serializable]

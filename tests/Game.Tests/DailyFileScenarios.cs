@@ -1,12 +1,14 @@
 /*
  * Test body of the offline daily builders: DailyChallengeBuilder's track from the section lists, and
  * the segments GetAllDailyLevelData picks, saved as the day's daily file, are the track the daily
- * run plays. The builder's track carries no spline, and the run lays each saved segment along its
- * layer-0 spline, so the caller gives it the daily warm-up's spline before saving it. Then the
- * segment lists read from the level files, and a spline edited point by point and loaded back.
+ * run plays. The builder's track carries no spline: the run lays such a segment on from the warm-up's
+ * spline, and a saved segment with a layer-0 spline along it. Then the segment lists read from the
+ * level files, a stretch harder than the last weight entry, and a spline edited point by point and
+ * loaded back.
  */
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Linq;
 using Host;
 using UnityEngine;
@@ -52,9 +54,10 @@ namespace Game.Tests
             var shifted = built.tiles.Cast<TileData>().Where(t => t.type != TileType.Empty).OrderBy(t => t.position.index).ThenBy(t => t.position.height).ToList();
             string expected = string.Join(" ", shifted.Select(t => (t.position.index + 5) + "/" + t.position.height + t.type + t.pickupData.type));
             TileData last = shifted.Last();
-            built.AddSpline(0, new SplineData("Curve_endless_start"));
             var file = new DailyChallengeSaveData();
             file.segments.Add(built);
+            Assert.Contains(expected + " " + (last.position.index + 6) + "/" + last.position.height + TileType.End, PlayDailyFile(session, data, file));
+            built.AddSpline(0, new SplineData("Curve_endless_start"));
             string played = PlayDailyFile(session, data, file);
             Assert.StartsWith("0/1StartEmpty 1/1BasicEmpty 2/1BasicEmpty 3/1BasicEmpty 4/1BasicEmpty " + expected, played);
             Assert.EndsWith(expected + " " + (last.position.index + 6) + "/" + last.position.height + TileType.End + PickupType.Empty, played);
@@ -83,6 +86,12 @@ namespace Game.Tests
             Assert.Equal(new[] { "endless_very_hard_1" }, segments.veryHardSegments.Select(s => s.name));
             string[] all = { "endless_very_easy_1", "endless_very_easy_2", "endless_easy_1", "endless_medium_1", "endless_hard_1", "endless_very_hard_1" };
             Assert.Equal(all, segments.segments.Select(s => s.name));
+            segments.difficultyCurves[0].curve = new AnimationCurve(new Keyframe(0, 1), new Keyframe(1, 1));
+            segments.noiseEntries[0].amplitude = 0;
+            segments.weightEntries.RemoveAt(2);
+            segments.weightEntries[1].weights = new List<WeightForDifficulty> { new WeightForDifficulty { difficulty = Difficulty.VERY_HARD, weight = 1 } };
+            segments.InitWithSeed(1);
+            Assert.Equal("endless_very_hard_1", segments.RandomSegment(0).name);
             segments.TestEverything();
             Assert.Equal(all, segments.test.Select(p => p.name));
             Assert.Equal(all, all.Select(a => segments.RandomSegment(0).name));
