@@ -521,6 +521,8 @@ public class GameController : MonoBehaviour, IInputListener, IBeatListener {
                 levelController.level.LevelData.RemoveTileAtPosition(positions[i]);
             }
             sceneData[EndlessData] = endlessData;
+        } else if (IsEditorTest) {
+            sceneData[LevelEditorTestData] = editorTestData;
         }
         sceneData.Add(RestartedData, true);
 

@@ -120,7 +120,10 @@ namespace Game.Tests
                 Assert.StartsWith("scene 3 Ingame", session.Show());
                 Assert.Equal(ThemeId.Jungle, GameController.Instance.levelController.level.Theme);
                 Assert.Equal(4, GameController.Instance.ballController.ball.GetPosition().index);
-                session.Type("tap", "wait 1", "tap", "wait 8", "click Results Panel/Okay", "wait 5");
+                session.Type("tap", "wait 1", "tap", "wait 8", "click Results Panel/Restart", "wait 2");
+                Assert.Equal(ThemeId.Jungle, GameController.Instance.levelController.level.Theme);
+                Assert.Equal(4, GameController.Instance.ballController.ball.GetPosition().index);
+                session.Type("tap", "wait 8", "click Results Panel/Okay", "wait 5");
                 Assert.Equal(5, SceneManager.GetActiveScene().buildIndex);
                 Assert.Equal("ZzE9", LevelEditorController.Instance.LevelName);
                 Assert.Equal(ThemeId.Jungle, LevelEditorController.Instance.ThemeID);
