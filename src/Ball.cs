@@ -91,6 +91,7 @@ public class Ball : MonoBehaviour {
 	private ParticleSystem blobPS;
 
 	private IEnumerator coroutine;
+	private Coroutine turnCoroutine;
 
 	[HideInInspector]
 	public bool skipIntro;
@@ -159,7 +160,7 @@ public class Ball : MonoBehaviour {
 			tempRot.eulerAngles = new Vector3(0, tempRot.eulerAngles.y - 90, 0);          
 		}
 
-		timer = 0;
+		float timer = 0;
 		while (timer<1) {
 			timer += Time.deltaTime / time;
 			Base.transform.rotation = Quaternion.Lerp(Base.transform.rotation, ToCamera ? tempRot : CalculateParams(BallActionType.Step, 0, 0, 0).endRotation, timer);
@@ -434,6 +435,10 @@ public class Ball : MonoBehaviour {
 		if (coroutine != null) {
 			StopCoroutine(coroutine);
 		}
+		if (turnCoroutine != null) {
+			StopCoroutine(turnCoroutine);
+			Base.transform.rotation = CalculateParams(BallActionType.Step, 0, 0, 0).endRotation;
+		}
 		GameController.Instance.cameraController.CameraLerpPos(GameController.Instance.cameraController.cameraOffset, GameController.Instance.cameraController.ballPosOffset, 5);
 
 		for (int i = 0; i < moveACC.accessoriesList.Count; i++) {
@@ -467,7 +472,7 @@ public class Ball : MonoBehaviour {
 		}
 		NullAccScale();
 
-		StartCoroutine(ITurnToCamera(2));
+		turnCoroutine = StartCoroutine(ITurnToCamera(2));
 		ballMove = false;
 		bool finish = false;
 		float speed = scaleCurve.keys[scaleCurve.keys.Length - 1].time;
@@ -498,6 +503,7 @@ public class Ball : MonoBehaviour {
 					yield return null;
 				}
 				objToSuckIn.Remove(objToSuckIn[r]);
+				origTrans.RemoveAt(r);
 				if (objToSuckIn.Count <= 0) counting = true;
 				yield return null;
 			}

@@ -53,7 +53,6 @@ public class SatiricCommentDatabase : MonoBehaviour
 					
 					// Instantiate object
 					m_instance = Instantiate(m_instance);
-                    m_instance.Init();
 				}
 			}
 	
@@ -68,6 +67,7 @@ public class SatiricCommentDatabase : MonoBehaviour
 	void Awake ()
 	{
 		m_instance = this;
+		Init();
 	}
 
     // SO A BIT OPTIMIZED, BECAUSE THIS IS CALLED MULTIPLE TIMES, INSTANCES AREN'T CREATED 1000S EVERY TIME

@@ -383,5 +383,58 @@ namespace Game.Tests
             Assert.Equal(20, level.tiles.Cast<TileData>().Count());
             Assert.Equal(text(level), text(copy));
         }
+
+        /// <summary>The intro sucks the accessories in one by one, each back to its own scale.</summary>
+        public static void IntroGivesEachAccessoryItsScale()
+        {
+            Session session = Stage(2);
+            MovableAccessories spots = Game.ballController.ball.GetComponent<MovableAccessories>();
+            var all = new[] { spots.handLeftSpot, spots.handRightSpot, spots.headSpot, spots.faceSpot };
+            for (int i = 0; i < all.Length; i++)
+            {
+                all[i].instancedObject = new GameObject("Accessory " + i);
+                all[i].instancedObject.transform.localScale = Vector3.one * (i + 2);
+            }
+            session.Wait(12);
+            Assert.Equal(GameState.BallAppeared, Game.state);
+            for (int i = 0; i < all.Length; i++) Assert.Equal(Vector3.one * (i + 2), all[i].instancedObject.transform.localScale);
+        }
+
+        /// <summary>The intro skipped by the music select while the body turns to the camera: it faces along the track, as after the full intro.</summary>
+        public static void SkippedIntroTurnsTheBodyBack()
+        {
+            Session session = Stage(2);
+            session.Wait(1.7f);
+            Game.BeginMusicSelect();
+            session.Wait(3);
+            Ball ball = Game.ballController.ball;
+            Assert.Equal(ball.transform.rotation.eulerAngles.y, ball.Base.localRotation.eulerAngles.y, 1);
+        }
+
+        /// <summary>A column of tiles on layer 1 is drawn as one column, its lower tile hidden.</summary>
+        public static void ColumnsOnAnotherLayerAreJoined()
+        {
+            Stage(2);
+            Level level = Game.levelController.level;
+            level.LevelData.CreateTile(new TileData(3, 2, 1, TileType.Basic));
+            level.LevelData.CreateTile(new TileData(3, 1, 1, TileType.Basic));
+            level.Beautify();
+            Assert.Equal(2, level.Tiles[new Position(3, 2, 1)].beautifyColoumnHeight);
+            Assert.True(level.Tiles[new Position(3, 1, 1)].hiddenByBeautify);
+        }
+
+        /// <summary>A comment database placed in the scene gives daily comments too.</summary>
+        public static void CommentsOfADatabaseInTheScene()
+        {
+            Menu();
+            var database = new GameObject("Comments").AddComponent<SatiricCommentDatabase>();
+            foreach (var entry in new[] { database.dailyStageFinished, database.normalStageFinished, database.diedOnDailyStage, database.diedOnNormalStage })
+            {
+                entry.key = "Satiric.DiedOnDailyStage";
+                entry.count = 2;
+            }
+            Assert.NotEmpty(SatiricCommentDatabase.Instance.GetDailyStageComment(true));
+            Assert.NotEmpty(SatiricCommentDatabase.Instance.GetDailyStageComment(false));
+        }
     }
 }

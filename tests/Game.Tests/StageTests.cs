@@ -31,6 +31,25 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheIntroGivesEachAccessoryItsOwnScaleAndASkipTurnsTheBodyBack()
+        {
+            Isolated.Run(nameof(Scenarios.IntroGivesEachAccessoryItsScale));
+            Isolated.Run(nameof(Scenarios.SkippedIntroTurnsTheBodyBack));
+        }
+
+        [Fact]
+        public void AColumnOnAnotherLayerIsDrawnAsOne()
+        {
+            Isolated.Run(nameof(Scenarios.ColumnsOnAnotherLayerAreJoined));
+        }
+
+        [Fact]
+        public void ACommentDatabaseInTheSceneGivesDailyComments()
+        {
+            Isolated.Run(nameof(Scenarios.CommentsOfADatabaseInTheScene));
+        }
+
+        [Fact]
         public void TheHudFollowsTheRunAndAPauseStopsItUntilResumed()
         {
             Isolated.Run(nameof(Scenarios.HudAndPause));
