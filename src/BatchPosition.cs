@@ -89,7 +89,7 @@ public class BatchPosition : AbstractBatcher {
 
 		Vector2 pos;
 		pos.x = Mathf.RoundToInt(rot.x / width);
-		pos.y = Mathf.RoundToInt(rot.y / height);
+		pos.y = Mathf.RoundToInt(rot.z / height);
 
 		return pos;
 	}

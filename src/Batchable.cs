@@ -258,6 +258,11 @@ public class Batchable : MonoBehaviour
             vector2Temp.RemoveRange(badVerts);
             uv = vector2Temp.ToArray();
 
+            tangents = new List<Vector4>(tangents).RemoveRange(badVerts).ToArray();
+            colors = new List<Color>(colors).RemoveRange(badVerts).ToArray();
+            uv2 = new List<Vector2>(uv2).RemoveRange(badVerts).ToArray();
+            uv3 = new List<Vector2>(uv3).RemoveRange(badVerts).ToArray();
+            uv4 = new List<Vector2>(uv4).RemoveRange(badVerts).ToArray();
 
             vertexCount = verticesInWorldSpace.Length;
 

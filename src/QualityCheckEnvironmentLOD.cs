@@ -40,7 +40,7 @@ public class QualityCheckEnvironmentLOD : QualityCheck
                 GameObject newWorldMapEnvObject = Instantiate(worldmapEnvLODLevels[lod], transform);
                 newWorldMapEnvObject.transform.SetAsFirstSibling();
 
-                BatchingUtility.Combine(newWorldMapEnvObject, false);
+                BatchingUtility.Combine(newWorldMapEnvObject.transform.Find("Static").gameObject, false);
                 instancedWorldMapEnvObjectLODlevel = lod;
                 worldMapEnvObject = newWorldMapEnvObject;
             }
