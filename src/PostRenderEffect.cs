@@ -359,11 +359,6 @@ public class PostRenderEffect : MonoBehaviour
         {
             normalEffect = this;
         }
-        // this makes sure all post render effect instances are listening for the bendoff action.
-        bendOff += OnBendOff;
-        // sets the intial values to whatever is true in the input field off of bendOff.
-        bendOff(StartOff);
-
         #region Setting Ids
         //Environment Ids
         idCube = Shader.PropertyToID("_Cube");
@@ -416,6 +411,11 @@ public class PostRenderEffect : MonoBehaviour
 
         idTintScaleModifier = Shader.PropertyToID("_tintScale");
         idDistantSat = Shader.PropertyToID("_camSat");
+
+        // this makes sure all post render effect instances are listening for the bendoff action.
+        bendOff += OnBendOff;
+        // sets the intial values to whatever is true in the input field off of bendOff.
+        bendOff(StartOff);
     }
 
     void Start()
@@ -451,6 +451,7 @@ public class PostRenderEffect : MonoBehaviour
     }
     void OnDestroy()
     {
+        bendOff -= OnBendOff;
     }
 
     void OnEnable()

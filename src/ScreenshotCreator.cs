@@ -60,6 +60,7 @@ public class ScreenshotCreator : MonoBehaviour
         
         var screenShot = CaptureFromAllCamera();
         SaveImage(screenShot);
+        Destroy(screenShot);
 
         isTakingScreenshot = false;
     }
@@ -77,7 +78,6 @@ public class ScreenshotCreator : MonoBehaviour
             camerasInOrder[i].Render();
 
             //remove target texture
-            camerasInOrder[i].targetTexture.DiscardContents();
             camerasInOrder[i].targetTexture = null;
         }
 

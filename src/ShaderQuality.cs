@@ -4,7 +4,7 @@ using UnityEngine;
 public class ShaderQuality : MonoBehaviour
 {
     public TypeShaderQuallity quallityType;
-    TypeShaderQuallity currQuallityType;
+    TypeShaderQuallity? currQuallityType;
     public Camera cam;
     public bool postEffect = false;
     
@@ -17,8 +17,12 @@ public class ShaderQuality : MonoBehaviour
             if(Camera.main)
             {
                 cam = Camera.main;
-                bloom = cam.GetComponent<Bloom>();
             }
+        }
+
+        if (cam != null && bloom == null)
+        {
+            bloom = cam.GetComponent<Bloom>();
         }
 
         if (currQuallityType != quallityType)
