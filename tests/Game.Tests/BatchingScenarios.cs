@@ -68,6 +68,50 @@ namespace Game.Tests
             Assert.All(moved.vertices, v => Assert.InRange(v.x, 1.5f, 2.5f));
         }
 
+        /// <summary>Boxes along the ground's depth fall in cells of their own; culling keeps every channel as long as the vertices.</summary>
+        public static void GroundCellsAndCulledChannels()
+        {
+            Session session = Menu();
+            Material material = new Material(Shader.Find("Ground"));
+            Batchable[] boxes = new Batchable[2];
+            for (int i = 0; i < 2; i++)
+            {
+                boxes[i] = Scenery.Batched("Box " + i, null, material, "Level");
+                boxes[i].transform.position = new Vector3(0, 0, i * 100);
+                Mesh box = Scenery.Box;
+                int n = box.vertexCount;
+                boxes[i].GetComponent<MeshFilter>().sharedMesh = new Mesh { vertices = box.vertices, normals = box.normals, uv = box.uv, triangles = box.triangles, colors = new Color[n], tangents = new Vector4[n], uv2 = new Vector2[n] };
+                boxes[i].StartBatching(true);
+            }
+            session.Frames(2);
+            Assert.Equal(2, Batches("Level").Length);
+            Assert.All(boxes, b => Assert.Equal(new[] { b.vertexCount, b.vertexCount, b.vertexCount }, new[] { b.colors.Length, b.tangents.Length, b.uv2.Length }));
+        }
+
+        /// <summary>A switch of the world map's level of detail batches only the new scenery's Static part, as its first one.</summary>
+        public static void ALevelOfDetailSwitchBatchesOnlyTheStaticPart()
+        {
+            Session session = Menu();
+            QualityCheckEnvironmentLOD lod = Found("Canvas/WorldMapPanel/Environment").GetComponent<QualityCheckEnvironmentLOD>();
+            foreach (GameObject level in lod.worldmapEnvLODLevels) Scenery.Batched("Windmill", level.transform, new Material(Shader.Find("Mill")), "World Map");
+            session.Type("click Adventure", "click Play", "wait 1");
+            QualityManager.Instance.SetQuality(QualityPreset.Low);
+            session.Frames(1);
+            Assert.True(lod.transform.GetChild(0).Find("Windmill").GetComponent<MeshRenderer>().enabled);
+        }
+
+        /// <summary>A destroyed camera's effect no longer answers the bend switch.</summary>
+        public static void ADestroyedEffectLeavesTheBendSwitch()
+        {
+            Session session = Menu();
+            PostRenderEffect gone = Scenery.Effect(Ui.Add<Camera>("Gone"), Color.white, 10);
+            gone.HOff = 7;
+            Object.Destroy(gone.gameObject);
+            session.Frames(1);
+            PostRenderEffect.BendOn();
+            Assert.Equal(0f, Shader.GetGlobal("_HOff"));
+        }
+
         /// <summary>Each camera's effect pushes its globals when it is enabled and on the menu's return; the world map's takes over while it is open.</summary>
         public static void PostRenderGlobalsAndRandomProps()
         {

@@ -23,6 +23,24 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void BoxesAlongTheGroundBatchApartAndCullingKeepsEveryChannel()
+        {
+            Isolated.Run(nameof(Scenarios.GroundCellsAndCulledChannels));
+        }
+
+        [Fact]
+        public void ALevelOfDetailSwitchBatchesOnlyTheStaticPart()
+        {
+            Isolated.Run(nameof(Scenarios.ALevelOfDetailSwitchBatchesOnlyTheStaticPart));
+        }
+
+        [Fact]
+        public void ADestroyedEffectLeavesTheBendSwitch()
+        {
+            Isolated.Run(nameof(Scenarios.ADestroyedEffectLeavesTheBendSwitch));
+        }
+
+        [Fact]
         public void CamerasPushTheirShaderGlobalsAndPropsGetRandomMaterials()
         {
             Isolated.Run(nameof(Scenarios.PostRenderGlobalsAndRandomProps));

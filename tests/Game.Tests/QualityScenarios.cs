@@ -105,5 +105,17 @@ namespace Game.Tests
             Assert.True(Shader.IsKeywordEnabled("QUALITY_LOW"));
             Assert.Equal(TypeShaderQuallity.low, shaderQuality.quallityType);
         }
+
+        /// <summary>A ShaderQuality given its camera switches on the list's first quality and reaches the camera's bloom.</summary>
+        public static void AShaderQualityWithItsCamera()
+        {
+            Session session = Menu();
+            ShaderQuality quality = new GameObject("Quality").AddComponent<ShaderQuality>();
+            quality.cam = Found("Main Camera").GetComponent<Camera>();
+            session.Frames(1);
+            Assert.True(Shader.IsKeywordEnabled("QUALITY_ULTRAHIGH"));
+            quality.ToggleBloom(false);
+            Assert.False(quality.cam.GetComponent<Bloom>().enableBloom);
+        }
     }
 }

@@ -27,5 +27,11 @@ namespace Game.Tests
         {
             Isolated.Run(nameof(Scenarios.ShaderQualityKeywords));
         }
+
+        [Fact]
+        public void AShaderQualityWithItsCameraSwitchesTheFirstQualityAndTogglesBloom()
+        {
+            Isolated.Run(nameof(Scenarios.AShaderQualityWithItsCamera));
+        }
     }
 }
