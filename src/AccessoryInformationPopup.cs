@@ -140,6 +140,7 @@ public class AccessoryInformationPopup : GiuPanel
     private void ShowButtons(bool yes, bool no, bool ok)
     {
         yesButton.gameObject.SetActive(yes);
+        noButton.gameObject.SetActive(no);
         okButton.gameObject.SetActive(ok);
     }
 

@@ -218,7 +218,7 @@ public class GenericMessagePopup : GiuPanel
 
         pageIndex = 0;
 
-        OnPageChange = (a) => { };
+        OnPageChange = (messageObject as GenericMessageData).OnPageChange;
 
         data = messageObject as GenericMessageData;
 

@@ -71,7 +71,7 @@ public class MainMenuGuiManager : GuiPanelManager
             
             id = obj;
         }
-        if (id == null) { Start(); return; }
+        if (id == null) { return; }
         akarmi = false;
         StartCoroutine(_OpenPanelNow(id, msg));
     }

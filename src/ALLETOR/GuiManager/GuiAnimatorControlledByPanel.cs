@@ -105,7 +105,9 @@ namespace ALLETOR.GuiManager
         protected virtual IEnumerator WaitForAnimToFinish(Animator anim, string finishState)
         {
             // The wait is the layer-0 state length plus 0.05 s. For example, a 0.4 s clip waits
-            // 0.45 s.
+            // 0.45 s. Play applies on the Animator's next update, so the state is read one frame
+            // later.
+            yield return null;
             yield return new WaitForSeconds(anim.GetCurrentAnimatorStateInfo(0).length + 0.05f);
             // This clears the base running flag, and the base coroutine resumes on the next frame,
             // after the post event below has fired.
