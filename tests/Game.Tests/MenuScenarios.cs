@@ -117,6 +117,39 @@ namespace Game.Tests
             Assert.Contains("[" + MainPanel + "/Options]*", session.Show());
         }
 
+        /// <summary>A video accessory's popup offers only OK; the generic popup tells its caller's listener each page.</summary>
+        public static void PopupButtonsAndPageListener()
+        {
+            Session session = Menu();
+            GuiPanelManager manager = GuiPanelManager.Instance;
+            manager.OpenPopup("AccessoryInformationPopup", new Dictionary<object, object>
+            {
+                { UnlockedByButtonForAccessories.ID, HatId.BaseballHat1 }, { UnlockedByButton.CALLBACK, new System.Action<HatId>(h => { }) },
+                { UnlockedByButtonForAccessories.ACCESSORY_UNLOKCED_BY, new AccesoriesDatabase.UnlockedBy { unlock = UnlockType.VideoAd } }
+            });
+            string shown = session.Type("wait 1", "show");
+            Assert.Contains("[Canvas/AccessoryInformationPopup/OK]*", shown);
+            Assert.DoesNotContain("AccessoryInformationPopup/No", shown);
+            session.Type("click OK", "wait 1");
+
+            var pages = new List<int>();
+            manager.OpenPopup("GenericPopup", GenericMessageData.New().Message("a", "b").OnPageChangeListener(pages.Add).Okay().ToDictionary());
+            session.Type("wait 1", "click Page Right");
+            Assert.Equal(new[] { 0, 1 }, pages);
+        }
+
+        /// <summary>Level data naming no first screen leaves the main menu's opening to its own Start, once.</summary>
+        public static void MenuDataWithoutAFirstScreen()
+        {
+            Session session = Menu();
+            SceneLoader.LoadLevel((int)Scenes.MainMenu, false, new System.Collections.Hashtable());
+            session.Frames(1);
+            int opened = 0;
+            Found(MainPanel).GetComponent<GuiAnimatorControlledByPanel>().onOpenedAction.AddListener(() => opened++);
+            session.Wait(2);
+            Assert.Equal(1, opened);
+        }
+
         public static void OptionsChangeAndSave()
         {
             Session session = Menu();

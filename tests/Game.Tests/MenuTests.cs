@@ -26,6 +26,18 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AVideoAccessoryPopupOffersOnlyOkAndTheGenericPopupTellsItsPageListener()
+        {
+            Isolated.Run(nameof(Scenarios.PopupButtonsAndPageListener));
+        }
+
+        [Fact]
+        public void LevelDataWithoutAFirstScreenOpensTheMainMenuOnce()
+        {
+            Isolated.Run(nameof(Scenarios.MenuDataWithoutAFirstScreen));
+        }
+
+        [Fact]
         public void PopupsStackOverThePanelAndCloseTopFirstOrAllAtOnce()
         {
             Isolated.Run(nameof(Scenarios.PopupsStackOverPanels));
