@@ -100,6 +100,8 @@ public class AudioEvents : MonoBehaviour
         if (MenuController.Instance != null) MenuController.Instance.onMenuStarted -= OnMenuStarted;
         ResultsPanel.onCoinDoubledAnimation -= OnCoinDoubledAnimation;
         CallAudioEvent.OnPlaySound -= OnPlaySoundCallAudioEvent;
+        CallAudioEvent.OnStopSound -= OnStopSoundCallAudioEvent;
+        CallAudioEvent.OnPauseSound -= OnPauseSoundCallAudioEvent;
     }
 
     public void InitializeMenuAudio()
@@ -124,12 +126,19 @@ public class AudioEvents : MonoBehaviour
             }
         }
 
-        musicSelectPanel.OnPlaySample += OnPlaySample;
-        musicSelectPanel.OnStopSample += OnStopSample;
-        musicSelectPanel.onMusicSelectOpened += OnMusicSelectOpened;
-        musicSelectPanel.onMusicSelectClosed += OnMusicSelectClosed;
-        voicemakerPanel.onVoicemakerOpened += OnMusicSelectOpened;
-        voicemakerPanel.onVoicemakerClosed += OnMusicSelectClosed;
+        if (musicSelectPanel != null)
+        {
+            musicSelectPanel.OnPlaySample += OnPlaySample;
+            musicSelectPanel.OnStopSample += OnStopSample;
+            musicSelectPanel.onMusicSelectOpened += OnMusicSelectOpened;
+            musicSelectPanel.onMusicSelectClosed += OnMusicSelectClosed;
+        }
+
+        if (voicemakerPanel != null)
+        {
+            voicemakerPanel.onVoicemakerOpened += OnMusicSelectOpened;
+            voicemakerPanel.onVoicemakerClosed += OnMusicSelectClosed;
+        }
 
         player.UnloadAll(NativeAudioType.Music);
         player.UnloadAll(NativeAudioType.Sound);

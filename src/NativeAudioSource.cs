@@ -175,7 +175,7 @@ public class NativeAudioSource : IBeatListener
 
     public virtual void Mute(bool mute, bool isDirectMute = false)
     {
-	    isDirectMute &= mute;
+	    this.isDirectMute = isDirectMute && mute;
         SetVolume(mute ? 0f : GetGameMusicVolume());
     }
 
@@ -296,7 +296,7 @@ public class NativeAudioSource : IBeatListener
             float currentVolume = GetVolume();
             step = time + 0.33f;
 
-            if (fadeIn && currentVolume >= gameVolume || !fadeIn && currentVolume <= 0)
+            if (fadeIn && currentVolume >= gameVolume * defaultVolume || !fadeIn && currentVolume <= 0)
                 break;
 
             if (fadeIn)

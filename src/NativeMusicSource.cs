@@ -290,12 +290,18 @@ public class NativeMusicSource : NativeAudioSource
 
     public void OnPause()
     {
-        Pause();
+        if (!IsStopped())
+        {
+            Pause();
+        }
     }
 
     public void OnResume()
     {
-        Resume();
+        if (!IsStopped())
+        {
+            Resume();
+        }
     }
 
     public static void PauseAll()
@@ -357,6 +363,8 @@ public class NativeMusicSource : NativeAudioSource
     public override void Release()
     {
         base.Release();
+        onResumeAllEvent -= OnResume;
+        onPauseAllEvent -= OnPause;
 
         if ((PlatformChecker.PlatformType == PlatformTypes.AndroidApp ||
 #if UNITY_EDITOR
@@ -408,7 +416,7 @@ public class NativeMusicSource : NativeAudioSource
                                 break;
                             }
 
-                            if (nextCut.nextMusicCuts.beat == (beatIndex / beatPackValue))
+                            if (nextCut.nextMusicCuts.beat == ((beatIndex - 1) / beatPackValue) + 1)
                             {
                                 StopMusicCut();
                                 actualMusicCut = nextCut.nextMusicCuts;
@@ -463,9 +471,9 @@ public class NativeMusicSource : NativeAudioSource
                             break;
                         }
                         
-                        if (nextCut.nextMusicCuts.beat == (beatIndex/beatPackValue))
+                        if (nextCut.nextMusicCuts.beat == (beatIndex / beatPackValue) + 1)
                         {
-                            StartCoroutine(StartNextBeat(true));
+                            StartCoroutine(StartNextBeat(true, nextCut));
                             break;
                         }
 

@@ -228,5 +228,50 @@ namespace Game.Tests
             session.Type("click Options", "wait 1", "click Music");
             Assert.Equal(0f, music.volume);
         }
+
+        /// <summary>
+        /// Without the voice maker panel the menu music still starts; the audio events, once
+        /// destroyed, leave no handler on the characters' sound events.
+        /// </summary>
+        public static void MenuAudioWithoutAPanelAndAfterItsEnd()
+        {
+            Session session = Launch();
+            while (UnityEngine.SceneManagement.SceneManager.GetActiveScene().buildIndex != 2) session.Frames(1);
+            Object.Destroy(GuiPanelManager.Instance.GetLoadedPanelWithId("Voicemaker Panel").panel.gameObject);
+            session.Wait(1);
+            Assert.Contains("~ Audio Events(Clone)/Menu001", session.Show());
+            Object.Destroy(Session.Find("Audio Events(Clone)"));
+            session.Frames(1);
+            Assert.Single(CallAudioEvent.OnStopSound.GetInvocationList());
+            Assert.Single(CallAudioEvent.OnPauseSound.GetInvocationList());
+        }
+
+        /// <summary>
+        /// A stopped sample stays silent through the app's pause and resume; a fade in of a source
+        /// at half volume comes to its end.
+        /// </summary>
+        public static void StoppedSampleAndFadeIn()
+        {
+            Session session = Menu();
+            session.Type("click Music", "wait 1", "click Preview", "wait 1");
+            Assert.DoesNotContain("Sample_Laboratory001", session.Swipe("Disks", 1));
+            Engine.Broadcast("OnApplicationPause", true);
+            session.Frames(1);
+            Engine.Broadcast("OnApplicationPause", false);
+            session.Frames(4);
+            Assert.DoesNotContain("Sample_Laboratory001", session.Show());
+
+            AudioSource half = new GameObject("Half").AddComponent<AudioSource>();
+            half.volume = 0.5f;
+            half.clip = AudioClip.Create("Half", 441000, 1, 44100, false);
+            var source = new NativeMusicSource(half, NativeSourceManager.Instance, null, MusicType.Menu001, false);
+            source.Play();
+            source.Mute(true);
+            bool ended = false;
+            NativeAudioSource.onEndFadeIn += () => ended = true;
+            source.Fade(true, 0.5f, 0);
+            session.Wait(2);
+            Assert.True(ended);
+        }
     }
 }

@@ -75,5 +75,17 @@ namespace Game.Tests
             Isolated.Run(nameof(Scenarios.FirstMenuMusic), folder);
             Isolated.Run(nameof(Scenarios.SecondMenuMusic), folder);
         }
+
+        [Fact]
+        public void MenuAudioStartsWithoutAPanelAndLeavesNoHandlers()
+        {
+            Isolated.Run(nameof(Scenarios.MenuAudioWithoutAPanelAndAfterItsEnd));
+        }
+
+        [Fact]
+        public void AStoppedSampleStaysStoppedAndAFadeInEnds()
+        {
+            Isolated.Run(nameof(Scenarios.StoppedSampleAndFadeIn));
+        }
     }
 }
