@@ -93,7 +93,7 @@ public class CharacterSoundsManager : MonoBehaviour
 				if (characterSounds.IsApplyPitchList(originalActionEvent, jumpUpIndex))
 					pitch = GetPitchValue(originalActionEvent, playMode, characterSounds.GetAllPitchForAction(originalActionEvent, playMode), ref jumpUpPitchIndex);
 				
-				if (jumpUpGroups[jumpUpGroupID].Count > 0)
+				if (jumpUpGroups.Count > jumpUpGroupID)
 					result = this.GetJumpSound(originalActionEvent, playMode, jumpUpGroups[jumpUpGroupID], ref jumpUpIndex);
 				else //Ha nincs hang a csoporthoz, akkor betöltjük a táltos szimpla hangjait.
 					result = this.GetJumpSound(originalActionEvent, playMode, this.GetSoundsEntryForCharacter(CharacterId.Blob).GetAllGroupForAction(originalActionEvent)[jumpUpGroupID], ref jumpUpIndex);
@@ -196,7 +196,8 @@ public class CharacterSoundsManager : MonoBehaviour
 			if (this.characterSoundsList[i].characterID == characterId)
 			{
 				selectedSoundEntry = this.characterSoundsList[i];
-				break;
+				if (blobSoundsEntry != null)
+					break;
 			}
 		}
 

@@ -383,5 +383,25 @@ namespace Game.Tests
             Assert.Equal(20, level.tiles.Cast<TileData>().Count());
             Assert.Equal(text(level), text(copy));
         }
+
+        /// <summary>
+        /// A character with no sounds listed before the default one, and one without jumps up, take
+        /// the default character's sounds.
+        /// </summary>
+        public static void MissingCharacterSoundsFallBackToTheDefault()
+        {
+            new Session();
+            var sounds = new GameObject("Sounds").AddComponent<CharacterSoundsManager>();
+            var over = new CharacterSound { eventType = BallActionType.JumpForward, sound = new[] { SoundType.JumpOver01 }, pitchList = new float[0] };
+            var up = new CharacterSound { eventType = BallActionType.JumpUp, sound = new[] { SoundType.JumpUpA01 }, pitchList = new float[0] };
+            sounds.characterSoundsList = new[]
+            {
+                new CharacterSounds { characterID = CharacterId.Chloe, characterSoundList = new CharacterSound[0] },
+                new CharacterSounds { characterID = CharacterId.Daddy, characterSoundList = new[] { over } },
+                new CharacterSounds { characterID = CharacterId.Blob, characterSoundList = new[] { over, up } }
+            };
+            Assert.Equal(SoundType.JumpOver01, sounds.GetSoundType(CharacterId.Chloe, new BallAction(BallActionType.JumpForward, 1), out float pitch));
+            Assert.Equal(SoundType.JumpUpA01, sounds.GetSoundType(CharacterId.Daddy, new BallAction(BallActionType.JumpUp, 3), out pitch));
+        }
     }
 }

@@ -63,6 +63,12 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void MissingCharacterSoundsFallBackToTheDefaultCharacters()
+        {
+            Isolated.Run(nameof(Scenarios.MissingCharacterSoundsFallBackToTheDefault));
+        }
+
+        [Fact]
         public void ATapWithinTheWindowAroundTheBeatJumpsOneTooEarlyOrTooLateDoesNot()
         {
             Isolated.Run(nameof(Scenarios.TapWindowAroundTheBeat));
