@@ -120,7 +120,7 @@ public static class AndroidNativeAudioPlayer
         int soundId = GetSoundIdByClipName(ID, audioType);
         if (soundId == 0)
         {
-            soundId = CreateSoundIdByClipName(ID, audioType);
+            return;
         }
 
         int streamId = AndroidNativeAudio.play(soundId, volume, volume, priority, loop, rate,audioType);
@@ -186,11 +186,11 @@ public static class AndroidNativeAudioPlayer
     /// <param name="ID">The name of the clip.</param>
     public static void Unload(string ID, NativeAudioType audioType)
     {
-        int streamId = GetStreamIdByClipName(ID, audioType);
-        if (streamId != 0)
+        int soundId = GetSoundIdByClipName(ID, audioType);
+        if (soundId != 0)
         {
-            AndroidNativeAudio.unload(streamId, audioType);
-            GetStreamIDs(audioType).Remove(GetSoundIdByClipName(ID, audioType));
+            AndroidNativeAudio.unload(soundId, audioType);
+            GetStreamIDs(audioType).Remove(soundId);
             GetIDs(audioType).Remove(ID);
         }
     }

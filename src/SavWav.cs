@@ -181,7 +181,7 @@ public static class SavWav
     private static void ConvertAndWrite(FileStream fileStream, AudioClip clip)
     {
 
-        var samples = new float[clip.samples];
+        var samples = new float[clip.samples * clip.channels];
 
         clip.GetData(samples, 0);
 

@@ -67,6 +67,12 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AStereoClipIsSavedWholeAndNativeClipsLoadOnlyByLoad()
+        {
+            Isolated.Run(nameof(Scenarios.StereoWavAndNativeClips));
+        }
+
+        [Fact]
         public void AVideoGivesRandomCoinsOrDiamonds()
         {
             Isolated.Run(nameof(Scenarios.WatchAdForARandomReward));

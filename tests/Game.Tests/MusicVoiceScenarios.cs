@@ -143,5 +143,21 @@ namespace Game.Tests
             Assert.Equal(44 + 24001 * 2, saved.Length);
             Assert.Equal(Wav(expected, 48000), saved);
         }
+
+        /// <summary>
+        /// A stereo clip is saved whole; the native player neither plays nor counts as loaded a clip
+        /// never loaded, and unloads a loaded one that never played.
+        /// </summary>
+        public static void StereoWavAndNativeClips()
+        {
+            new Session();
+            SavWav.Save("Stereo", AudioClip.Create("Stereo", 100, 2, 8000, false));
+            Assert.Equal(44 + 100 * 2 * 2, new FileInfo(Path.Combine(Application.persistentDataPath, "Voice", "Stereo.wav")).Length);
+            AndroidNativeAudioPlayer.Play("Jump001", 1, 1, 0, 1, NativeAudioType.Voice);
+            Assert.False(AndroidNativeAudioPlayer.IsLoaded("Jump001", NativeAudioType.Voice));
+            AndroidNativeAudioPlayer.Load("Jump002", "Voice/Jump002.wav", NativeAudioType.Voice);
+            AndroidNativeAudioPlayer.Unload("Jump002", NativeAudioType.Voice);
+            Assert.False(AndroidNativeAudioPlayer.IsLoaded("Jump002", NativeAudioType.Voice));
+        }
     }
 }
