@@ -40,8 +40,10 @@ public class AndroidVolumeControls
                 stream = AndroidVolumeControls.streamDefault;
                 break;
         }
-        AndroidJavaClass jclass = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-        AndroidJavaObject jo = jclass.GetStatic<AndroidJavaObject>("currentActivity");
-        jo.Call("setVolumeControlStream", stream);
+        using (AndroidJavaClass jclass = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+        using (AndroidJavaObject jo = jclass.GetStatic<AndroidJavaObject>("currentActivity"))
+        {
+            jo.Call("setVolumeControlStream", stream);
+        }
     }
 }
