@@ -288,9 +288,10 @@ public class NativeMusicSource : NativeAudioSource
         return ((60.0f / defaultBPM) * beatPackValue);
     }
 
+    // StopAudio clears startTime; a source played by PlayScheduled stays flagged stopped while it plays.
     public void OnPause()
     {
-        if (!IsStopped())
+        if (startTime > 0f)
         {
             Pause();
         }
@@ -298,7 +299,7 @@ public class NativeMusicSource : NativeAudioSource
 
     public void OnResume()
     {
-        if (!IsStopped())
+        if (startTime > 0f)
         {
             Resume();
         }
