@@ -288,14 +288,21 @@ public class NativeMusicSource : NativeAudioSource
         return ((60.0f / defaultBPM) * beatPackValue);
     }
 
+    // StopAudio clears startTime; a source played by PlayScheduled stays flagged stopped while it plays.
     public void OnPause()
     {
-        Pause();
+        if (startTime > 0f)
+        {
+            Pause();
+        }
     }
 
     public void OnResume()
     {
-        Resume();
+        if (startTime > 0f)
+        {
+            Resume();
+        }
     }
 
     public static void PauseAll()
@@ -357,6 +364,8 @@ public class NativeMusicSource : NativeAudioSource
     public override void Release()
     {
         base.Release();
+        onResumeAllEvent -= OnResume;
+        onPauseAllEvent -= OnPause;
 
         if ((PlatformChecker.PlatformType == PlatformTypes.AndroidApp ||
 #if UNITY_EDITOR
@@ -408,7 +417,7 @@ public class NativeMusicSource : NativeAudioSource
                                 break;
                             }
 
-                            if (nextCut.nextMusicCuts.beat == (beatIndex / beatPackValue))
+                            if (nextCut.nextMusicCuts.beat == ((beatIndex - 1) / beatPackValue) + 1)
                             {
                                 StopMusicCut();
                                 actualMusicCut = nextCut.nextMusicCuts;
@@ -463,9 +472,9 @@ public class NativeMusicSource : NativeAudioSource
                             break;
                         }
                         
-                        if (nextCut.nextMusicCuts.beat == (beatIndex/beatPackValue))
+                        if (nextCut.nextMusicCuts.beat == (beatIndex / beatPackValue) + 1)
                         {
-                            StartCoroutine(StartNextBeat(true));
+                            StartCoroutine(StartNextBeat(true, nextCut));
                             break;
                         }
 
