@@ -761,6 +761,7 @@ public class NativeSourceManager : MonoBehaviour
 
         AudioClip audioClip = sound.GetAudioClip(false, true, AudioType.WAV);
         audioClip.name = type.ToString();
+        sound.Dispose();
 
         if (!voiceAudioDictionary.TryGetValue(type, out clip))
         {

@@ -321,6 +321,7 @@ public class VoicemakerPanelController : GiuPanel
     try
     {
       audioClip = www.GetAudioClip(false, false, AudioType.WAV);
+      www.Dispose();
       audioSource.clip = audioClip;
       audioSource.pitch = Random.Range(entry.minPitch, entry.maxPitch);
       onPlayAudioBegin.Invoke(audioClip.length * (1 / audioSource.pitch));

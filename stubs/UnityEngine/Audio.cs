@@ -184,7 +184,7 @@ namespace UnityEngine
         }
     }
 
-    public class WWW : CustomYieldInstruction
+    public class WWW : CustomYieldInstruction, IDisposable
     {
         private readonly string path;
 
@@ -202,6 +202,11 @@ namespace UnityEngine
         {
             if (error != null) return AudioClip.Create(Path.GetFileNameWithoutExtension(path), 0, 1, 44100, false);
             return WavFile.Read(File.ReadAllBytes(path), Path.GetFileNameWithoutExtension(path));
+        }
+
+        /// <summary>The file is read whole on each call, so nothing is held.</summary>
+        public void Dispose()
+        {
         }
     }
 
