@@ -37,8 +37,8 @@ public class ThreeDMenuController : MonoBehaviour {
         Color imgColor = customScreen.GetComponent<Image>().color;
 
         // timer starts at the current alpha and moves one unit away from it. If alpha is at most
-        // 0.05 it counts up, and the image fades in over about one second. Otherwise it counts down: from
-        // 0.5, alpha reaches 0 after 0.5s, but the loop runs until timer passes -0.5.
+        // 0.05 it counts up, and the image fades in over about one second. Otherwise it counts
+        // down: from 0.5, alpha reaches 0 after 0.5s, but the loop runs until timer passes -0.5.
         float timer = imgColor.a;
         float startingTimer = imgColor.a;
 
