@@ -229,10 +229,9 @@ public class FileManager
             if (jsonString == null)
             {
                 Logger.Log("Decompress failed, try if as not compressed");
-                string jsonString2 = textAsset;
                 try
                 {
-                    jsonString = jsonString2.ToString();
+                    jsonString = textAsset.ToString();
                 }
                 catch (Exception e)
                 {
@@ -248,10 +247,9 @@ public class FileManager
             if (jsonString == null)
             {
                 Logger.Log("Decompress failed, try if as not compressed");
-                string jsonString2 = textAsset;
                 try
                 {
-                    jsonString = jsonString2.ToString();
+                    jsonString = textAsset.ToString();
                 }
                 catch (Exception e1)
                 {
@@ -561,8 +559,6 @@ public class FileManager
         compressed.Position = 0;
 
         // copy the gzip stream into a new byte[] array
-        var compressedStream = new MemoryStream(); // gzipStream.ToArray() cannot be used if too big
-
         var compressedBytes = new byte[compressed.Length];
         compressed.Read(compressedBytes, 0, compressedBytes.Length);
 
@@ -582,10 +578,8 @@ public class FileManager
     /// as a plain length prefix followed by gzip data. A length above a fixed limit returns null so
     /// Load can use the text instead.
     /// </summary>
-    public static string Decompress(byte[] compressed)
+    public static string Decompress(byte[] gZipBuffer)
     {
-        var gZipBuffer = compressed;
-
         using (var codeStream = new MemoryStream())
         {
             int dataLength;
