@@ -345,12 +345,12 @@ public class FileManager
 
             if (Directory.Exists(path))
             {
-                foreach (var s in Directory.GetFiles(path, "*" + levelFileExtension))
+                foreach (var filePath in Directory.GetFiles(path, "*" + levelFileExtension))
                 {
                     // Takes the part after the last slash or backslash as the file name, then drops
                     // everything from the first dot, which also removes .bytes.
-                    var v = s.Split('\\', '/');
-                    fileNames.AddLast(v[v.Length - 1].Split('.')[0]);
+                    var pathParts = filePath.Split('\\', '/');
+                    fileNames.AddLast(pathParts[pathParts.Length - 1].Split('.')[0]);
                 }
             }
         }
@@ -480,7 +480,7 @@ public class FileManager
     /// concatenation starts from empty, as in /LevelSaveFiles. Types without a case add no
     /// subfolder.
     /// </summary>
-    public static string GetPath(DirectoryType directoryType, FileType file)
+    public static string GetPath(DirectoryType directoryType, FileType fileType)
     {
         string path = null;
 
@@ -493,7 +493,7 @@ public class FileManager
             path = gameSaveFilesPath;
         }
 
-        switch (file)
+        switch (fileType)
         {
             case FileType.LevelSave:
                 path = path + "/" + levelFilesFolderPath;
@@ -580,7 +580,7 @@ public class FileManager
     /// </summary>
     public static string Decompress(byte[] gZipBuffer)
     {
-        using (var codeStream = new MemoryStream())
+        using (var compressedStream = new MemoryStream())
         {
             int dataLength;
 
@@ -589,12 +589,12 @@ public class FileManager
             {
                 dataLength = BitConverter.ToInt32(gZipBuffer, 4);
                 // Copies only the gzip bytes after the 8-byte header into the stream.
-                codeStream.Write(gZipBuffer, 8, gZipBuffer.Length - 4 - 4);
+                compressedStream.Write(gZipBuffer, 8, gZipBuffer.Length - 4 - 4);
             }
             else
             {
                 dataLength = BitConverter.ToInt32(gZipBuffer, 0);
-                codeStream.Write(gZipBuffer, 4, gZipBuffer.Length - 4);
+                compressedStream.Write(gZipBuffer, 4, gZipBuffer.Length - 4);
                 Logger.LogWarning("DECOMPRESSING " + dataLength + " BYTES, this is most likely not compressed");
                 if (dataLength > 1069218683)
                 {
@@ -607,9 +607,9 @@ public class FileManager
             // throw, and Load catches it.
             var buffer = new byte[dataLength];
 
-            codeStream.Position = 0;
+            compressedStream.Position = 0;
             using (var gZipStream =
-                   new GZipStream(codeStream, CompressionMode.Decompress))
+                   new GZipStream(compressedStream, CompressionMode.Decompress))
             {
                 try
                 {
