@@ -639,18 +639,18 @@ public class SaveDatabase : MonoBehaviour {
     private void SaveContentToFile(SaveDataType saveDataType, string content, bool isBackup = false)
     {
         string filePath, backupFilePath;
-        var fixedContent = FixKeyEncryptor.Encrypt(content);
+        var encryptedContent = FixKeyEncryptor.Encrypt(content);
 
         GameSaveDatabase.GetFilePath(saveDataType, out filePath, out backupFilePath);
 
-        System.IO.File.WriteAllText(isBackup ? backupFilePath : filePath, fixedContent, System.Text.Encoding.UTF8);
+        System.IO.File.WriteAllText(isBackup ? backupFilePath : filePath, encryptedContent, System.Text.Encoding.UTF8);
         Logger.Log("SaveContentToFile");
     }
     private void SaveContentToFile(string saveFilePath, string content)
     {
-        var fixedContent = FixKeyEncryptor.Encrypt(content);
+        var encryptedContent = FixKeyEncryptor.Encrypt(content);
 
-        System.IO.File.WriteAllText(saveFilePath, fixedContent, System.Text.Encoding.UTF8);
+        System.IO.File.WriteAllText(saveFilePath, encryptedContent, System.Text.Encoding.UTF8);
         Logger.Log("SaveContentToFile");
     }
     #endregion
