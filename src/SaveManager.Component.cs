@@ -408,8 +408,8 @@ public class SaveManager : MonoBehaviour
         }
         else
         {
-            int packLevels = PrefabDatabase.Instance.levelPacks[levelPack - 1].levelResources.Length - 1;
-            requiredLevel = GetLevelProgress(levelPack - 1, packLevels);
+            int lastLevelOfPreviousPack = PrefabDatabase.Instance.levelPacks[levelPack - 1].levelResources.Length - 1;
+            requiredLevel = GetLevelProgress(levelPack - 1, lastLevelOfPreviousPack);
         }
 
         return requiredLevel.finished;
@@ -530,7 +530,7 @@ public class SaveManager : MonoBehaviour
 
             if (PrefabDatabase.Instance.IsLastLevelOfPack(levelPackNumber, levelNumber))
             {
-                bool changeMusic = false;
+                bool musicChanged = false;
                 foreach (PrefabDatabase.MusicPrefabEntry music in PrefabDatabase.Instance.musicList)
                 {
                     if (music.unlock == PrefabDatabase.MusicUnlock.LevelPackCompleteion
@@ -538,10 +538,10 @@ public class SaveManager : MonoBehaviour
                         && !SaveManager.Instance.HasMusic(music.musicType))
                     {
                         SaveManager.Instance.AddOwnedMusic(music.musicType);
-                        if (!changeMusic)
+                        if (!musicChanged)
                         {
                             SaveManager.instance.SetSelectedMusic(music.musicType);
-                            changeMusic = true;
+                            musicChanged = true;
                         }
                     }
                 }
@@ -800,9 +800,9 @@ public class SaveManager : MonoBehaviour
     {
         List<MusicType> music = new List<MusicType>();
 
-        foreach (GameSaveData.MusicSave prefab in saveDatabase.MainMenuSave.OwnedMusicList)
+        foreach (GameSaveData.MusicSave musicSave in saveDatabase.MainMenuSave.OwnedMusicList)
         {
-            music.Add(prefab.type);
+            music.Add(musicSave.type);
         }
 
         return music;
@@ -937,9 +937,9 @@ public class SaveManager : MonoBehaviour
         return saveDatabase.OptionsSave.Settings.qualityPreset;
     }
 
-    public void SetQualityPreset(QualityPreset settings)
+    public void SetQualityPreset(QualityPreset preset)
     {
-        saveDatabase.OptionsSave.Settings.qualityPreset = settings;
+        saveDatabase.OptionsSave.Settings.qualityPreset = preset;
     }
 
     #endregion
