@@ -59,7 +59,7 @@ public class PlayStatsController : MonoBehaviour
     {
         int positionIndex = tile.data.position.index;
         if (exitIndex > 0)
-            playStats.progress = Mathf.Clamp01((float)positionIndex / (float)exitIndex);
+            playStats.progress = Mathf.Clamp01((float)positionIndex / exitIndex);
         onPlayStatsChanged.Invoke();
     }
 
