@@ -155,8 +155,8 @@ namespace Battlehub.RTEditor
             }
 
             KnownResourceType type = GetResourceType(obj);
-            FolderDescriptor desriptor = FolderDescriptors.Where(f => f != null && f.ResourceType == type).FirstOrDefault();
-            ExposeToEditor(obj, desriptor);
+            FolderDescriptor descriptor = FolderDescriptors.Where(f => f != null && f.ResourceType == type).FirstOrDefault();
+            ExposeToEditor(obj, descriptor);
         }
 
         public void ExposeToEditor(Object obj, FolderDescriptor folder)
@@ -214,11 +214,11 @@ namespace Battlehub.RTEditor
             Dictionary<KnownResourceType, Dictionary<string, ProjectItem>> objectTypeToFolders =
                 new Dictionary<KnownResourceType, Dictionary<string, ProjectItem>>();
 
-            ProjectItem unknowniFolder = RuntimeEditorApplication.ActiveProject.Find(p =>
+            ProjectItem unknownFolder = RuntimeEditorApplication.ActiveProject.Find(p =>
                 p.Type == ProjectItemType.Folder && p.ResourceTypes != null && p.ResourceTypes.Contains(KnownResourceType.Unknown));
-            if(unknowniFolder == null)
+            if(unknownFolder == null)
             {
-                unknowniFolder = RuntimeEditorApplication.ActiveProject;
+                unknownFolder = RuntimeEditorApplication.ActiveProject;
             }
 
             for (int i = 0; i < FolderDescriptors.Length; ++i)
@@ -251,7 +251,7 @@ namespace Battlehub.RTEditor
                     }
                     else
                     {
-                        folder = unknowniFolder;
+                        folder = unknownFolder;
                     }
                 }
 
