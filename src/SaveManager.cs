@@ -1,874 +1,996 @@
+using System;
 using System.Collections.Generic;
-using FullSerializer;
-using ALLETOR;
 using UnityEngine;
-#region Options
 
-[fsObject("1")]
-public class GameSaveData
+public class SaveManager : MonoBehaviour
 {
-    public const string backupName = "_backup";
-    public static GameSaveData GetCreateEmpty()
+    static SaveManager instance = null;
+    public SaveDatabase saveDatabasePrefab;
+
+    public Action<NativeAudioType> onChangeVolumeEvent = (a) => { };
+    public static Action onCurrencyChanged = () => { };
+
+    SaveDatabase saveDatabase;
+
+    bool syncronizing = false;
+
+    public static SaveManager Instance
     {
-        return new GameSaveData();
-    }
-
-    [fsObject]
-    public class SettingsSave
-    {
-        public float masterVolume;
-        public float musicVolume;
-        public float soundVolume;
-        public string language;
-        public bool tapIndicator;
-        public QualityPreset qualityPreset;
-
-        public SettingsSave()
+        get
         {
-            masterVolume = 1;
-            musicVolume = 1;
-            soundVolume = 1;
-            tapIndicator = true;
-            language = string.Empty;
-            qualityPreset = QualityPreset.High;
-        }
-    }
-
-    [fsObject]
-    public class SelectedMusicSave
-    {
-        public MusicType music;
-
-        public SelectedMusicSave()
-        {
-            music = MusicType.Laboratory001;
-        }
-    }
-
-    [fsObject]
-    public class MusicSave
-    {
-        public MusicType type;
-        public MusicSave(MusicType musicType)
-        {
-            type = musicType;
-        }
-    }
-
-    [fsObject]
-    public class Hat
-    {
-        public HatId hatId;
-
-        public Hat(HatId hatId)
-        {
-            this.hatId = hatId;
-        }
-    }
-
-    [fsObject]
-    public class Hand
-    {
-        public HandId handId;
-
-        public Hand(HandId handId)
-        {
-            this.handId = handId;
-        }
-    }
-
-    [fsObject]
-    public class CharacterSave
-    {
-        public CharacterId character;
-        public Hat hatAccesory;
-        public Hand handAccesory;
-
-        public CharacterSave(CharacterId characterId)
-        {
-            character = characterId;
-            hatAccesory = new Hat(HatId.None);
-            handAccesory = new Hand(HandId.None);
-        }
-        public CharacterSave(CharacterId characterId,Hat hat,Hand hand):this(characterId)
-        {
-            hatAccesory = hat;
-            handAccesory = hand;
-        }
-    }
-    [fsObject]
-    public class PlayerSave
-    {
-        public int coins;
-        public bool tutorialCompleted;
-        public CharacterId selectedCharacter;
-        public int lastPlayedPack;
-        public int lastPlayedLevel;
-        public int tutorialSection;
-        public int diamonds;
-
-        public PlayerSave()
-        {
-            selectedCharacter = CharacterId.Blob;
-            coins = 0;
-            tutorialCompleted = false;
-            lastPlayedPack = 0;
-            lastPlayedLevel = 0;
-            tutorialSection = 0;
-            diamonds = 0;
-
-        }
-
-    }
-
-    [fsObject]
-    public class VoiceMakerSave
-    {
-        public List<VoiceType> existsVoiceType;
-        public VoiceMakerSave()
-        {
-            if (existsVoiceType == null)
+            if (ReferenceEquals(instance, null))
             {
-                existsVoiceType = new List<VoiceType>();
+                instance = GameObject.FindObjectOfType<SaveManager>();
             }
+            if (ReferenceEquals(instance, null))
+            {
+                instance = Resources.Load<SaveManager>("Save Manager");
+
+                instance = Instantiate(instance);
+                DontDestroyOnLoad(instance);
+                instance.Init();
+            }
+
+            return instance;
         }
     }
-    [fsObject]
-    public struct PositionForSave
+
+    public bool Syncronizing
     {
-        [fsProperty("i")]
-        public int index;
-        [fsProperty("h")]
-        public int height;
-
-        public PositionForSave(Position position): this(position.index, position.height) { }
-
-        public PositionForSave(int index, int height)
+        get
         {
-            this.index = index;
-            this.height = height;
-        }
-
-        public Position ToPosition()
-        {
-            return new Position(index, height, 0);
+            return syncronizing;
         }
     }
-    [fsObject]
-    public class LevelProgressSave
+
+    void Awake ()
     {
-        [fsProperty("f")]
-        public bool finished;
-        [fsProperty("p")]
-        public int pointsCollected;
-        [fsProperty("t")]
-        public int tries;
-        [fsProperty("c")]
-        public HashSet<PositionForSave> pickedUpCoins;
-        [fsProperty("d")]
-        public PositionForSave lastDeathPosition;
-        [fsProperty("r")]
-        public Dictionary<int, Position> recordsPerLane;
-        [fsProperty("ac")]
-        public bool allCoinsCollected;
-        [fsProperty("percent")]
-        public float percent;
-        [fsProperty("re")]
-        public int recordRunNumberOfBeats;
-        [fsProperty("unl")]
-        public bool unlockedAndNotShown;
+        instance = this;
+    }
 
-        public LevelProgressSave() : this(false, 0, 0) { }
-
-        public LevelProgressSave(bool finished, int pointsCollected, int tries)
+    public void Init()
+    {
+        if (saveDatabase == null)
         {
-            this.finished = finished;
-            this.pointsCollected = pointsCollected;
-            this.tries = tries;
-            allCoinsCollected = false;
-            pickedUpCoins = new HashSet<PositionForSave>();
-            lastDeathPosition = new PositionForSave(-1, -1);
-            recordsPerLane = new Dictionary<int, Position>();
-            recordRunNumberOfBeats = int.MaxValue;
-            unlockedAndNotShown = false;
+            saveDatabase = Instantiate(saveDatabasePrefab, transform);
         }
     }
-    [fsObject]
-    public struct LevelId
+
+    #region LevelProgress
+
+    public bool IsUnlockBlockerConditionCompleted(int packNumber, int levelNumber)
     {
-        [fsProperty("p")]
-        public int levelPack;
-        [fsProperty("n")]
-        public int levelNumber;
-        public LevelId(int levelPack, int levelNumber)
+        return saveDatabase.WorldMapSave.GetProgressForLevel(packNumber, levelNumber).isUnlockedExtraConditionMet;
+    }
+
+    public void SetUnlockBlockerConditionCompleted(int packNumber, int levelNumber)
+    {
+        saveDatabase.WorldMapSave.GetProgressForLevel(packNumber, levelNumber).isUnlockedExtraConditionMet = true;
+    }
+
+    public GameSaveData.LevelProgressSave GetLevelProgress(int levelPack, int levelNumber)
+    {
+        return saveDatabase.InGameSave.GetProgressForLevel(levelPack, levelNumber);
+    }
+
+    public GameSaveData.LevelProgressSave GetDailyChallengeProgress()
+    {
+        return saveDatabase.InGameSave.DailyChallenge.progress;
+    }
+
+    public DailyChallengeDifficulty GetDailyChallengeDifficulty()
+    {
+        return saveDatabase.InGameSave.DailyChallenge.difficulty;
+    }
+
+    public int GetDailyChallengeRecordForDifficutly(DailyChallengeDifficulty difficulty)
+    {
+        return saveDatabase.InGameSave.GetDailyChallangeRecordForDifficulty(difficulty).totalScore;
+    }
+    public void IncrementDailyChallengeCompletions(DailyChallengeDifficulty difficulty)
+    {
+        if (saveDatabase.InGameSave.dailyChallenge.itsANewDay)
         {
-            this.levelPack = levelPack;
-            this.levelNumber = levelNumber;
+            Logger.Log("INCREMENT DAILY " + difficulty.ToString(), Color.yellow);
+            switch (difficulty)
+            {
+                case DailyChallengeDifficulty.Easy:
+                    saveDatabase.InGameSave.dailyChallenge.numberOfEasyCompleted++;
+                    if(saveDatabase.InGameSave.dailyChallenge.numberOfEasyCompleted >= ConfigDatabase.Instance.dailyNumberOfCompletionNeededToUnlockNextDifficulty.noOfEasy
+                        && !IsDailyChallengeDifficultyUnlocked(DailyChallengeDifficulty.Medium))
+                    {
+                        UnlockDailyChallengeDifficulty(DailyChallengeDifficulty.Medium);
+                    }
+                    break;
+                case DailyChallengeDifficulty.Medium:
+                    saveDatabase.InGameSave.dailyChallenge.numberOfMediumCompleted++;
+                    if(saveDatabase.InGameSave.dailyChallenge.numberOfMediumCompleted >= ConfigDatabase.Instance.dailyNumberOfCompletionNeededToUnlockNextDifficulty.noOfMedium
+                        && !IsDailyChallengeDifficultyUnlocked(DailyChallengeDifficulty.Hard))
+                    {
+                        UnlockDailyChallengeDifficulty(DailyChallengeDifficulty.Hard);
+                    }
+                    break;
+                case DailyChallengeDifficulty.Hard:
+                    saveDatabase.InGameSave.dailyChallenge.numberOfHardCompleted++;
+                    break;
+            }
+            saveDatabase.InGameSave.dailyChallenge.itsANewDay = false;
+        }
+    }
+    public int GetDailyChallengeCompletions(DailyChallengeDifficulty difficulty)
+    {
+        switch (difficulty)
+        {
+            case DailyChallengeDifficulty.Easy:
+                return saveDatabase.InGameSave.dailyChallenge.numberOfEasyCompleted;
+            case DailyChallengeDifficulty.Medium:
+                return saveDatabase.InGameSave.dailyChallenge.numberOfMediumCompleted;
+            case DailyChallengeDifficulty.Hard:
+                return saveDatabase.InGameSave.dailyChallenge.numberOfHardCompleted;
+            default:
+                return -1;
         }
 
-    }
-    [fsObject]
-    public class DailyChallengeSave
-    {
-        public long lastLaunchTime;
-        public LevelProgressSave progress;
-		public int totalTries;
-		public int percent;
-		public int winStreak;
-		public long lastWinTime;
-		public DailyChallengeDifficulty difficulty;
-        public int numberOfEasyCompleted;
-        public int numberOfMediumCompleted;
-        public int numberOfHardCompleted;
-        public bool isMediumDifficultyUnlocked;
-        public bool needToShowMediumUnlockedNotification;
-
-        public bool isHardDifficultyUnlocked;
-        public bool needToShowHardUnlockedNotification;
-
-        public bool isMediumDifficultyFreshlyUnlocked;
-        public bool isHardDifficultyFreshlyUnlocked;
-
-        public bool itsANewDay;
-        public int collectedCoinsOnThisDay;
-
-
-        public DailyChallengeSave()
-        {
-            totalTries = 0;
-            lastLaunchTime = 0;
-            percent = 0;
-            difficulty = DailyChallengeDifficulty.Unselected;
-            progress = new LevelProgressSave();
-            numberOfEasyCompleted = 0;
-            numberOfMediumCompleted = 0;
-            numberOfHardCompleted = 0;
-            isMediumDifficultyUnlocked = false;
-            isHardDifficultyUnlocked = false;
-            itsANewDay = true;
-            collectedCoinsOnThisDay = 0;
-
-            isMediumDifficultyFreshlyUnlocked = false;
-            isHardDifficultyFreshlyUnlocked = false;
-        }
-
-    }
-    [fsObject]
-    public class DailyChallengeRecord
-    {
-        public int totalScore;
         
-        public DailyChallengeRecord()
+    }
+    
+    public void SetDailyChallengeDifficulty(DailyChallengeDifficulty difficulty)
+    {
+        saveDatabase.InGameSave.DailyChallenge.difficulty = difficulty;
+    }
+
+    public int GetDailyChallengePercentage()
+    {
+        return saveDatabase.InGameSave.DailyChallenge.percent;
+    }
+
+    public int GetDailyChallengeWinStreak()
+    {
+        return saveDatabase.InGameSave.DailyChallenge.winStreak;
+    }
+
+
+
+
+    public void UnlockDailyChallengeDifficulty(DailyChallengeDifficulty diff)
+    {
+        switch (diff)
         {
-            totalScore = 0;
+            case DailyChallengeDifficulty.Medium:
+                saveDatabase.InGameSave.DailyChallenge.isMediumDifficultyUnlocked = true;
+                saveDatabase.InGameSave.DailyChallenge.needToShowMediumUnlockedNotification = true;
+                saveDatabase.InGameSave.DailyChallenge.isMediumDifficultyFreshlyUnlocked = true;
+                break;
+            case DailyChallengeDifficulty.Hard:
+                saveDatabase.InGameSave.DailyChallenge.isHardDifficultyUnlocked = true;
+                saveDatabase.InGameSave.DailyChallenge.needToShowHardUnlockedNotification = true;
+                saveDatabase.InGameSave.DailyChallenge.isHardDifficultyFreshlyUnlocked = true;
+                break;
+        }
+        Logger.Log(diff.ToString() + " DAILY UNLOCKED!", Color.magenta);
+    }
+
+    public bool IsDailyChallengeDifficultyUnlocked(DailyChallengeDifficulty diff)
+    {
+        switch (diff)
+        {
+            case DailyChallengeDifficulty.Easy:
+                return true;
+            case DailyChallengeDifficulty.Medium:
+                return saveDatabase.InGameSave.DailyChallenge.isMediumDifficultyUnlocked;
+            case DailyChallengeDifficulty.Hard:
+                return saveDatabase.InGameSave.DailyChallenge.isHardDifficultyUnlocked;
+            default:
+                return false;
+        }
+
+    }
+
+    public void SetDailyChallengeUnlockedNotification(DailyChallengeDifficulty diff, bool needToShow)
+    {
+        switch (diff)
+        {
+            case DailyChallengeDifficulty.Medium:
+                saveDatabase.InGameSave.DailyChallenge.needToShowMediumUnlockedNotification = needToShow;
+                break;
+            case DailyChallengeDifficulty.Hard:
+                saveDatabase.InGameSave.DailyChallenge.needToShowHardUnlockedNotification = needToShow;
+                break;
         }
     }
 
-    [fsObject]
-    public class TutorialProgressSave
+    public bool GetDailyChallengeIsFreshlyUnlocked(DailyChallengeDifficulty diff)
     {
-        [fsProperty("t")]
-        public int tries;
-        [fsProperty("f")]
-        public bool finished;
-
-        public TutorialProgressSave() : this(0, false) { }
-
-        public TutorialProgressSave(int tries, bool finished)
+        switch (diff)
         {
-            this.tries = tries;
-            this.finished = finished;
+            case DailyChallengeDifficulty.Medium:
+                return saveDatabase.InGameSave.DailyChallenge.isMediumDifficultyFreshlyUnlocked;
+            case DailyChallengeDifficulty.Hard:
+                return saveDatabase.InGameSave.DailyChallenge.isHardDifficultyFreshlyUnlocked;
+            default:
+                return false;
         }
     }
-    [fsObject]
-    public class WatchAdSave
-    {
-        public long lastRareAdWatchTime;
-        public int todayCount;
-        public long lastLaunchTime;
-        public int totalLaunchCount;
-        public float forceAdTime;
-        public MusicType unlockMusic;
 
-        public WatchAdSave()
+    public bool GetDailyChallengeUnlockedNotificationIsNeededToShow(DailyChallengeDifficulty diff)
+    {
+        switch (diff)
         {
-            lastRareAdWatchTime = 0;
-            todayCount = 0;
-            lastLaunchTime = 0;
-            totalLaunchCount = 0;
-            forceAdTime = 0f;
-            unlockMusic = MusicType.Menu001;
+            case DailyChallengeDifficulty.Medium:
+                return saveDatabase.InGameSave.DailyChallenge.needToShowMediumUnlockedNotification;
+            case DailyChallengeDifficulty.Hard:
+                return saveDatabase.InGameSave.DailyChallenge.needToShowHardUnlockedNotification;
+            default:
+                return false;
         }
     }
-}
-[fsObject("1")]
-public class InGameSaveData : GameSaveData
-{
-    public PlayerSave player;
-    public PlayerSave Player
+
+    public void ClearDailyChallengeProgress()
     {
-        get
+        saveDatabase.InGameSave.DailyChallenge.progress = new GameSaveData.LevelProgressSave();
+        saveDatabase.InGameSave.DailyChallenge.percent = 0;
+        saveDatabase.InGameSave.DailyChallenge.difficulty = DailyChallengeDifficulty.Unselected;
+        saveDatabase.InGameSave.DailyChallenge.itsANewDay = true;
+        saveDatabase.InGameSave.DailyChallenge.collectedCoinsOnThisDay = 0;
+
+        saveDatabase.InGameSave.DailyChallenge.isMediumDifficultyFreshlyUnlocked = false;
+        saveDatabase.InGameSave.DailyChallenge.isHardDifficultyFreshlyUnlocked = false;
+
+
+        if (DailyEventController.DaysSincePreviousTime(saveDatabase.InGameSave.DailyChallenge.lastWinTime) > 1)//2 days
         {
-            if (player == null)
+            saveDatabase.InGameSave.DailyChallenge.winStreak = 0;
+        }
+    }
+
+    public void IncrementDailyTries()
+    {
+        saveDatabase.InGameSave.DailyChallenge.progress.tries++;
+        saveDatabase.InGameSave.DailyChallenge.totalTries++;
+    }
+
+    public void DailyChallengeEnded(PlayStats playStats, bool success)
+    {
+        if (success && DailyEventController.DaysSincePreviousTime(saveDatabase.InGameSave.DailyChallenge.lastWinTime) > 0)
+        {
+            saveDatabase.InGameSave.DailyChallenge.lastWinTime = DateTime.Now.ToBinary();
+            saveDatabase.InGameSave.DailyChallenge.winStreak++;
+        }
+
+        ClearOldDailyChallengeProgress();
+    }
+
+    public void ClearOldDailyChallengeProgress()
+    {
+        int daysSincePreviousLaunch = DailyEventController.DaysSincePreviousTime(Instance.GetLastGameLaunchTime());
+        Logger.Log("Days Since Previous Launch: " + daysSincePreviousLaunch);
+
+        if (daysSincePreviousLaunch >= 1) //at least 1 day differ
+        {
+            Instance.ClearDailyChallengeProgress();
+        }
+    }
+
+    public void DailyCoinCollected(Position position)
+    {
+        saveDatabase.InGameSave.DailyChallenge.progress.pickedUpCoins.Add(new GameSaveData.PositionForSave(position));
+        saveDatabase.InGameSave.Player.coins++;
+
+        saveDatabase.InGameSave.DailyChallenge.collectedCoinsOnThisDay++;
+
+        onCurrencyChanged();
+    }
+
+    public bool IsDailyCoinCollected(Position position)
+    {
+        return saveDatabase.InGameSave.DailyChallenge.progress.pickedUpCoins.Contains(new GameSaveData.PositionForSave(position));
+    }
+
+    public int GetDailyChallengeCollectedCoinsThisDay()
+    {
+        return saveDatabase.InGameSave.DailyChallenge.collectedCoinsOnThisDay;
+    }
+
+    public void BallKilledOnDaily(DailyChallengeDifficulty difficulty, Position position, int percent)
+    {
+        if (saveDatabase.InGameSave.DailyChallenge.progress.lastDeathPosition.index < position.index)
+        {
+            int percentDifference = Mathf.Abs(percent - saveDatabase.InGameSave.DailyChallenge.percent);
+            
+            saveDatabase.InGameSave.GetDailyChallangeRecordForDifficulty(difficulty).totalScore += percentDifference;
+            saveDatabase.InGameSave.DailyChallenge.percent = percent;
+
+            saveDatabase.InGameSave.DailyChallenge.progress.lastDeathPosition = new GameSaveData.PositionForSave(position);
+
+            int laneNumber = 0;
+            var perLaneDict = GetDailyChallengeProgress().recordsPerLane;
+            if (perLaneDict != null
+                && perLaneDict.ContainsKey(laneNumber)
+                && perLaneDict[laneNumber].index < position.index)
             {
-                player = new PlayerSave();
-            };
-            return player;
-        }
-    }
-    public Dictionary<LevelId, LevelProgressSave> progress;
-    public Dictionary<LevelId, LevelProgressSave> Progress
-    {
-        get
-        {
-            if (progress == null)
-            {
-                progress = new Dictionary<LevelId, LevelProgressSave>();
+                perLaneDict[laneNumber] = position;
             }
-            return progress;
-        }
-    }
-    public DailyChallengeSave dailyChallenge;
-    public DailyChallengeSave DailyChallenge
-    {
-        get
-        {
-            if (dailyChallenge == null)
-            {
-                dailyChallenge = new DailyChallengeSave();
-            }
-            return dailyChallenge;
-        }
-    }
-    public Dictionary<DailyChallengeDifficulty, DailyChallengeRecord> dailyChallengeRecords;
-    public Dictionary<DailyChallengeDifficulty, DailyChallengeRecord> DailyChallengeRecords
-    {
-        get
-        {
-            if (dailyChallengeRecords == null)
-            {
-                dailyChallengeRecords = new Dictionary<DailyChallengeDifficulty, DailyChallengeRecord>();
-            }
-            return dailyChallengeRecords;
-        }
-    }
-    public Dictionary<int, TutorialProgressSave> tutorialProgress;
-    public Dictionary<int, TutorialProgressSave> TutorialProgress
-    {
-        get
-        {
-            if (tutorialProgress == null)
-            {
-                tutorialProgress = new Dictionary<int, TutorialProgressSave>();
-            }
-            return tutorialProgress;
+
+            if (percent >= 100)
+                IncrementDailyChallengeCompletions(difficulty);
+
+            Logger.Log("Daily Challenge score increment: " + percentDifference + " total: " + saveDatabase.InGameSave.GetDailyChallangeRecordForDifficulty(difficulty).totalScore, Color.yellow);
         }
     }
 
-    public WatchAdSave watchAds;
-    public WatchAdSave WatchAds
+    public void RegisterGameLaunch(long time)
     {
-        get
-        {
-            if (watchAds == null)
-            {
-                watchAds = new WatchAdSave();
-            }
-            return watchAds;
-        }
+        saveDatabase.InGameSave.DailyChallenge.lastLaunchTime = time;
     }
 
-
-    public LevelProgressSave GetProgressForLevel(int levelPackNumber, int levelNumber)
+    public long GetLastGameLaunchTime()
     {
-        LevelProgressSave progressSave = null;
-        if (!Progress.TryGetValue(new LevelId(levelPackNumber, levelNumber), out progressSave))
-        {
-            progressSave = new LevelProgressSave();
-            Progress.Add(new LevelId(levelPackNumber, levelNumber), progressSave);
-        }
-        return progressSave;
-    }
-
-    public TutorialProgressSave GetTutorialProgress(int tutorialSection)
-    {
-        TutorialProgressSave progressSave = null;
-        if (!TutorialProgress.TryGetValue(tutorialSection, out progressSave))
-        {
-            progressSave = new TutorialProgressSave();
-            TutorialProgress.Add(tutorialSection, progressSave);
-        }
-        return progressSave;
-    }
-
-    public DailyChallengeRecord GetDailyChallangeRecordForDifficulty(DailyChallengeDifficulty difficulty)
-    {
-        DailyChallengeRecord result = null;
-        if (DailyChallengeRecords.TryGetValue(difficulty, out result))
-        {
-            return result;
-        }
-        result = new DailyChallengeRecord();
-        DailyChallengeRecords.Add(difficulty, result);
-        return result;
-    }
-
-    public static InGameSaveData CreateEmpty() {
-        return new InGameSaveData();
-    }
-}
-[fsObject("1")]
-public class MainMenuSaveData : GameSaveData
-{
-    public VoiceMakerSave voiceMakerSettingsSave;
-    public VoiceMakerSave VoiceMakerSettingsSave
-    {
-        get
-        {
-            if(voiceMakerSettingsSave == null)
-            {
-                voiceMakerSettingsSave = new VoiceMakerSave();
-            }
-            if(voiceMakerSettingsSave.existsVoiceType == null)
-            {
-                voiceMakerSettingsSave.existsVoiceType = new List<VoiceType>();
-            }
-            return voiceMakerSettingsSave;
-        }
-    }
-
-    public SelectedMusicSave selectedMusic;
-    public SelectedMusicSave SelectedMusic
-    {
-        get
-        {
-            if (selectedMusic == null)
-            {
-                selectedMusic = new SelectedMusicSave();
-            }
-            return selectedMusic;
-        }
-    }
-    public List<MusicSave> ownedMusicList;
-    public List<MusicSave> OwnedMusicList
-    {
-        get
-        {
-            if (ownedMusicList == null)
-            {
-                ownedMusicList = new List<MusicSave>();
-            }
-            return ownedMusicList;
-        }
-    }
-    public bool newMusicAvailable;
-    public List<Hat> ownedHats;
-    public List<Hat> OwnedHats
-    {
-        get
-        {
-            if (ownedHats == null)
-            {
-                ownedHats = new List<Hat>();
-                ownedHats.Add(new Hat(HatId.None));
-            }
-            return ownedHats;
-        }
-    }
-    public List<Hand> ownedHands;
-    public List<Hand> OwnedHands
-    {
-        get
-        {
-            if (ownedHands == null)
-            {
-                ownedHands = new List<Hand>();
-                ownedHands.Add(new Hand(HandId.None));
-            }
-            return ownedHands;
-        }
-    }
-    public List<CharacterSave> ownedCharacters;
-    public List<CharacterSave> OwnedCharacters
-    {
-        get
-        {
-            if (ownedCharacters==null)
-            {
-                ownedCharacters = new List<CharacterSave>();
-                ownedCharacters.Add(new CharacterSave(CharacterId.Blob));
-            }
-            return ownedCharacters;
-        }
-    }
-   
-    public static MainMenuSaveData CreateEmpty()
-    {
-        return new MainMenuSaveData();
-    }
-}
-[fsObject("1")]
-public class OptionsSaveData : GameSaveData
-{
-    public SettingsSave settings;
-    public SettingsSave Settings
-    {
-        get
-        {
-            if (settings == null)
-            {
-                settings = new SettingsSave();
-            }
-            return settings;
-        }
-    }
-    public static OptionsSaveData CreateEmpty() {
-        return new OptionsSaveData
-        {
-            Settings = { masterVolume = 1, musicVolume = 1, soundVolume = 1 }
-        };
-    }
-}
-#endregion
-
-public class SaveDatabase : MonoBehaviour {
-    private GameSaveDatabase gameSaveDatabase;
-
-    public MainMenuSaveData MainMenuSave
-    {
-        get
-        {
-            return (MainMenuSaveData)gameSaveDatabase[SaveDataType.MainMenuSaveData];
-        }
-    }
-    public OptionsSaveData OptionsSave
-    {
-        get
-        {
-            return (OptionsSaveData)gameSaveDatabase[SaveDataType.OptionsSaveData];
-        }
-    }
-    public InGameSaveData InGameSave
-    {
-        get
-        {
-            return (InGameSaveData)gameSaveDatabase[SaveDataType.InGameSaveData];
-        }
-    }
-    public WorldMapSaveData WorldMapSave
-    {
-        get
-        {
-            return (WorldMapSaveData)gameSaveDatabase[SaveDataType.WorldMapSaveData];
-        }
-    }
-
-    void Awake()
-    {
-        Logger.Log("-- SaveDatabase Awake --");
-        DontDestroyOnLoad(gameObject);
-        GameSaveDatabase.SetupStoragePaths();
-        LoadAll();
-    }
-
-    public void CreateEmptySaveOnDisk()
-    {
-        gameSaveDatabase = new GameSaveDatabase();
-        gameSaveDatabase.CreateEmpty();
-        SaveAll(true);
-    }
-
-
-    #region Save
-    public void SaveAll(bool doBackup)
-    {
-        foreach (SaveDataType saveDataType in System.Enum.GetValues(typeof(SaveDataType)))
-        {
-            Save(saveDataType, doBackup);
-        }
-    }
-    public void SaveAllBackup()
-    {
-        foreach (SaveDataType saveDataType in System.Enum.GetValues(typeof(SaveDataType)))
-            Save(saveDataType, true, false);
-    }
-
-    public void Save(SaveDataType saveDataType, bool doBackup, bool doSave = true)
-    {
-        string content = string.Empty;
-
-        string filePath = null;
-        string backupFilePath = null;
-        GameSaveDatabase.GetFilePath(saveDataType, out filePath, out backupFilePath);
-
-
-        if (doSave)
-        {
-            try
-            {
-                content = GameSaveDatabase.Serialize(saveDataType, gameSaveDatabase[saveDataType]);
-                SaveContentToFile(filePath, content);
-            }
-            catch (System.Exception e)
-            {
-                Logger.LogError("Error during save");
-                Logger.LogException(e);
-            }
-            if (content == string.Empty)
-            {
-                Logger.LogError("No valid save, backup aborted!");
-                return;
-            }
-        }
-        if (doBackup)
-        {
-            try
-            {
-                if (!doSave)
-                    content = GameSaveDatabase.Serialize(saveDataType, gameSaveDatabase[saveDataType]);
-                GameSaveDatabase.Deserialize(saveDataType, content);
-                SaveContentToFile(backupFilePath, content);
-            }
-            catch (System.Exception e)
-            {
-                Logger.LogError("Error during backup save");
-                Logger.LogException(e);
-            }
-        }
-    }
-    private void SaveContentToFile(SaveDataType saveDataType, string content, bool isBackup = false)
-    {
-        string filePath, backupFilePath;
-        var encryptedContent = FixKeyEncryptor.Encrypt(content);
-
-        GameSaveDatabase.GetFilePath(saveDataType, out filePath, out backupFilePath);
-
-        System.IO.File.WriteAllText(isBackup ? backupFilePath : filePath, encryptedContent, System.Text.Encoding.UTF8);
-        Logger.Log("SaveContentToFile");
-    }
-    private void SaveContentToFile(string saveFilePath, string content)
-    {
-        var encryptedContent = FixKeyEncryptor.Encrypt(content);
-
-        System.IO.File.WriteAllText(saveFilePath, encryptedContent, System.Text.Encoding.UTF8);
-        Logger.Log("SaveContentToFile");
-    }
-    #endregion
-
-    #region Load
-    private void LoadAll() {
-        gameSaveDatabase = new GameSaveDatabase();
-
-        foreach (SaveDataType saveDataType in System.Enum.GetValues(typeof(SaveDataType)))
-        {
-            gameSaveDatabase[saveDataType] = Load(saveDataType);
-
-            if (gameSaveDatabase[saveDataType] == null)
-            {
-                var emptySaveDatabase = new GameSaveDatabase();
-                emptySaveDatabase.CreateEmpty();
-                gameSaveDatabase[saveDataType] = emptySaveDatabase[saveDataType];
-                Save(saveDataType, true);
-            }
-        }
-
-        Logger.Log("Break point");
-    }
-
-    private GameSaveData Load(SaveDataType saveDataType)
-    {
-        GameSaveData saveData;
-
-        string filePath = null;
-        string backupFilePath = null;
-        GameSaveDatabase.GetFilePath(saveDataType, out filePath, out backupFilePath);
-        try
-        {
-            if (!System.IO.File.Exists(filePath))
-            {
-                throw new System.Exception("File not exists!");
-            }
-            var contentNew = LoadContentFromFile(filePath);
-            saveData = GameSaveDatabase.Deserialize(saveDataType, contentNew);
-        }
-        catch (System.Exception e)
-        {
-            Logger.LogException(e);
-            if (!System.IO.File.Exists(backupFilePath))
-            {
-                return null;
-            }
-            var content = LoadContentFromFile(backupFilePath);
-
-            try
-            {
-                saveData = GameSaveDatabase.Deserialize(saveDataType, content);
-            }
-            catch (System.Exception backupException)
-            {
-                Logger.LogException(backupException);
-                return null;
-            }
-        }
-        return saveData;
-    }
-
-    private string LoadContentFromFile(string saveFile)
-    {
-
-        string text = null;
-        try
-        {
-            var content = System.IO.File.ReadAllText(saveFile, System.Text.Encoding.UTF8);
-            text = FixKeyEncryptor.Decrypt(content);
-        }
-        catch (System.Exception e)
-        {
-            Logger.LogException(e);
-
-        }
-        return text;
+        return saveDatabase.InGameSave.DailyChallenge.lastLaunchTime;
     }
 
     #endregion
-}
 
-[System.Serializable]
-public class GameSaveDatabase
-{
-    public static string internalStoragePath;
-    public static string externalStoragePath;
-    public static string persistentDataPath;
+    #region Player
 
-    private MainMenuSaveData mainMenuSaveData;
-    private OptionsSaveData optionsSaveData;
-    private InGameSaveData inGameSaveData;
-    private WorldMapSaveData worldMapSaveData;
-    private static fsSerializer serializer;
-
-    public GameSaveDatabase()
+    public int GetTotalCollectedCoins()
     {
-        serializer = new fsSerializer();
+        return saveDatabase.InGameSave.Player.coins;
     }
 
-
-    public void CreateEmpty()
+    public int GetDiamonds()
     {
-        mainMenuSaveData = MainMenuSaveData.CreateEmpty();
-        optionsSaveData = OptionsSaveData.CreateEmpty();
-        inGameSaveData = InGameSaveData.CreateEmpty();
-        worldMapSaveData = WorldMapSaveData.CreateEmpty();
+        return saveDatabase.InGameSave.Player.diamonds;
     }
 
-    public static void GetFilePath(SaveDataType saveDataType, out string saveFilePath, out string backupFilePath)
+    public void AddCoinsOutsideOfStage(int amount)
     {
-        saveFilePath = System.IO.Path.Combine(internalStoragePath, saveDataType.ToString());
-        backupFilePath = System.IO.Path.Combine(internalStoragePath, saveDataType.ToString() + GameSaveData.backupName);
+        saveDatabase.InGameSave.Player.coins += amount;
+        onCurrencyChanged();
     }
 
-    public GameSaveData this[SaveDataType saveDataType]
+    public void SetCoinsToAmount(int amount)
+    {
+        saveDatabase.InGameSave.Player.coins = amount;
+        onCurrencyChanged();
+    }
+
+    public void SetDiamonds(int amount)
+    {
+        saveDatabase.InGameSave.Player.diamonds = amount;
+        onCurrencyChanged();
+    }
+
+    public void AddDiamonds(int amount)
+    {
+        saveDatabase.InGameSave.Player.diamonds += amount;
+        onCurrencyChanged();
+    }
+
+    public void ReduceDiamonds(int amount)
+    {
+        saveDatabase.InGameSave.Player.diamonds -= amount;
+        onCurrencyChanged();
+    }
+
+    public void ReduceCoins(int amount)
+    {
+        saveDatabase.InGameSave.Player.coins -= amount;
+        onCurrencyChanged();
+    }
+
+    public void CoinCollected(int levelPackNumber, int levelNumber, Position position)
+    {
+        if (levelPackNumber < 0 || levelNumber < 0) { return; }
+
+        saveDatabase.InGameSave.GetProgressForLevel(levelPackNumber, levelNumber).pickedUpCoins.Add(new GameSaveData.PositionForSave(position));
+        saveDatabase.InGameSave.Player.coins++;
+
+    }
+
+    public bool IsCoinCollected(int levelPackNumber, int levelNumber, Position position)
+    {
+        return saveDatabase.InGameSave.GetProgressForLevel(levelPackNumber, levelNumber).pickedUpCoins.Contains(new GameSaveData.PositionForSave(position));
+    }
+
+    public bool IsLevelUnlcokked(int levelPack, int levelNumber)
+    {
+        return Is100Percent(levelPack, levelNumber);
+    }
+
+    public bool Is100Percent(int levelPack, int levelNumber)
+    {
+        if (levelPack == 0 && levelNumber == 0) { return true; }
+
+        GameSaveData.LevelProgressSave requiredLevel;
+        if (levelNumber > 0)
+        {
+            requiredLevel = GetLevelProgress(levelPack, levelNumber - 1);
+        }
+        else
+        {
+            int lastLevelOfPreviousPack = PrefabDatabase.Instance.levelPacks[levelPack - 1].levelResources.Length - 1;
+            requiredLevel = GetLevelProgress(levelPack - 1, lastLevelOfPreviousPack);
+        }
+
+        return requiredLevel.finished;
+    }
+
+    public void GetLastPlayedStage(out int pack, out int level)
+    {
+        pack = saveDatabase.InGameSave.Player.lastPlayedPack;
+        level = saveDatabase.InGameSave.Player.lastPlayedLevel;
+    }
+
+    public void SetLastPlayedStage(int pack, int level)
+    {
+        saveDatabase.InGameSave.Player.lastPlayedPack = pack;
+        saveDatabase.InGameSave.Player.lastPlayedLevel = level;
+    }
+
+    public void IncrementNumberOfTries(int levelPackNumber, int levelNumber)
+    {
+        if (levelPackNumber < 0 || levelNumber < 0) { return; }
+
+        saveDatabase.InGameSave.GetProgressForLevel(levelPackNumber, levelNumber).tries++;
+    }
+
+    public GameSaveData.TutorialProgressSave GetTutorialProgress(int tutorialSection)
+    {
+        return saveDatabase.InGameSave.GetTutorialProgress(tutorialSection);
+    }
+
+    public void IncrementTutorialTries(int tutorialSeciton)
+    {
+        saveDatabase.InGameSave.GetTutorialProgress(tutorialSeciton).tries++;
+    }
+
+    public void SetTutorialSection(int section)
+    {
+        saveDatabase.InGameSave.Player.tutorialSection = section;
+    }
+
+    public int GetTutorialSection()
+    {
+        return saveDatabase.InGameSave.Player.tutorialSection;
+    }
+
+    public void GameEnded(int levelPackNumber, int levelNumber, PlayStats playStats, bool success)
+    {
+        if (levelPackNumber < 0 || levelNumber < 0) { return; }
+
+        if (GameController.Instance.IsTutorial)
+        {
+            success = (GameController.Instance.tutorialController.tutorialSection == 3 && success);
+        }
+        GameSaveData.LevelProgressSave levelProgress = saveDatabase.InGameSave.GetProgressForLevel(levelPackNumber, levelNumber);
+
+        if (levelProgress.recordRunNumberOfBeats > playStats.numOfBeats && success)
+        {
+            levelProgress.recordRunNumberOfBeats = playStats.numOfBeats;
+            if (levelProgress.finished)
+            {
+                playStats.wasRecordTime = true;
+            }
+        }
+
+        if (!levelProgress.finished)
+        {
+            levelProgress.finished = success;
+            if (success)
+            {
+                GameSaveData.LevelProgressSave nextLevelProgress;
+                int nextLevelPackNumber;
+                int nextLevelNumber;
+                if (levelNumber < PrefabDatabase.Instance.levelPacks[levelPackNumber].levelResources.Length - 1)
+                {
+                    nextLevelPackNumber = levelPackNumber;
+                    nextLevelNumber = levelNumber + 1;
+                    nextLevelProgress = GetLevelProgress(levelPackNumber, levelNumber + 1);
+                }
+                else
+                {
+                    nextLevelPackNumber = levelPackNumber + 1;
+                    nextLevelNumber = 0;
+                    nextLevelProgress = GetLevelProgress(levelPackNumber + 1, nextLevelNumber);
+                }
+                saveDatabase.InGameSave.Player.lastPlayedLevel = nextLevelNumber;
+                saveDatabase.InGameSave.Player.lastPlayedPack = nextLevelPackNumber;
+                nextLevelProgress.unlockedAndNotShown = true;
+                LitJson.JsonData eventData = new LitJson.JsonData();
+                eventData["level"] = levelPackNumber * 10 + levelNumber;
+                AnalysisManager.Instance.onEvent("FinishLevel", eventData);
+
+
+            }
+        }
+
+        LinkedList<TileData> tilesWithCoin = GameController.Instance.levelController.level.LevelData.ListPickups(PickupType.Coin);
+        int totalNumberOfCoins = tilesWithCoin.Count;
+        foreach (TileData tile in tilesWithCoin)
+        {
+            if (levelProgress.pickedUpCoins.Contains(new GameSaveData.PositionForSave(tile.position)))
+            {
+                totalNumberOfCoins--;
+            }
+        }
+        if (totalNumberOfCoins <= 0)
+        {
+            levelProgress.allCoinsCollected = true;
+        }
+        else
+        {
+            levelProgress.allCoinsCollected = false;
+        }
+        if (success)
+        {
+            if (levelProgress.pointsCollected < playStats.NumberOfPointsCollected)
+            {
+                levelProgress.pointsCollected = playStats.NumberOfPointsCollected;
+            }
+
+            if (PrefabDatabase.Instance.IsLastLevelOfPack(levelPackNumber, levelNumber))
+            {
+                bool musicChanged = false;
+                foreach (PrefabDatabase.MusicPrefabEntry music in PrefabDatabase.Instance.musicList)
+                {
+                    if (music.unlock == PrefabDatabase.MusicUnlock.LevelPackCompleteion
+                        && music.unlockedByPack == levelPackNumber
+                        && !SaveManager.Instance.HasMusic(music.musicType))
+                    {
+                        SaveManager.Instance.AddOwnedMusic(music.musicType);
+                        if (!musicChanged)
+                        {
+                            SaveManager.instance.SetSelectedMusic(music.musicType);
+                            musicChanged = true;
+                        }
+                    }
+                }
+            }
+        }
+        if (playStats.progress > levelProgress.percent)
+        {
+            levelProgress.percent = playStats.progress;
+            playStats.wasRecord = true;
+
+            LitJson.JsonData eventData = new LitJson.JsonData();
+            eventData["level"] = levelPackNumber * 10 + levelNumber;
+            float progress = levelProgress.percent;
+            if (progress <= 0.2)
+            {
+                eventData["progress"] = "0 - 20%";
+            }
+            else if (progress <= 0.4)
+            {
+                eventData["progress"] = "21 - 40%";
+            }
+            else if (progress <= 0.6)
+            {
+                eventData["progress"] = "41 - 60%";
+            }
+            else if (progress <= 0.8)
+            {
+                eventData["progress"] = "61 - 80%";
+            }
+            else if (progress <= 0.99)
+            {
+                eventData["progress"] = "81 - 99%";
+            }
+            else
+            {
+                eventData["progress"] = "100%";
+            }
+            AnalysisManager.Instance.onEvent("LevelProgress", eventData);
+        }
+
+    }
+
+    public void BallKilled(int levelPackNumber, int levelNumber, Position position)
+    {
+        saveDatabase.InGameSave.GetProgressForLevel(levelPackNumber, levelNumber).lastDeathPosition = new GameSaveData.PositionForSave(position);
+        int laneNumber = 0;
+        var perLaneDict = GetLevelProgress(levelPackNumber, levelNumber).recordsPerLane;
+        if (perLaneDict != null
+            && perLaneDict.ContainsKey(laneNumber )
+            && perLaneDict[laneNumber].index < position.index)
+        {
+            perLaneDict[laneNumber] = position;
+        }
+    }
+
+    public void ResetAllProgress()
+    {
+        saveDatabase.CreateEmptySaveOnDisk();
+    }
+
+    public bool IsTutorialCompleted()
+    {
+        return saveDatabase.InGameSave.Player.tutorialCompleted;
+    }
+
+    public void RegisterTutorialCompleted()
+    {
+        saveDatabase.InGameSave.Player.tutorialCompleted = true;
+    }
+
+    public int GetCurrentTutorialSection(int firstSection, int lastSection)
+    {
+        int currentSection = firstSection;
+        for (; currentSection <= lastSection; currentSection++)
+        {
+            if (!saveDatabase.InGameSave.GetTutorialProgress(currentSection).finished)
+            {
+                break;
+            }
+        }
+        return currentSection;
+    }
+
+    #endregion
+
+    #region MainMenu
+
+    public CharacterId GetUsedCharacter()
+    {
+        return saveDatabase.InGameSave.Player.selectedCharacter;
+    }
+
+    public void SetUsedCharacter(CharacterId character)
+    {
+        saveDatabase.InGameSave.Player.selectedCharacter = character;
+    }
+
+    public bool HasOwnedCharacter(CharacterId character)
+    {
+        if (character == CharacterId.Blob)
+        {
+            return true;
+        }
+
+        foreach (GameSaveData.CharacterSave ch in saveDatabase.MainMenuSave.OwnedCharacters)
+        {
+            if (ch.character == character)
+            {
+                return true;
+            }
+        }
+
+        return false;
+    }
+
+    public void AddOwnedCharacter(CharacterId character)
+    {
+        if (!HasOwnedCharacter(character))
+        {
+            GameSaveData.CharacterSave newCharacter = new GameSaveData.CharacterSave(character);
+            saveDatabase.MainMenuSave.OwnedCharacters.Add(newCharacter);
+        }
+    }
+
+    public List<CharacterId> GetAllOwnedCharacters()
+    {
+        List<CharacterId> characterList = new List<CharacterId>();
+
+        foreach (GameSaveData.CharacterSave character in saveDatabase.MainMenuSave.OwnedCharacters)
+        {
+            characterList.Add(character.character);
+        }
+
+        return characterList;
+    }
+
+    public GameSaveData.CharacterSave GetCharacter(CharacterId characterId)
+    {
+        foreach (GameSaveData.CharacterSave ch in saveDatabase.MainMenuSave.OwnedCharacters)
+        {
+            if (ch.character == characterId)
+            {
+                return ch;
+            }
+        }
+
+        Logger.Log("WARNING! GetDefaultCharacter! ", Color.red);
+        GameSaveData.CharacterSave defaultCharacter = new GameSaveData.CharacterSave(CharacterId.Blob);
+        SetUsedCharacter(CharacterId.Blob);
+        return defaultCharacter;
+    }
+
+    public bool HasOwnedAccesory(HatId hat)
+    {
+        if (hat == HatId.None)
+        {
+            return true;
+        }
+
+        foreach (GameSaveData.Hat accessory in saveDatabase.MainMenuSave.OwnedHats)
+        {
+            if (accessory.hatId == hat)
+            {
+                return true;
+            }
+        }
+        return false;
+    }
+
+    public void AddOwnedAccesory(HatId hat)
+    {
+        if (!HasOwnedAccesory(hat))
+        {
+            GameSaveData.Hat newHat = new GameSaveData.Hat(hat);
+            saveDatabase.MainMenuSave.OwnedHats.Add(newHat);
+            Logger.Log("Hat added to ownedHats: "+hat.ToString());
+        }
+    }
+
+    public List<HatId> GetAllOwnedHatAccesories()
+    {
+        List<HatId> accesoryList = new List<HatId>();
+
+        foreach (GameSaveData.Hat accesory in saveDatabase.MainMenuSave.OwnedHats)
+        {
+            accesoryList.Add(accesory.hatId);
+        }
+
+        return accesoryList;
+    }
+
+    public GameSaveData.Hat GetAccessory(HatId id)
+    {
+        foreach (GameSaveData.Hat acc in saveDatabase.MainMenuSave.OwnedHats)
+        {
+            if (acc.hatId == id)
+            {
+                return acc;
+            }
+        }
+        return new GameSaveData.Hat(HatId.None);
+    }
+
+    public bool HasOwnedAccesory(HandId hand)
+    {
+        if(hand == HandId.None)
+        {
+            return true;
+        }
+
+        foreach (GameSaveData.Hand accessory in saveDatabase.MainMenuSave.OwnedHands)
+        {
+            if (accessory.handId == hand)
+            {
+                return true;
+            }
+        }
+        return false;
+    }
+
+    public void AddOwnedAccesory(HandId hand)
+    {
+        if (!HasOwnedAccesory(hand))
+        {
+            GameSaveData.Hand newHand = new GameSaveData.Hand(hand);
+            saveDatabase.MainMenuSave.OwnedHands.Add(newHand);
+            Logger.Log("Hand added to ownedHands: " + hand.ToString());
+        }
+    }
+
+    public List<HandId> GetAllOwnedHandAccesories()
+    {
+        List<HandId> accesoryList = new List<HandId>();
+
+        foreach (GameSaveData.Hand accesory in saveDatabase.MainMenuSave.OwnedHands)
+        {
+            accesoryList.Add(accesory.handId);
+        }
+
+        return accesoryList;
+    }
+
+    public GameSaveData.Hand GetAccessory(HandId id)
+    {
+        foreach (GameSaveData.Hand acc in saveDatabase.MainMenuSave.OwnedHands)
+        {
+            if (acc.handId == id)
+            {
+                return acc;
+            }
+        }
+        return new GameSaveData.Hand(HandId.None);
+    }
+
+    public List<MusicType> GetOwnedMusicList()
+    {
+        List<MusicType> music = new List<MusicType>();
+
+        foreach (GameSaveData.MusicSave musicSave in saveDatabase.MainMenuSave.OwnedMusicList)
+        {
+            music.Add(musicSave.type);
+        }
+
+        return music;
+    }
+
+    public void AddOwnedMusic(MusicType type)
+    {
+        saveDatabase.MainMenuSave.OwnedMusicList.Add(new GameSaveData.MusicSave(type));
+
+        SetNewMusicAvailable(true);
+    }
+
+    public bool IsNewMusicAvailable()
+    {
+        return saveDatabase.MainMenuSave.newMusicAvailable;
+    }
+
+    public void SetNewMusicAvailable(bool value)
+    {
+        saveDatabase.MainMenuSave.newMusicAvailable = value;
+    }
+
+    public bool HasMusic(MusicType type)
+    {
+        if(saveDatabase.InGameSave.WatchAds.unlockMusic == type)
+        {
+            return true;
+        }
+
+        foreach (GameSaveData.MusicSave music in saveDatabase.MainMenuSave.OwnedMusicList)
+        {
+            if (music.type == type)
+            {
+                return true;
+            }
+        }
+
+        return false;
+
+    }
+
+    public List<VoiceType> ExistsVoiceMakers
+    {
+        get
+        {
+            if (saveDatabase.MainMenuSave.VoiceMakerSettingsSave.existsVoiceType == null)
+            {
+                saveDatabase.MainMenuSave.VoiceMakerSettingsSave.existsVoiceType = new List<VoiceType>();
+            }
+            return saveDatabase.MainMenuSave.VoiceMakerSettingsSave.existsVoiceType;
+        }
+        set
+        {
+            saveDatabase.MainMenuSave.VoiceMakerSettingsSave.existsVoiceType = value;
+            saveDatabase.Save(SaveDataType.MainMenuSaveData, true, true);
+        }
+    }
+    #endregion
+
+    #region Options
+
+    public void ChangeLanguage(string languageCode)
+    {
+        saveDatabase.OptionsSave.Settings.language = languageCode;
+    }
+
+    public string GetLanguageCode(string defaultLanguage = "zh-CHS")
+    {
+        if (saveDatabase.OptionsSave.Settings.language == "")
+        {
+            return defaultLanguage;
+        }
+        else
+        {
+            return saveDatabase.OptionsSave.Settings.language;
+        }
+    }
+
+    public float MasterVolume
     {
         set
         {
-            switch (saveDataType)
-            {
-                case SaveDataType.MainMenuSaveData: mainMenuSaveData = value as MainMenuSaveData; break;
-                case SaveDataType.OptionsSaveData: optionsSaveData = value as OptionsSaveData; break;
-                case SaveDataType.InGameSaveData: inGameSaveData = value as InGameSaveData; break;
-                case SaveDataType.WorldMapSaveData: worldMapSaveData = value as WorldMapSaveData; break;
-                default: return;
-            }
+            saveDatabase.OptionsSave.Settings.masterVolume = value;
+            onChangeVolumeEvent(NativeAudioType.Master);
         }
         get
         {
-
-            switch (saveDataType)
-            {
-                case SaveDataType.MainMenuSaveData: return mainMenuSaveData;
-                case SaveDataType.OptionsSaveData: return optionsSaveData;
-                case SaveDataType.InGameSaveData: return inGameSaveData;
-                case SaveDataType.WorldMapSaveData: return worldMapSaveData;
-                default: return null;
-            }
+            return saveDatabase.OptionsSave.Settings.masterVolume;
         }
     }
 
-    public static GameSaveData Deserialize(SaveDataType saveDataType, string content)
+    public float MusicVolume
     {
-        switch (saveDataType)
+        set
         {
-            case SaveDataType.MainMenuSaveData: return Deserialize<MainMenuSaveData>(content);
-            case SaveDataType.OptionsSaveData: return Deserialize<OptionsSaveData>(content);
-            case SaveDataType.InGameSaveData: return Deserialize<InGameSaveData>(content);
-            case SaveDataType.WorldMapSaveData: return Deserialize<WorldMapSaveData>(content);
-            default: return null;
+            saveDatabase.OptionsSave.Settings.musicVolume = value;
+            onChangeVolumeEvent(NativeAudioType.Music);
         }
-    }
-    public static string Serialize(SaveDataType saveDataType, GameSaveData saveData)
-    {
-        switch (saveDataType)
+        get
         {
-            case SaveDataType.MainMenuSaveData: return Serialize((MainMenuSaveData)saveData);
-            case SaveDataType.OptionsSaveData: return Serialize((OptionsSaveData)saveData);
-            case SaveDataType.InGameSaveData: return Serialize((InGameSaveData)saveData);
-            case SaveDataType.WorldMapSaveData: return Serialize((WorldMapSaveData)saveData);
-            default: return null;
+            return saveDatabase.OptionsSave.Settings.musicVolume;
         }
     }
 
-    private static string GetSdPath()
+    public float SoundVolume
     {
-        AndroidJavaClass getSdcardNameClass = new AndroidJavaClass("com.sellelor.sdcardget.GetSdcardNameUtil");
-        AndroidJavaObject unityPlayerActivity = new AndroidJavaClass("com.unity3d.player.UnityPlayer").GetStatic<AndroidJavaObject>("currentActivity");
-        return getSdcardNameClass.CallStatic<string>("getStoragePath", unityPlayerActivity, true);
-    }
-
-    public static void SetupStoragePaths()
-    {
-        switch (Application.platform) {
-            case RuntimePlatform.Android:
-                internalStoragePath = AndroidStorage.GetInternalStoragePath();
-                externalStoragePath = GetSdPath();
-                Logger.Log("Internal path:" + internalStoragePath);
-                Logger.Log("External path:" + externalStoragePath);
-                break;
-            case RuntimePlatform.IPhonePlayer:
-                internalStoragePath = AndroidStorage.GetInternalStoragePath();
-                externalStoragePath = AndroidStorage.GetExternalStoragePath();
-                break;
-            default:
-                internalStoragePath = AndroidStorage.GetInternalStoragePath();
-                externalStoragePath = AndroidStorage.GetExternalStoragePath();
-                break;
+        set
+        {
+            saveDatabase.OptionsSave.Settings.soundVolume = value;
+            onChangeVolumeEvent(NativeAudioType.Sound);
         }
-        persistentDataPath = Application.persistentDataPath;
-        Logger.Log("Unity path:" + persistentDataPath);
+        get
+        {
+            return saveDatabase.OptionsSave.Settings.soundVolume;
+        }
     }
 
-    private static Data Deserialize<Data>(string content) where Data : GameSaveData
+    public bool TapIndicator
     {
-        fsData fsData;
-        fsResult result = fsJsonParser.Parse(content, out fsData);
-        if (DebugMode.IsDebug)
-            result.AssertSuccessWithoutWarnings();
-        result.AssertSuccess();
-
-        Data save = default(Data);
-        result = serializer.TryDeserialize<Data>(fsData, ref save);
-        if (DebugMode.IsDebug)
-            result.AssertSuccessWithoutWarnings();
-        result.AssertSuccess();
-        return save;
+        get
+        {
+            return saveDatabase.OptionsSave.Settings.tapIndicator;
+        }
+        set
+        {
+            saveDatabase.OptionsSave.Settings.tapIndicator = value;
+        }
     }
 
-    private static string Serialize<Data>(Data save) where Data : GameSaveData
+    public QualityPreset GetQualityPreset()
     {
-        Logger.Log("Serialize save");
-        fsData fsData;
-        fsResult result = serializer.TrySerialize<Data>(save, out fsData);
-        if (DebugMode.IsDebug)
-            result.AssertSuccessWithoutWarnings();
-        result.AssertSuccess();
-        return fsJsonPrinter.CompressedJson(fsData);
+        return saveDatabase.OptionsSave.Settings.qualityPreset;
+    }
+
+    public void SetQualityPreset(QualityPreset preset)
+    {
+        saveDatabase.OptionsSave.Settings.qualityPreset = preset;
+    }
+
+    #endregion
+
+
+    public MusicType GetSelectedMusic()
+    {
+        return saveDatabase.MainMenuSave.SelectedMusic.music;
+    }
+
+    public void SetSelectedMusic(MusicType music)
+    {
+        saveDatabase.MainMenuSave.SelectedMusic.music = music;
+    }
+
+    public void Save(SaveDataType saveDataType, bool doBackup = false)
+    {
+        Logger.Log("SaveManager.Save | saveDataType: "+ saveDataType, Color.green);
+        saveDatabase.Save(saveDataType, doBackup, true);
+    }
+
+    public void SaveAllBackup()
+    {
+        saveDatabase.SaveAllBackup();
+    }
+
+    public void ResetSave()
+    {
+        saveDatabase.CreateEmptySaveOnDisk();
+    }
+
+    public void initWatchAd()
+    {
+        GameSaveData.WatchAdSave watchAds = saveDatabase.InGameSave.WatchAds;
+        DateTime now = DateTime.Now;
+        DateTime today = new DateTime(now.Year, now.Month, now.Day, 7, 0, 0);
+        DateTime saveDate = DateTime.FromBinary(watchAds.lastLaunchTime);
+
+        if (today > saveDate) // reset the count for today
+        {
+            watchAds.lastLaunchTime = today.ToBinary();
+            watchAds.todayCount = 0;
+        }
+
+        watchAds.forceAdTime = Time.realtimeSinceStartup; // Past seconds from game open
+        watchAds.totalLaunchCount += 1;
+
+        Save(SaveDataType.InGameSaveData, false);
+    }
+    public GameSaveData.WatchAdSave GetWatchAds()
+    {
+        return saveDatabase.InGameSave.WatchAds;
     }
 }
