@@ -64,20 +64,20 @@ public class AudioEvents : MonoBehaviour
         CallAudioEvent.OnPauseSound += OnPauseSoundCallAudioEvent;
     }
 
-    private void OnPauseSoundCallAudioEvent(SoundType obj) { player.Pause(obj); }
-    private void OnStopSoundCallAudioEvent(SoundType obj) { player.Stop(obj); }
-    private void OnPlaySoundCallAudioEvent(SoundType obj, Transform trans)
+    private void OnPauseSoundCallAudioEvent(SoundType sound) { player.Pause(sound); }
+    private void OnStopSoundCallAudioEvent(SoundType sound) { player.Stop(sound); }
+    private void OnPlaySoundCallAudioEvent(SoundType sound, Transform parent)
     {
-        player.Load(obj);
+        player.Load(sound);
 
         float pitch = 4;
 
-        AudioDatabase.SoundEntry entry = AudioDatabase.Instance.GetAudioData(obj);
+        AudioDatabase.SoundEntry entry = AudioDatabase.Instance.GetAudioData(sound);
 
         if (entry != null)
         {
             if (entry.randomPitch) pitch = UnityEngine.Random.Range(entry.minMaxPitch.x, entry.minMaxPitch.y);
-            player.Play(obj, trans, pitch);
+            player.Play(sound, parent, pitch);
         }
     }
 
