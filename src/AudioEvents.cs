@@ -381,13 +381,13 @@ public class AudioEvents : MonoBehaviour
 
         if (type.HasValue)
         {
-            float pi;
+            float voicePitch;
 
-            VoiceType? voiceType = GetEqualsVoice(type.Value, out pi);
+            VoiceType? voiceType = GetEqualsVoice(type.Value, out voicePitch);
 
             if (voiceType.HasValue && jumpVoiceList.Contains(voiceType.Value) && ExitsVoice(voiceType.Value))
             {
-                PlaySoundOrVoice(type.Value, pi);
+                PlaySoundOrVoice(type.Value, voicePitch);
 
                 return;
             }
@@ -401,13 +401,13 @@ public class AudioEvents : MonoBehaviour
                     {
                         AudioDatabase.VoiceEntry v = AudioDatabase.Instance.GetAudioData(voiceType.Value);
 
-                        pi = UnityEngine.Random.Range(v.minPitch, v.maxPitch);
+                        voicePitch = UnityEngine.Random.Range(v.minPitch, v.maxPitch);
 
                         break;
                     }
                 }
 
-                player.Play(voiceType, pi);
+                player.Play(voiceType, voicePitch);
 
                 return;
             }
@@ -454,20 +454,20 @@ public class AudioEvents : MonoBehaviour
 
         if (!GameController.Instance.IsTutorial)
         {
-            MusicType[] mt;
-            GetIngameMusicType(out mt);
+            MusicType[] types;
+            GetIngameMusicType(out types);
 
             try
             {
-                AudioDatabase.MusicEntry entry = AudioDatabase.Instance.GetAudioData(mt[0]);
+                AudioDatabase.MusicEntry entry = AudioDatabase.Instance.GetAudioData(types[0]);
 
                 if (entry != null)
                 {
-                    int num = AudioDatabase.Instance.GetAudioData(mt[0]).androidMusicCutsNumber;
+                    int num = AudioDatabase.Instance.GetAudioData(types[0]).androidMusicCutsNumber;
 
                     player.UnloadAll(NativeAudioType.Music);
                     player.Initialize(1, NativeAudioType.Music);
-                    player.Load(mt[0], true);
+                    player.Load(types[0], true);
                 }
             }
             catch (Exception e)
