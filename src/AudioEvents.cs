@@ -189,7 +189,7 @@ public class AudioEvents : MonoBehaviour
 
         foreach (VoiceType type in Enum.GetValues(typeof(VoiceType)))
         {
-            if (ExitsVoice(type))
+            if (VoiceExists(type))
             {
                 if (type.ToString().Contains("Jump"))
                 {
@@ -385,7 +385,7 @@ public class AudioEvents : MonoBehaviour
 
             VoiceType? voiceType = GetEqualsVoice(type.Value, out voicePitch);
 
-            if (voiceType.HasValue && jumpVoiceList.Contains(voiceType.Value) && ExitsVoice(voiceType.Value))
+            if (voiceType.HasValue && jumpVoiceList.Contains(voiceType.Value) && VoiceExists(voiceType.Value))
             {
                 PlaySoundOrVoice(type.Value, voicePitch);
 
@@ -514,7 +514,7 @@ public class AudioEvents : MonoBehaviour
 
         VoiceType? voiceType = GetEqualsVoice(type, out pitch);
 
-        if (voiceType.HasValue && ExitsVoice(voiceType.Value))
+        if (voiceType.HasValue && VoiceExists(voiceType.Value))
         {
             player.Play(voiceType, pitch);
         }
@@ -530,7 +530,7 @@ public class AudioEvents : MonoBehaviour
 
         VoiceType? voiceType = GetEqualsVoice(type, out pitch);
 
-        if (voiceType.HasValue && ExitsVoice(voiceType.Value) && player.IsPlaying(voiceType.Value))
+        if (voiceType.HasValue && VoiceExists(voiceType.Value) && player.IsPlaying(voiceType.Value))
         {
             player.Stop(voiceType.Value);
         }
@@ -540,7 +540,7 @@ public class AudioEvents : MonoBehaviour
         }
     }
 
-    private bool ExitsVoice(VoiceType type)
+    private bool VoiceExists(VoiceType type)
     {
         return SaveManager.Instance.ExistsVoiceMakers.Contains(type);
     }
@@ -555,11 +555,11 @@ public class AudioEvents : MonoBehaviour
         {
             name = type.ToString() + ".wav";
 
-            if (!File.Exists(path + name) && ExitsVoice(type))
+            if (!File.Exists(path + name) && VoiceExists(type))
             {
                 while (SaveManager.Instance.ExistsVoiceMakers.Remove(type)) { };
             }
-            else if (File.Exists(path + name) && !ExitsVoice(type))
+            else if (File.Exists(path + name) && !VoiceExists(type))
             {
                 SaveManager.Instance.ExistsVoiceMakers.Add(type);
             }

@@ -251,7 +251,7 @@ public class VoicemakerPanelController : GiuPanel
 
   void CheckSelectedVoice()
   {
-    if (ExitsVoice(selectorButtons[selectedIndex].voiceType))
+    if (VoiceExists(selectorButtons[selectedIndex].voiceType))
     {
       onExistsSelectedVoice.Invoke();
     }
@@ -372,7 +372,7 @@ public class VoicemakerPanelController : GiuPanel
       state = State.Deleted;
       audioClip = null;
 
-      if (ExitsVoice(defaultVoiceType))
+      if (VoiceExists(defaultVoiceType))
       {
         while (SaveManager.Instance.ExistsVoiceMakers.Remove(defaultVoiceType)) { }
       }
@@ -425,13 +425,13 @@ public class VoicemakerPanelController : GiuPanel
         string fileName = type.ToString() + ".wav";
         
         // no file but exist voice
-        if (!File.Exists(filePath + fileName) && ExitsVoice(type))
+        if (!File.Exists(filePath + fileName) && VoiceExists(type))
         {
           while (SaveManager.Instance.ExistsVoiceMakers.Remove(type)) { }
         }
 
         // file but not exist voice
-        else if (File.Exists(filePath + fileName) && !ExitsVoice(type))
+        else if (File.Exists(filePath + fileName) && !VoiceExists(type))
         {
           SaveManager.Instance.ExistsVoiceMakers.Add(type);
         }
@@ -457,7 +457,7 @@ public class VoicemakerPanelController : GiuPanel
 
   void CheckExistsVoiceWithCategoryButton(ref VoiceMakerCategoryButton button)
   {
-    if (ExitsVoice(button.voiceType))
+    if (VoiceExists(button.voiceType))
     {
       button.onExistsVoice.Invoke();
     }
@@ -470,7 +470,7 @@ public class VoicemakerPanelController : GiuPanel
   /// <summary>
   /// specific voice file exists
   /// </summary>
-  bool ExitsVoice(VoiceType type)
+  bool VoiceExists(VoiceType type)
   {
     return SaveManager.Instance != null && SaveManager.Instance.ExistsVoiceMakers != null && SaveManager.Instance.ExistsVoiceMakers.Contains(type);
   }
@@ -642,7 +642,7 @@ public class VoicemakerPanelController : GiuPanel
       audioSource.pitch = 1;
       clipSize = entry.clipSize;
 
-      if (ExitsVoice(voiceType) && gameObject.activeInHierarchy)
+      if (VoiceExists(voiceType) && gameObject.activeInHierarchy)
       {
         ButtonPressed(ActionType.Play);
       }
