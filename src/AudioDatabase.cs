@@ -97,13 +97,13 @@ public class AudioDatabase : MonoBehaviour
 
         public NativeAudioSourceData audioSourceData;
 
-        private float GetMixerChanelVolume(MixerChannelTypes cH)
+        private float GetMixerChanelVolume(MixerChannelTypes channelType)
         {
             float vol = 1f;
 
             for (int i = 0; i < AudioDatabase.instance.Mixer.Count; i++)
             {
-                if (AudioDatabase.instance.Mixer[i].mixerChannelTypes == cH)
+                if (AudioDatabase.instance.Mixer[i].mixerChannelTypes == channelType)
                 {
                     vol = AudioDatabase.instance.Mixer[i].volume;
                 }
