@@ -47,7 +47,7 @@ public class CharacterSoundsManager : MonoBehaviour
 	{
 		BallActionType originalActionEvent = action.action;
 		SoundType? result = null;
-		if (equivalentActionType.TryGetValue(originalActionEvent, out var equivalentActionEvent1))
+		if (equivalentActionType.TryGetValue(originalActionEvent, out var equivalentActionEvent))
 		{
 			var replacedAction = action;
 			replacedAction.action = equivalentActionType[originalActionEvent];
