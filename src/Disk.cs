@@ -22,8 +22,8 @@ public class Disk : MonoBehaviour
 
     public void UpdateStatus()
     {
-        bool un = music.IsUnlocked();
-        lockObject.SetActive(!un);
+        bool unlocked = music.IsUnlocked();
+        lockObject.SetActive(!unlocked);
 
         // Destroying the previous copy keeps only one rendered prefab per disk across repeated
         // status updates.

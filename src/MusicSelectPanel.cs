@@ -72,8 +72,8 @@ public class MusicSelectPanel : GiuPanel
         // Waits one frame after populating before snapping to the saved music.
         yield return null;
 
-        MusicType mt = SaveManager.Instance.GetSelectedMusic();
-        selected = Mathf.Max(0, disks.FindIndex(d => d.music.musicType == mt));
+        MusicType selectedMusic = SaveManager.Instance.GetSelectedMusic();
+        selected = Mathf.Max(0, disks.FindIndex(d => d.music.musicType == selectedMusic));
 
         scrollRectSnap.SetSelectedID(selected);
         ForceScrolling(selected);
@@ -163,32 +163,32 @@ public class MusicSelectPanel : GiuPanel
     /// </summary>
     void CurveList(List<Disk> list)
     {
-        foreach (var p in list)
+        foreach (var disk in list)
         {
-            var pos = p.render.transform.position;
+            var pos = disk.render.transform.position;
             var x = pos.x;
-            var mi = mid.x;
-            var mz = mid.z;
-            var z = mi + Mathf.Sqrt((radius * radius) + (x * x) + 2f * x * mz - (mz * mz));
+            var midX = mid.x;
+            var midZ = mid.z;
+            var z = midX + Mathf.Sqrt((radius * radius) + (x * x) + 2f * x * midZ - (midZ * midZ));
             pos.z = z;
-            p.render.transform.position = pos;
+            disk.render.transform.position = pos;
 
-            p.lockObject.transform.position = new Vector3(pos.x, pos.y, pos.z - 75f);
+            disk.lockObject.transform.position = new Vector3(pos.x, pos.y, pos.z - 75f);
         }
     }
 
     void PopulateScrollList(List<PrefabDatabase.MusicPrefabEntry> musicList)
     {
         disks = new List<Disk>();
-        foreach (var f in musicList)
+        foreach (var entry in musicList)
         {
-            var go = Instantiate(musicPrefab, parentForDisks, false);
-            go.music = f;
-            disks.Add(go);
+            var disk = Instantiate(musicPrefab, parentForDisks, false);
+            disk.music = entry;
+            disks.Add(disk);
 
             // Each disk adds one screen, so the snap scroller's page count matches disks.
             scrollRectSnap.screens++;
-            go.UpdateStatus();
+            disk.UpdateStatus();
         }
     }
 
@@ -244,9 +244,9 @@ public class MusicSelectPanel : GiuPanel
     /// </summary>
     public void DEBUG_UnlockAllMusicMethod()
     {
-        foreach (MusicType mt in Enum.GetValues(typeof(MusicType)))
+        foreach (MusicType musicType in Enum.GetValues(typeof(MusicType)))
         {
-            SaveManager.Instance.AddOwnedMusic(mt);
+            SaveManager.Instance.AddOwnedMusic(musicType);
         }
 
         OnOpened();
