@@ -237,47 +237,47 @@ public class NativeAudioSource : IBeatListener
     /// </summary>
     public void Fade(bool fadeIn, float fadeTime, int exchangeRate, NativeAudioType audioType)
     {
-        float oneRate = BeatController.Instance.Timeline.GetBeatLength();
-        float nextRate = (int)Mathf.Round(GetPosition() / oneRate) + exchangeRate;
+        float beatLength = BeatController.Instance.Timeline.GetBeatLength();
+        float startBeat = (int)Mathf.Round(GetPosition() / beatLength) + exchangeRate;
 
-        if (nextRate * oneRate >= GetDuration())
-            nextRate = exchangeRate;
+        if (startBeat * beatLength >= GetDuration())
+            startBeat = exchangeRate;
 
         if (fadeIn)
             nextFadeIn = this;
         else
             nextFadeOut = this;
         
-        StartCoroutine(FadeStarterEnumerator(nextRate, oneRate, fadeIn, fadeTime, audioSource.volume, audioType));
+        StartCoroutine(FadeStarterEnumerator(startBeat, beatLength, fadeIn, fadeTime, audioSource.volume, audioType));
     }
 
     /// <summary>
     /// Megvárjuk amíg az ideje eljön a következő effekt indulásának.
     /// </summary>
-    IEnumerator FadeStarterEnumerator(float nextRate, float oneRate, bool fadeIn, float fadeTime, float myVolume, NativeAudioType audioType)
+    IEnumerator FadeStarterEnumerator(float startBeat, float beatLength, bool fadeIn, float fadeTime, float fromVolume, NativeAudioType audioType)
     {
         yield return null;
 
         while (true)
         {
-            if (Mathf.RoundToInt(GetPosition() / oneRate) >= nextRate)
+            if (Mathf.RoundToInt(GetPosition() / beatLength) >= startBeat)
             {
                 var fadeStartTime = Time.unscaledTime;
                 StartCoroutine(FadeEnumerator(fadeIn,
-                                   myVolume, audioType == NativeAudioType.Music ? GetGameMusicVolume() : GetGameSoundVolume(),
+                                   fromVolume, audioType == NativeAudioType.Music ? GetGameMusicVolume() : GetGameSoundVolume(),
                                    fadeStartTime, fadeStartTime + fadeTime));
             
                 break;
             }
 
-            yield return new WaitForSeconds(oneRate / 4);
+            yield return new WaitForSeconds(beatLength / 4);
         }
     }
 
     /// <summary>
     /// Halkan fade-el.
     /// </summary>
-    IEnumerator FadeEnumerator(bool fadeIn, float myVolume, float gameVolume, float startTime, float endTime)
+    IEnumerator FadeEnumerator(bool fadeIn, float fromVolume, float gameVolume, float startTime, float endTime)
     {
         yield return null;
         var step = 0f;
@@ -304,14 +304,14 @@ public class NativeAudioSource : IBeatListener
                 if (nextFadeIn != this)
                     yield break;
                 
-                SetVolume(Mathf.Lerp(myVolume, gameVolume, time));
+                SetVolume(Mathf.Lerp(fromVolume, gameVolume, time));
             }
             else
             {
                 if(nextFadeOut != this)
                     yield break;
                 
-                SetVolume(Mathf.Lerp(myVolume, 0f, time));
+                SetVolume(Mathf.Lerp(fromVolume, 0f, time));
             }
 
             yield return null;
