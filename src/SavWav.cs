@@ -26,12 +26,12 @@ public static class SavWav
         Logger.Log(filepath);
 
         Directory.CreateDirectory(Path.GetDirectoryName(filepath));
-        AudioClip clip1 = Normalize(clip, silencePercentage);
+        AudioClip normalizedClip = Normalize(clip, silencePercentage);
 
         using (var fileStream = CreateEmpty(filepath))
         {
-            ConvertAndWrite(fileStream, clip1);
-            WriteHeader(fileStream, clip1);
+            ConvertAndWrite(fileStream, normalizedClip);
+            WriteHeader(fileStream, normalizedClip);
         }
         return true;
     }
