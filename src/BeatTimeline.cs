@@ -21,7 +21,7 @@ public class BeatTimeline
 	public float GetBeatTime(int index)
 	{
 		float beatLength = GetBeatLength();
-		return beatLength * (float)index;
+		return beatLength * index;
 	}
 
 	public int GetClosestBeatIndex(double time)
@@ -33,7 +33,7 @@ public class BeatTimeline
 
 	public float GetClosestBeatTime(double time)
 	{
-		return (float)GetClosestBeatIndex(time) * GetBeatLength();
+		return GetClosestBeatIndex(time) * GetBeatLength();
 	}
 
 	public Beat GetClosestBeat(double time)
