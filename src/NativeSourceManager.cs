@@ -863,7 +863,7 @@ public class NativeSourceManager : MonoBehaviour
         NativeVoiceSource freeAudioSource = null;
 
         AudioDatabase.VoiceEntry entry = AudioDatabase.Instance.GetAudioData(type);
-        AudioDatabase.SoundEntry subEntry = AudioDatabase.Instance.GetAudioData(entry.eqvivalentSoundType);
+        AudioDatabase.SoundEntry soundEntry = AudioDatabase.Instance.GetAudioData(entry.eqvivalentSoundType);
 
         LinkedList<NativeVoiceSource> notNeededItems = new LinkedList<NativeVoiceSource>();
         foreach (NativeVoiceSource audioSourceData in voiceSourceList)
@@ -893,7 +893,7 @@ public class NativeSourceManager : MonoBehaviour
             }
         }
 
-        AudioSource audioSource = subEntry.audioSource;
+        AudioSource audioSource = soundEntry.audioSource;
         audioSource.volume = entry.volume;
         freeAudioSource = new NativeVoiceSource(audioSource, this, transform, type);
         voiceSourceList.Add(freeAudioSource);
