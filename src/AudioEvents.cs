@@ -316,13 +316,6 @@ public class AudioEvents : MonoBehaviour
 
             if (entry != null)
             {
-                int num = 0;
-
-                if (AudioDatabase.Instance.GetAudioData(types[0]) != null)
-                {
-                    num += AudioDatabase.Instance.GetAudioData(types[0]).androidMusicCutsNumber;
-                }
-
                 player.Initialize(1, NativeAudioType.Music);
                 player.Load(types[0], true);
             }
@@ -463,8 +456,6 @@ public class AudioEvents : MonoBehaviour
 
                 if (entry != null)
                 {
-                    int num = AudioDatabase.Instance.GetAudioData(types[0]).androidMusicCutsNumber;
-
                     player.UnloadAll(NativeAudioType.Music);
                     player.Initialize(1, NativeAudioType.Music);
                     player.Load(types[0], true);
