@@ -64,20 +64,20 @@ public class AudioEvents : MonoBehaviour
         CallAudioEvent.OnPauseSound += OnPauseSoundCallAudioEvent;
     }
 
-    private void OnPauseSoundCallAudioEvent(SoundType obj) { player.Pause(obj); }
-    private void OnStopSoundCallAudioEvent(SoundType obj) { player.Stop(obj); }
-    private void OnPlaySoundCallAudioEvent(SoundType obj, Transform trans)
+    private void OnPauseSoundCallAudioEvent(SoundType sound) { player.Pause(sound); }
+    private void OnStopSoundCallAudioEvent(SoundType sound) { player.Stop(sound); }
+    private void OnPlaySoundCallAudioEvent(SoundType sound, Transform parent)
     {
-        player.Load(obj);
+        player.Load(sound);
 
         float pitch = 4;
 
-        AudioDatabase.SoundEntry entry = AudioDatabase.Instance.GetAudioData(obj);
+        AudioDatabase.SoundEntry entry = AudioDatabase.Instance.GetAudioData(sound);
 
         if (entry != null)
         {
             if (entry.randomPitch) pitch = UnityEngine.Random.Range(entry.minMaxPitch.x, entry.minMaxPitch.y);
-            player.Play(obj, trans, pitch);
+            player.Play(sound, parent, pitch);
         }
     }
 
@@ -189,7 +189,7 @@ public class AudioEvents : MonoBehaviour
 
         foreach (VoiceType type in Enum.GetValues(typeof(VoiceType)))
         {
-            if (ExitsVoice(type))
+            if (VoiceExists(type))
             {
                 if (type.ToString().Contains("Jump"))
                 {
@@ -316,13 +316,6 @@ public class AudioEvents : MonoBehaviour
 
             if (entry != null)
             {
-                int num = 0;
-
-                if (AudioDatabase.Instance.GetAudioData(types[0]) != null)
-                {
-                    num += AudioDatabase.Instance.GetAudioData(types[0]).androidMusicCutsNumber;
-                }
-
                 player.Initialize(1, NativeAudioType.Music);
                 player.Load(types[0], true);
             }
@@ -381,13 +374,13 @@ public class AudioEvents : MonoBehaviour
 
         if (type.HasValue)
         {
-            float pi;
+            float voicePitch;
 
-            VoiceType? voiceType = GetEqualsVoice(type.Value, out pi);
+            VoiceType? voiceType = GetEqualsVoice(type.Value, out voicePitch);
 
-            if (voiceType.HasValue && jumpVoiceList.Contains(voiceType.Value) && ExitsVoice(voiceType.Value))
+            if (voiceType.HasValue && jumpVoiceList.Contains(voiceType.Value) && VoiceExists(voiceType.Value))
             {
-                PlaySoundOrVoice(type.Value, pi);
+                PlaySoundOrVoice(type.Value, voicePitch);
 
                 return;
             }
@@ -401,13 +394,13 @@ public class AudioEvents : MonoBehaviour
                     {
                         AudioDatabase.VoiceEntry v = AudioDatabase.Instance.GetAudioData(voiceType.Value);
 
-                        pi = UnityEngine.Random.Range(v.minPitch, v.maxPitch);
+                        voicePitch = UnityEngine.Random.Range(v.minPitch, v.maxPitch);
 
                         break;
                     }
                 }
 
-                player.Play(voiceType, pi);
+                player.Play(voiceType, voicePitch);
 
                 return;
             }
@@ -454,20 +447,18 @@ public class AudioEvents : MonoBehaviour
 
         if (!GameController.Instance.IsTutorial)
         {
-            MusicType[] mt;
-            GetIngameMusicType(out mt);
+            MusicType[] types;
+            GetIngameMusicType(out types);
 
             try
             {
-                AudioDatabase.MusicEntry entry = AudioDatabase.Instance.GetAudioData(mt[0]);
+                AudioDatabase.MusicEntry entry = AudioDatabase.Instance.GetAudioData(types[0]);
 
                 if (entry != null)
                 {
-                    int num = AudioDatabase.Instance.GetAudioData(mt[0]).androidMusicCutsNumber;
-
                     player.UnloadAll(NativeAudioType.Music);
                     player.Initialize(1, NativeAudioType.Music);
-                    player.Load(mt[0], true);
+                    player.Load(types[0], true);
                 }
             }
             catch (Exception e)
@@ -514,7 +505,7 @@ public class AudioEvents : MonoBehaviour
 
         VoiceType? voiceType = GetEqualsVoice(type, out pitch);
 
-        if (voiceType.HasValue && ExitsVoice(voiceType.Value))
+        if (voiceType.HasValue && VoiceExists(voiceType.Value))
         {
             player.Play(voiceType, pitch);
         }
@@ -530,7 +521,7 @@ public class AudioEvents : MonoBehaviour
 
         VoiceType? voiceType = GetEqualsVoice(type, out pitch);
 
-        if (voiceType.HasValue && ExitsVoice(voiceType.Value) && player.IsPlaying(voiceType.Value))
+        if (voiceType.HasValue && VoiceExists(voiceType.Value) && player.IsPlaying(voiceType.Value))
         {
             player.Stop(voiceType.Value);
         }
@@ -540,7 +531,7 @@ public class AudioEvents : MonoBehaviour
         }
     }
 
-    private bool ExitsVoice(VoiceType type)
+    private bool VoiceExists(VoiceType type)
     {
         return SaveManager.Instance.ExistsVoiceMakers.Contains(type);
     }
@@ -555,11 +546,11 @@ public class AudioEvents : MonoBehaviour
         {
             name = type.ToString() + ".wav";
 
-            if (!File.Exists(path + name) && ExitsVoice(type))
+            if (!File.Exists(path + name) && VoiceExists(type))
             {
                 while (SaveManager.Instance.ExistsVoiceMakers.Remove(type)) { };
             }
-            else if (File.Exists(path + name) && !ExitsVoice(type))
+            else if (File.Exists(path + name) && !VoiceExists(type))
             {
                 SaveManager.Instance.ExistsVoiceMakers.Add(type);
             }
