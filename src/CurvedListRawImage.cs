@@ -14,8 +14,8 @@ public class CurvedListRawImage : MonoBehaviour
     private int blurIterations = 2;
     private float downSampleRate = .2f;
     private RenderTexture temp;
-    private RenderTexture kis1;
-    private RenderTexture kis2;
+    private RenderTexture downSampled1;
+    private RenderTexture downSampled2;
 
     private void Awake()
     {
@@ -38,26 +38,26 @@ public class CurvedListRawImage : MonoBehaviour
             if (temp == null)
             {
                 temp = new RenderTexture(renderTex.width, renderTex.height, renderTex.depth, renderTex.format);
-                kis1 = new RenderTexture(Mathf.RoundToInt(renderTex.width * downSampleRate), Mathf.RoundToInt(renderTex.height * downSampleRate), renderTex.depth, renderTex.format);
-                kis2 = new RenderTexture(Mathf.RoundToInt(renderTex.width * downSampleRate), Mathf.RoundToInt(renderTex.height * downSampleRate), renderTex.depth, renderTex.format);
+                downSampled1 = new RenderTexture(Mathf.RoundToInt(renderTex.width * downSampleRate), Mathf.RoundToInt(renderTex.height * downSampleRate), renderTex.depth, renderTex.format);
+                downSampled2 = new RenderTexture(Mathf.RoundToInt(renderTex.width * downSampleRate), Mathf.RoundToInt(renderTex.height * downSampleRate), renderTex.depth, renderTex.format);
             }
 
             temp.DiscardContents();
             Graphics.Blit(renderTex, temp, material, 1);
             renderTex.DiscardContents();
 
-            kis1.DiscardContents();
-            Graphics.Blit(temp, kis1);
+            downSampled1.DiscardContents();
+            Graphics.Blit(temp, downSampled1);
             for (int i = 0; i < blurIterations; i++)
             {
                 material.SetVector(idDir, new Vector4(1, 0, 0, 0));
-                Graphics.Blit(kis1, kis2, material, 0);
-                kis1.DiscardContents();
+                Graphics.Blit(downSampled1, downSampled2, material, 0);
+                downSampled1.DiscardContents();
                 material.SetVector(idDir, new Vector4(0, 1, 0, 0));
-                Graphics.Blit(kis2, kis1, material, 0);
-                kis2.DiscardContents();
+                Graphics.Blit(downSampled2, downSampled1, material, 0);
+                downSampled2.DiscardContents();
             }
-            material.SetTexture(idBlurred, kis1);
+            material.SetTexture(idBlurred, downSampled1);
             Graphics.Blit(temp, renderTex, material, 2);
         }
 
