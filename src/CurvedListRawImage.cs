@@ -26,7 +26,7 @@ public class CurvedListRawImage : MonoBehaviour
     public void Render(RawImage destination)
     {
         RenderTexture renderTex = destination.texture as RenderTexture;
-        var temTex = RenderTexture.active;
+        var previousActive = RenderTexture.active;
 
         RenderTexture.active = cam.targetTexture;
         GL.Clear(true, true, clearColor);
@@ -62,6 +62,6 @@ public class CurvedListRawImage : MonoBehaviour
         }
 
         destination.texture = renderTex;
-        RenderTexture.active = temTex;
+        RenderTexture.active = previousActive;
     }
 }
