@@ -67,14 +67,14 @@ public class ScreenshotCreator : MonoBehaviour
 
     private Texture2D CaptureFromAllCamera()
     {
-        var screeRect = new RenderTexture(resWidth, resHeight, 24);
+        var renderTexture = new RenderTexture(resWidth, resHeight, 24);
 
         //actual take screenshot step
         for (var i = 0; i < camerasInOrder.Length; i++)
         {
             // Every camera renders into the same texture, so later cameras draw over earlier ones
             // where they overlap, depending on their clear flags.
-            camerasInOrder[i].targetTexture = screeRect;
+            camerasInOrder[i].targetTexture = renderTexture;
             camerasInOrder[i].Render();
 
             //remove target texture
@@ -83,13 +83,13 @@ public class ScreenshotCreator : MonoBehaviour
 
         // ReadPixels copies from the active render texture, so it is bound first and unbound
         // afterwards.
-        RenderTexture.active = screeRect;
+        RenderTexture.active = renderTexture;
 
         var image = new Texture2D(resWidth, resHeight, TextureFormat.RGB24, false);
         image.ReadPixels(new Rect(0, 0, resWidth, resHeight), 0, 0);
         RenderTexture.active = null;
 
-        Destroy(screeRect);
+        Destroy(renderTexture);
 
         return image;
     }
