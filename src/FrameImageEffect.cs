@@ -17,14 +17,14 @@ public class FrameImageEffect : MonoBehaviour
     CameraWindow cameraWindow;
 
     Material m_material;
-    int _frameColor;
+    int idFrameColor;
     public void Initialize()
     {
         // A copy, so colour changes affect only this camera and not the shared material or other
         // views.
         if (material != null) m_material = Instantiate(material);
         // The cached id spares a string lookup on each SetColor call.
-        _frameColor = Shader.PropertyToID("_FrameColor");
+        idFrameColor = Shader.PropertyToID("_FrameColor");
 
 
         if (cameraWindow == null)
@@ -43,11 +43,11 @@ public class FrameImageEffect : MonoBehaviour
         // Only the new module counts; the old one is not used.
         if (actual == cameraWindow.module)
         {
-            m_material.SetColor(_frameColor, activeColor);
+            m_material.SetColor(idFrameColor, activeColor);
         }
         else
         {
-            m_material.SetColor(_frameColor, inactiveColor);
+            m_material.SetColor(idFrameColor, inactiveColor);
         }
     }
 
