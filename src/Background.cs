@@ -72,6 +72,6 @@ public class Background : MonoBehaviour
 
     private Vector3 GetBallPosition()
     {
-        return isEditor ? LevelEditorController.Instance.GetWorldCoordsForPosition(Level2DEditorController.Instance.lastSelectedTileData).position : GameController.Instance.ballController.ball.transform.position;
+        return isEditor ? LevelEditorController.Instance.GetWorldCoordsForPosition(Level2DEditorController.Instance.LastSelectedPosition).position : GameController.Instance.ballController.ball.transform.position;
     }
 }

@@ -34,7 +34,7 @@ public class Level2DEditorController : MonoBehaviour
         set => data.ghostTile = value;
     }
 
-    public Position lastSelectedTileData => data.lastSelectedPosition;
+    public Position LastSelectedPosition => data.lastSelectedPosition;
     public LinkedList<TileData> SelectedTiles => data.selectedTileList;
     #endregion
 

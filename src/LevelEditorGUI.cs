@@ -177,7 +177,7 @@ public class LevelEditorGUI : GiuPanel {
             editorData.levelData.environmentName,
             editorData.actualLayer,
             editorData.GetLevelMaxIndex(),
-            Level2DEditorController.Instance.lastSelectedTileData,
+            Level2DEditorController.Instance.LastSelectedPosition,
             editorData.GetPickUpNumber());
 
             infoText.text = text;

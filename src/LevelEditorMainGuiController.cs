@@ -262,7 +262,7 @@ public class LevelEditorMainGuiController : MonoBehaviour
             }
             if (testFromSelection)
             {
-                LevelEditorController.Instance.TestLevelToSelectedPosition(Level2DEditorController.Instance.lastSelectedTileData, testAsEndless);
+                LevelEditorController.Instance.TestLevelToSelectedPosition(Level2DEditorController.Instance.LastSelectedPosition, testAsEndless);
             }
         }
     }
@@ -406,7 +406,7 @@ public class LevelEditorMainGuiController : MonoBehaviour
             testFromSelection = true;
             if (LevelEditorController.Instance.SaveLevel(false))
             {
-                LevelEditorController.Instance.TestLevelToSelectedPosition(Level2DEditorController.Instance.lastSelectedTileData, false);
+                LevelEditorController.Instance.TestLevelToSelectedPosition(Level2DEditorController.Instance.LastSelectedPosition, false);
             }
             FileManager.onExistsFileNotOverrideEvent -= this.OnOverrideNeccessary;
         }
@@ -426,7 +426,7 @@ public class LevelEditorMainGuiController : MonoBehaviour
             testAsEndless = true;
             if (LevelEditorController.Instance.SaveLevel(false))
             {
-                LevelEditorController.Instance.TestLevelToSelectedPosition(Level2DEditorController.Instance.lastSelectedTileData, true);
+                LevelEditorController.Instance.TestLevelToSelectedPosition(Level2DEditorController.Instance.LastSelectedPosition, true);
             }
             FileManager.onExistsFileNotOverrideEvent -= this.OnOverrideNeccessary;
         }

@@ -70,10 +70,10 @@ namespace Game.Tests
             Session session = Editor();
             session.Type("key Return", EditorCell(2, 1));
             Assert.Equal(SelectedModule.Editor2D, LevelEditorInputManager.Instance.SelectedModule);
-            Assert.Equal(new Position(0, 1, 0), Level2DEditorController.Instance.lastSelectedTileData);
+            Assert.Equal(new Position(0, 1, 0), Level2DEditorController.Instance.LastSelectedPosition);
             Assert.Equal(TileType.Empty, TileAt(0, 1).type);
             session.Type(EditorCell(2, 1));
-            Assert.Equal(new Position(2, 1, 0), Level2DEditorController.Instance.lastSelectedTileData);
+            Assert.Equal(new Position(2, 1, 0), Level2DEditorController.Instance.LastSelectedPosition);
             session.Type("tap 200 300");
             Assert.Equal(SelectedModule.Editor3D, LevelEditorInputManager.Instance.SelectedModule);
         }
@@ -161,7 +161,7 @@ namespace Game.Tests
             session.Type("key Keypad6", "key KeypadPlus", EditorCell(1, 1));
             Assert.Equal(new Vector3(768, 108, -10), EditorCamera2D.transform.position);
             Assert.Equal(186, EditorCamera2D.orthographicSize);
-            Assert.Equal(new Position(3, 1, 0), Level2DEditorController.Instance.lastSelectedTileData);
+            Assert.Equal(new Position(3, 1, 0), Level2DEditorController.Instance.LastSelectedPosition);
             session.Type("key Keypad5", "key F5", "choose Aspect 1", "key F6");
             Assert.Equal(new Vector3(668, 108, -10), EditorCamera2D.transform.position);
             Assert.Equal(0.6511891f, EditorCamera2D.rect.y, 4);
