@@ -42,7 +42,7 @@ public class Level3DEditorController : MonoBehaviour
         masterFrameImageEffect = masterCamera.GetComponent<FrameImageEffect>();
         masterCamera.gameObject.SetActive(false);
         LevelEditorController.Instance.onLevelEditorOpenedEvent += OnLevelEditorOpenedEvent;
-        LevelEditorController.Instance.onChangedThemeEvent += OnLevel3DEditorInitialized;
+        LevelEditorController.Instance.onChangedThemeEvent += OnChangedThemeEvent;
         
         
     }
@@ -50,7 +50,7 @@ public class Level3DEditorController : MonoBehaviour
     private void OnDestroy()
     {
         LevelEditorController.Instance.onLevelEditorOpenedEvent -= OnLevelEditorOpenedEvent;
-        LevelEditorController.Instance.onChangedThemeEvent -= OnLevel3DEditorInitialized;
+        LevelEditorController.Instance.onChangedThemeEvent -= OnChangedThemeEvent;
     }
     #endregion
 
@@ -86,7 +86,7 @@ public class Level3DEditorController : MonoBehaviour
 
     #region Eventhandlers
 
-    private void OnLevel3DEditorInitialized(ThemeId id)
+    private void OnChangedThemeEvent(ThemeId id)
     {
         StartCoroutine(Initialize());
     }

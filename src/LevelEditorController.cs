@@ -324,26 +324,26 @@ public class LevelEditorController : MonoBehaviour
 
     public void Undo()
     {
-        if (ExitsUndoBackup())
+        if (ExistsUndoBackup())
         {
             StartCoroutine(LoadLevel(EditorType.All, FileManager.DirectoryType.Memory, FileManager.FileType.LevelMemoryUndoSave));
         }
     }
 
-    public bool ExitsUndoBackup()
+    public bool ExistsUndoBackup()
     {
         return FileManager.ExistsLavelSaveInMemory(data.levelName, FileManager.FileType.LevelMemoryUndoSave);
     }
 
     public void Redo()
     {
-        if (ExitsRedoBackup())
+        if (ExistsRedoBackup())
         {
             StartCoroutine(LoadLevel(EditorType.All, FileManager.DirectoryType.Memory, FileManager.FileType.LevelMemoryRedoSave));
         }
     }
 
-    public bool ExitsRedoBackup()
+    public bool ExistsRedoBackup()
     {
         return FileManager.ExistsLavelSaveInMemory(data.levelName, FileManager.FileType.LevelMemoryRedoSave);
     }
