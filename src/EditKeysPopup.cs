@@ -14,7 +14,7 @@ public class EditKeysPopup : GiuPanel {
     [SerializeField]
     private GameObject parentOfListelements;
 
-    List<LevelEditorInputManager.UserActionWithUnityInput> unity;
+    List<LevelEditorInputManager.UserActionWithUnityInput> unityInputs;
     List<LevelEditorInputManager.UserActionWithKey> keys;
     protected internal override void OnOpened(Dictionary<object, object> messages = null)
     {
@@ -43,7 +43,7 @@ public class EditKeysPopup : GiuPanel {
         }
 
         keys = ProfileManager.Instance.profile.userActionsWithKeys;
-        unity = ProfileManager.Instance.profile.userActionsWithUnityInputs;
+        unityInputs = ProfileManager.Instance.profile.userActionsWithUnityInputs;
         var names = new List<string>();
         foreach (EditorInputType action in Enum.GetValues(typeof(EditorInputType)))
         {
@@ -61,26 +61,26 @@ public class EditKeysPopup : GiuPanel {
             ShortcutListElement el = Instantiate(listElementPrefab, parentOfListelements.transform, false);
                 
             LevelEditorInputManager.UserActionWithKey key = keys.Find(a => a.actionType == action);
-                LevelEditorInputManager.UserActionWithUnityInput platform = unity.Find(a => a.actionType == action);
+                LevelEditorInputManager.UserActionWithUnityInput unityInput = unityInputs.Find(a => a.actionType == action);
                 el.otherData.onEndEdit.AddListener(input =>
                 {
                     LevelEditorInputManager.UserActionWithKey key2 = keys.Find(a => a.actionType == action);
-                    LevelEditorInputManager.UserActionWithUnityInput platform2 = unity.Find(a => a.actionType == action);
+                    LevelEditorInputManager.UserActionWithUnityInput unityInput2 = unityInputs.Find(a => a.actionType == action);
                     if (key2.actionType != LevelEditorActionType.None)
             {
                         ProfileManager.Instance.SetKeyForAction(key2.actionType, key2.keyCodeCombination, input);
                     }
-                    if (platform2.actionType != LevelEditorActionType.None)
+                    if (unityInput2.actionType != LevelEditorActionType.None)
                     {
-                        ProfileManager.Instance.SetUnityInputForAction(platform2.actionType, platform2.inputCombination, input);
+                        ProfileManager.Instance.SetUnityInputForAction(unityInput2.actionType, unityInput2.inputCombination, input);
                     }
                 });
             el.text.text = action.ToString();
             el.unityInputDropdown.AddOptions(new List<string>(names));
-            if (platform.actionType != LevelEditorActionType.None)
+            if (unityInput.actionType != LevelEditorActionType.None)
             { 
-                    el.otherData.text = platform.otherData;
-                    el.unityInputDropdown.value = names.IndexOf(platform.inputCombination.inputTypes[0].ToString());
+                    el.otherData.text = unityInput.otherData;
+                    el.unityInputDropdown.value = names.IndexOf(unityInput.inputCombination.inputTypes[0].ToString());
             }
             el.unityInputDropdown.onValueChanged.AddListener(val =>
             {

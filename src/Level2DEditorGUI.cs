@@ -43,9 +43,9 @@ public class Level2DEditorGUI : MonoBehaviour
 
     private void OnEditorDataChange(LevelEditorController.LevelEditorData data)
     {
-        foreach (var levelEditor2Data in Level2DEditorController.Instance.SelectedTiles)
+        foreach (var selectedTileData in Level2DEditorController.Instance.SelectedTiles)
         {
-            Tile tile = LevelEditorController.Instance.GetTileWithPosition(levelEditor2Data.position);
+            Tile tile = LevelEditorController.Instance.GetTileWithPosition(selectedTileData.position);
             if (tile != null)
             {
                 tile.UpdateEditorIndicator();
@@ -106,20 +106,20 @@ public class Level2DEditorGUI : MonoBehaviour
             return;
         }
 
-        GameObject gameObject;
+        GameObject selectionObject;
 
         do
         {
             var data = current.Value;
 
-            gameObject = LeanPool.Spawn(this.prefabForSelection,
+            selectionObject = LeanPool.Spawn(this.prefabForSelection,
                 new Vector3(this.tileWidth * data.position.index,
                     this.tileHeight * (data.position.height - 1), 0),
                 Quaternion.identity,
                 this.parent.transform);
-            gameObject.SetActive(true);
+            selectionObject.SetActive(true);
             ActiveSelectionObject activeSelectionObject = new ActiveSelectionObject();
-            activeSelectionObject.activeObject = gameObject;
+            activeSelectionObject.activeObject = selectionObject;
             currentlyActive.Add(activeSelectionObject);
             current = current.Next;
         } while (current != null);

@@ -49,17 +49,17 @@ public class LevelEditorController : MonoBehaviour
 
         public int GetPickUpNumber()
         {
-            int couter = 0;
+            int counter = 0;
 
             foreach (KeyValuePair<Position, Tile> tile in level2D.Tiles)
             {
                 if(tile.Value.data.pickupData.type != PickupType.Empty)
                 {
-                    couter++;
+                    counter++;
                 }
             }
 
-            return couter;
+            return counter;
         }
 
         public int GetLevelMaxIndex(int layer)
@@ -480,9 +480,9 @@ public class LevelEditorController : MonoBehaviour
         CreateUndoPoint();
     }
 
-    public Level.WorldCoords GetWorldCoordsForPosition(Position positon)
+    public Level.WorldCoords GetWorldCoordsForPosition(Position position)
     {
-        return data.level3D.GetWorldCoordsForPosition(positon);
+        return data.level3D.GetWorldCoordsForPosition(position);
     }
 
     public Tile GetTileWithPosition(Position position)

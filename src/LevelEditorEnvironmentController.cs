@@ -147,7 +147,7 @@ public class LevelEditorEnvironmentController : MonoBehaviour
                 while (splineT <= 1f)
                 {
                     splineT += splineStep;
-                    Vector3 wordPosition = data.assistantSplinesLayers[layer].assistantSplines[i].CurvySpline.Interpolate(splineT);
+                    Vector3 worldPosition = data.assistantSplinesLayers[layer].assistantSplines[i].CurvySpline.Interpolate(splineT);
 
                     if (createdSelected || prefabData == null)
                     {
@@ -159,14 +159,14 @@ public class LevelEditorEnvironmentController : MonoBehaviour
                     }
 
 
-                    if (ValidPosition(newSpline, splineDataList[i], prefabData, wordPosition, randomDistanceForNextEvironment, layer))
+                    if (ValidPosition(newSpline, splineDataList[i], prefabData, worldPosition, randomDistanceForNextEvironment, layer))
                     {
                         newSpline = false;
 
                         CreateEvironmentItem(
                             splineDataList[i],
                             prefabData,
-                            wordPosition,
+                            worldPosition,
                             data.assistantSplinesLayers[layer].assistantSplines[i].CurvySpline.GetTangent(splineT));
                     }
                 }
@@ -175,7 +175,7 @@ public class LevelEditorEnvironmentController : MonoBehaviour
         }
     }
 
-    private bool ValidPosition(bool newSpline, LevelEditorEnvironmentConfig.ThemeData.EnvironmentSplineData splineData, LevelEditorEnvironmentConfig.ThemeData.EnvironmentSplineData.EnvironmentPrefabData prefabData, Vector3 wordPosition, float distance, int layer)
+    private bool ValidPosition(bool newSpline, LevelEditorEnvironmentConfig.ThemeData.EnvironmentSplineData splineData, LevelEditorEnvironmentConfig.ThemeData.EnvironmentSplineData.EnvironmentPrefabData prefabData, Vector3 worldPosition, float distance, int layer)
     {
         scaleMultiplier = GetRandNumber(prefabData.environmentPrefabMinMaxScaleMultiplier);
         float itemMinSize = EnvironmentManager.Instance.GetEnvironmentPrefabData(prefabData.environmentPrefab).radius * scaleMultiplier;
@@ -185,7 +185,7 @@ public class LevelEditorEnvironmentController : MonoBehaviour
             EnvironmentItemData lastElement = data.levelEnvironmentData.environmentItemDataList.Last.Value;
             float lastItemMinSize = EnvironmentManager.Instance.GetEnvironmentPrefabData(lastElement.environmentType).radius *
                  lastElement.scaleMultiplier;
-            if (Vector3.Distance(lastElement.position, wordPosition) < lastItemMinSize + itemMinSize + distance)
+            if (Vector3.Distance(lastElement.position, worldPosition) < lastItemMinSize + itemMinSize + distance)
             {
                 return false;
             }
@@ -201,7 +201,7 @@ public class LevelEditorEnvironmentController : MonoBehaviour
             foreach (EnvironmentItemData item in data.levelEnvironmentData.environmentItemDataList)
             {
                 float itemMinSize2 = EnvironmentManager.Instance.GetEnvironmentPrefabData(item.environmentType).radius * item.scaleMultiplier;
-                if (Vector3.Distance(item.position, wordPosition) < itemMinSize2 + itemMinSize)
+                if (Vector3.Distance(item.position, worldPosition) < itemMinSize2 + itemMinSize)
                 {
                     return false;
                 }
@@ -223,7 +223,7 @@ public class LevelEditorEnvironmentController : MonoBehaviour
                     Position pos = new Position(i, j, layer);
 
                     if (LevelEditorController.Instance.GetTileWithPosition(pos) != null &&
-                        Vector3.Distance(wordPosition, LevelEditorController.Instance.GetWorldCoordsForPosition(pos).position) < checkSize + itemMinSize)
+                        Vector3.Distance(worldPosition, LevelEditorController.Instance.GetWorldCoordsForPosition(pos).position) < checkSize + itemMinSize)
                     {
                         return false;
                     }
@@ -237,7 +237,7 @@ public class LevelEditorEnvironmentController : MonoBehaviour
     private void CreateEvironmentItem(
         LevelEditorEnvironmentConfig.ThemeData.EnvironmentSplineData splineData,
         LevelEditorEnvironmentConfig.ThemeData.EnvironmentSplineData.EnvironmentPrefabData prefabData,
-        Vector3 wordPosition,
+        Vector3 worldPosition,
         Vector3 tangent)
     {
         bool overrideEnvironmentRotationOffsetMinMaxYaxisIncrease = prefabData.overrideEnvironmentRotationOffsetMinMaxYaxisIncrease;
@@ -263,7 +263,7 @@ public class LevelEditorEnvironmentController : MonoBehaviour
 
         Quaternion rotation = Quaternion.LookRotation(tangent);
 
-        Vector3 vector = wordPosition;
+        Vector3 vector = worldPosition;
 
         Vector3 scale = EnvironmentManager.Instance.GetEnvironmentPrefabData(prefabData.environmentPrefab).defaultScale * scaleMultiplier * splineData.defaultEnvironmentScaleMultiplier;
 

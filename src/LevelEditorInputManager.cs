@@ -236,9 +236,9 @@ public class LevelEditorInputManager : MonoBehaviour
 
     public static Vector3 GetPointerPositionInScreen(Transform root, Camera myCamera)
     {
-        float poistionZInCamera = root.position.z - myCamera.transform.position.z;
+        float positionZInCamera = root.position.z - myCamera.transform.position.z;
         Vector3 mousePos = Input.mousePosition;
-        return myCamera.ScreenToWorldPoint(new Vector3(mousePos.x, mousePos.y, poistionZInCamera));
+        return myCamera.ScreenToWorldPoint(new Vector3(mousePos.x, mousePos.y, positionZInCamera));
     }
 
     public void ChangeSelectedInputModule(SelectedModule module)
@@ -296,23 +296,23 @@ public class LevelEditorInputManager : MonoBehaviour
 
     private bool EnambleActionTypeInSelectedModule(LevelEditorActionType actionType)
     {
-        bool out_ = false;
+        bool actionEnabled = false;
         if (actionEnableModuleDictionary.ContainsKey(actionType))
         {
             foreach (SelectedModule module in actionEnableModuleDictionary[actionType])
             {
                 if (this.SelectedModule == module)
                 {
-                    out_ = true;
+                    actionEnabled = true;
                     break;
                 }
             }
         }
         else
         {
-            out_ = true;
+            actionEnabled = true;
         }
-        return out_;
+        return actionEnabled;
     }
     private void PopulateDictionaries(List<UserActionWithKey> keys,List<UserActionWithUnityInput> uinputs)
     {

@@ -137,7 +137,7 @@ public class LevelEditorMainGuiController : MonoBehaviour
         }
         if (action==LevelEditorActionType.Select)
         {
-            bool flag = false;
+            bool moduleFound = false;
             foreach (var item in moduleCams)
             {
                 var mouse=(Vector2)Input.mousePosition;
@@ -146,14 +146,14 @@ public class LevelEditorMainGuiController : MonoBehaviour
                     if (item.Key != SelectedModule.None)
                     {
                         LevelEditorInputManager.Instance.ChangeSelectedInputModule(item.Key);
-                        flag = true;
+                        moduleFound = true;
                         break;
                     }
 
 
                 }
             }
-            if (!flag)
+            if (!moduleFound)
             LevelEditorInputManager.Instance.ChangeSelectedInputModule(SelectedModule.ControlPanel);
             Logger.Log("Selected module is: " +LevelEditorInputManager.Instance.SelectedModule);
         }
@@ -190,11 +190,11 @@ public class LevelEditorMainGuiController : MonoBehaviour
     #region Level savin and loadin
     public void CreateNewLevel()
     {
-        List<string> exklus = new List<string>(FileManager.GetFileNames(FileManager.DirectoryType.ResourcesDirectory, FileManager.FileType.LevelSave));
-        exklus.Add("");
+        List<string> excludedNames = new List<string>(FileManager.GetFileNames(FileManager.DirectoryType.ResourcesDirectory, FileManager.FileType.LevelSave));
+        excludedNames.Add("");
         var dict = new Dictionary<object, object>();
         dict[EnterNamePopup.OKAY_DELEGATE] = (Action<string>)CreatePopupCallback;
-        dict[EnterNamePopup.BAD_NAMES] = exklus;
+        dict[EnterNamePopup.BAD_NAMES] = excludedNames;
         GuiPanelManager.Instance.OpenPopup("LevelEditor/Enter Name Popup", dict);
     }
 
@@ -271,9 +271,9 @@ public class LevelEditorMainGuiController : MonoBehaviour
     {
         var dict = new Dictionary<object, object>();
 
-        var exklus = new List<string>(FileManager.GetFileNames(FileManager.DirectoryType.ResourcesDirectory, FileManager.FileType.LevelSave));
-        exklus.Add("");
-        dict.Add(EnterNamePopup.BAD_NAMES, exklus);
+        var excludedNames = new List<string>(FileManager.GetFileNames(FileManager.DirectoryType.ResourcesDirectory, FileManager.FileType.LevelSave));
+        excludedNames.Add("");
+        dict.Add(EnterNamePopup.BAD_NAMES, excludedNames);
         dict.Add(EnterNamePopup.OKAY_DELEGATE, (Action<string>)SaveAsCallback);
         dict.Add(EnterNamePopup.DEFAULT_STRING, LevelEditorController.Instance.LevelName);
         GuiPanelManager.Instance.OpenPopup("LevelEditor/Enter Name Popup", dict);
@@ -286,12 +286,12 @@ public class LevelEditorMainGuiController : MonoBehaviour
 
     public void RenameLevel()
     {
-        var exklus = new List<string>(FileManager.GetFileNames(FileManager.DirectoryType.ResourcesDirectory, FileManager.FileType.LevelSave));
-        exklus.Add("");
+        var excludedNames = new List<string>(FileManager.GetFileNames(FileManager.DirectoryType.ResourcesDirectory, FileManager.FileType.LevelSave));
+        excludedNames.Add("");
         var dict = new Dictionary<object, object>();
         dict.Add(EnterNamePopup.OKAY_DELEGATE, (Action<string>)RenameCallback);
         dict.Add(EnterNamePopup.DEFAULT_STRING, LevelEditorController.Instance.LevelName);
-        dict.Add(EnterNamePopup.BAD_NAMES, exklus);
+        dict.Add(EnterNamePopup.BAD_NAMES, excludedNames);
 		GuiPanelManager.Instance.OpenPopup("LevelEditor/Enter Name Popup", dict);
     }
 

@@ -29,9 +29,9 @@ public class LevelEditorMemory : MonoBehaviour
             }
             if (instance == null)
             {
-                LevelEditorMemory i = Instantiate(Resources.Load<LevelEditorMemory>("Level Memory"));
-                i.transform.parent = LevelEditorController.Instance.transform;
-                instance = i;
+                LevelEditorMemory memory = Instantiate(Resources.Load<LevelEditorMemory>("Level Memory"));
+                memory.transform.parent = LevelEditorController.Instance.transform;
+                instance = memory;
             }
             return instance;
         }

@@ -26,8 +26,8 @@ public class PropertyWindow : MonoBehaviour
         {
 
             //Add transforms into a dictionary, associate a type with a transform.
-            PropertyWindowElement propertyWindow = child.gameObject.GetComponent<PropertyWindowElement>();
-            if (propertyWindow == null)
+            PropertyWindowElement element = child.gameObject.GetComponent<PropertyWindowElement>();
+            if (element == null)
             {
 
                 Logger.Log("Child object does not have PropertyWindowElement component.");
@@ -35,16 +35,16 @@ public class PropertyWindow : MonoBehaviour
             }
             // An element listing several types is added under each of them, so one element can
             // appear in many lists.
-            for (int i = 0; i < propertyWindow.activeForTypes.Count; i++)
+            for (int i = 0; i < element.activeForTypes.Count; i++)
             {
-                if (!activeGameObjectForType.ContainsKey(propertyWindow.activeForTypes[i]))
+                if (!activeGameObjectForType.ContainsKey(element.activeForTypes[i]))
                 {
-                    activeGameObjectForType[propertyWindow.activeForTypes[i]] = new List<PropertyWindowElement>();
+                    activeGameObjectForType[element.activeForTypes[i]] = new List<PropertyWindowElement>();
                 }
-                activeGameObjectForType[propertyWindow.activeForTypes[i]].Add(propertyWindow);
+                activeGameObjectForType[element.activeForTypes[i]].Add(element);
 
                 // The colour follows the row, so neighbouring rows alternate.
-                propertyWindow.GetComponent<Image>().color = row %2 == 0 ? color1 : color2;
+                element.GetComponent<Image>().color = row %2 == 0 ? color1 : color2;
 
             }
             row++;

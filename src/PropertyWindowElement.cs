@@ -16,13 +16,13 @@ public abstract class PropertyWindowElement : MonoBehaviour
     public List<TileType> activeForTypes;
     [SerializeField]
     Text nameText;
-    TileData select;
+    TileData selectedTileData;
     protected Tile selectTile;
     protected TileData SelectedTile
     {
         get
         {
-            return select;
+            return selectedTileData;
         }
     }
 
@@ -60,7 +60,7 @@ public abstract class PropertyWindowElement : MonoBehaviour
         {
             // SelectedTile is looked up by position in the controller's data rather than taken
             // from tile.data, and tile.data must not be null here.
-            select = LevelEditorController.Instance.GetTileDataWithPosition(tile.data.position);
+            selectedTileData = LevelEditorController.Instance.GetTileDataWithPosition(tile.data.position);
             tile.UpdateEditorIndicator();
         }
 

@@ -41,16 +41,16 @@ public class ProprtyScroll : MonoBehaviour, IDragHandler
     public void OnDrag(PointerEventData eventData)
     {
         float factor = (eventData.position.x) / (float)Screen.width;
-        Rect rect = cam.rect;
-        rect.width = factor;
-        cam.rect = rect;
+        Rect camRect = cam.rect;
+        camRect.width = factor;
+        cam.rect = camRect;
 
         Vector2 size = property.sizeDelta;
         size.x = (1f - factor) * (float)Screen.width / scaleFactor;
         property.sizeDelta = size;
 
-        Vector3 pos = this.rect.anchoredPosition;
+        Vector3 pos = rect.anchoredPosition;
         pos.x = eventData.position.x / scaleFactor;
-        this.rect.anchoredPosition = pos;
+        rect.anchoredPosition = pos;
     }
 }
