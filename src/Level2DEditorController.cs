@@ -340,7 +340,6 @@ public class Level2DEditorController : MonoBehaviour
         LevelData levelData = new LevelData();
 
         // Create a cutaway bounded by items.
-        levelData = new LevelData();
         levelData.tiles = new SparseMatrixTileData();
         foreach (var tileData in data.selectedTileList)
         {

@@ -263,14 +263,12 @@ public class LevelEditorEnvironmentController : MonoBehaviour
 
         Quaternion rotation = Quaternion.LookRotation(tangent);
 
-        Vector3 vector = worldPosition;
-
         Vector3 scale = EnvironmentManager.Instance.GetEnvironmentPrefabData(prefabData.environmentPrefab).defaultScale * scaleMultiplier * splineData.defaultEnvironmentScaleMultiplier;
 
 
         EnvironmentItemData environmentItemData = new EnvironmentItemData(
             prefabData.environmentPrefab,
-            vector,
+            worldPosition,
             scale,
             scaleMultiplier * splineData.defaultEnvironmentScaleMultiplier,
             rotation);

@@ -342,9 +342,8 @@ public class LevelEditorInputManager : MonoBehaviour
         pressedButtons = new List<KeyCode>();
         activeInputs = new List<EditorInputType>();
 
-        foreach (UserActionWithKey action in this.userActionsWithKeys)
+        foreach (UserActionWithKey current in this.userActionsWithKeys)
         {
-            UserActionWithKey current = action;
             try
             {
                 userActionWithKeyDictionary.Add(current.keyCodeCombination, current);
@@ -361,9 +360,8 @@ public class LevelEditorInputManager : MonoBehaviour
                 }
             }
         }
-        foreach (UserActionWithUnityInput action in this.userActionsWithUnityInputs)
+        foreach (UserActionWithUnityInput current in this.userActionsWithUnityInputs)
         {
-            UserActionWithUnityInput current = action;
             try
             {
                 userActionWithUnityInputDictionary.Add(current.inputCombination, current);

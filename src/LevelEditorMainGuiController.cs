@@ -306,7 +306,7 @@ public class LevelEditorMainGuiController : MonoBehaviour
         var dict = new Dictionary<object, object>();
         dict.Add(OpenFilePopup.OKAY_DELEGATE, (Action<string>)RecoverPopupOk);
         dict.Add(OpenFilePopup.DELETE_DELEGATE, (Action<string>)RecoverPopupDelete);
-        dict.Add(OpenFilePopup.LIST_OF_OPTIONS, (List<string>)list);
+        dict.Add(OpenFilePopup.LIST_OF_OPTIONS, list);
         GuiPanelManager.Instance.OpenPopup("LevelEditor/RecoverPopup", dict);
 
     }

@@ -19,17 +19,17 @@ public class ProprtyScroll : MonoBehaviour, IDragHandler
         LevelEditorMainGuiController.Instance.FindCams();
         cam = LevelEditorMainGuiController.Instance.moduleCams[SelectedModule.Editor2D];
         scaleFactor = canvas.scaleFactor;
-        float factor = ((float)Screen.width * 0.8f) / (float)Screen.width;
+        float factor = (Screen.width * 0.8f) / Screen.width;
         Rect camRect = cam.rect;
         camRect.width = factor;
         cam.rect = camRect;
 
         Vector2 size = property.sizeDelta;
-        size.x = (1f - factor) * (float)Screen.width / scaleFactor;
+        size.x = (1f - factor) * Screen.width / scaleFactor;
         property.sizeDelta = size;
 
         Vector3 pos = rect.anchoredPosition;
-        pos.x = ((float)Screen.width * 0.8f) / scaleFactor;
+        pos.x = (Screen.width * 0.8f) / scaleFactor;
         rect.anchoredPosition = pos;
     }
 
@@ -40,13 +40,13 @@ public class ProprtyScroll : MonoBehaviour, IDragHandler
 
     public void OnDrag(PointerEventData eventData)
     {
-        float factor = (eventData.position.x) / (float)Screen.width;
+        float factor = eventData.position.x / Screen.width;
         Rect camRect = cam.rect;
         camRect.width = factor;
         cam.rect = camRect;
 
         Vector2 size = property.sizeDelta;
-        size.x = (1f - factor) * (float)Screen.width / scaleFactor;
+        size.x = (1f - factor) * Screen.width / scaleFactor;
         property.sizeDelta = size;
 
         Vector3 pos = rect.anchoredPosition;
