@@ -303,7 +303,7 @@ public class LevelEditorController : MonoBehaviour
 
         levelEditorLevelData.Add("LevelEditorTestData", levelEditorTestData);
 
-        SceneLoader.LoadLevel(3, true, levelEditorLevelData);
+        SceneLoader.LoadLevel((int)Scenes.Ingame, true, levelEditorLevelData);
     }
 
     public void TestLevelToSelectedPosition(Position startPosition, bool endless=false)
@@ -319,7 +319,7 @@ public class LevelEditorController : MonoBehaviour
 
         levelEditorLevelData.Add("LevelEditorTestData", levelEditorTestData);
 
-        SceneLoader.LoadLevel(3, true, levelEditorLevelData);
+        SceneLoader.LoadLevel((int)Scenes.Ingame, true, levelEditorLevelData);
     }
 
     public void Undo()
