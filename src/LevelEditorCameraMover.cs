@@ -134,9 +134,9 @@ public class LevelEditorCameraMover : MonoBehaviour
     {
         bool moduleIsEnable = false;
         
-        foreach (var camType in this.publicData.enableSelectedModules)
+        foreach (var module in this.publicData.enableSelectedModules)
         {
-            if (LevelEditorInputManager.Instance.SelectedModule == camType)
+            if (LevelEditorInputManager.Instance.SelectedModule == module)
             {
                 moduleIsEnable = true;
                 break;
