@@ -34,7 +34,7 @@ public class Level2DEditorController : MonoBehaviour
         set => data.ghostTile = value;
     }
 
-    public Position lastSelectedTileData => data.lastSelectedPosition;
+    public Position LastSelectedPosition => data.lastSelectedPosition;
     public LinkedList<TileData> SelectedTiles => data.selectedTileList;
     #endregion
 
@@ -340,7 +340,6 @@ public class Level2DEditorController : MonoBehaviour
         LevelData levelData = new LevelData();
 
         // Create a cutaway bounded by items.
-        levelData = new LevelData();
         levelData.tiles = new SparseMatrixTileData();
         foreach (var tileData in data.selectedTileList)
         {

@@ -49,17 +49,17 @@ public class LevelEditorController : MonoBehaviour
 
         public int GetPickUpNumber()
         {
-            int couter = 0;
+            int counter = 0;
 
             foreach (KeyValuePair<Position, Tile> tile in level2D.Tiles)
             {
                 if(tile.Value.data.pickupData.type != PickupType.Empty)
                 {
-                    couter++;
+                    counter++;
                 }
             }
 
-            return couter;
+            return counter;
         }
 
         public int GetLevelMaxIndex(int layer)
@@ -303,7 +303,7 @@ public class LevelEditorController : MonoBehaviour
 
         levelEditorLevelData.Add("LevelEditorTestData", levelEditorTestData);
 
-        SceneLoader.LoadLevel(3, true, levelEditorLevelData);
+        SceneLoader.LoadLevel((int)Scenes.Ingame, true, levelEditorLevelData);
     }
 
     public void TestLevelToSelectedPosition(Position startPosition, bool endless=false)
@@ -319,31 +319,31 @@ public class LevelEditorController : MonoBehaviour
 
         levelEditorLevelData.Add("LevelEditorTestData", levelEditorTestData);
 
-        SceneLoader.LoadLevel(3, true, levelEditorLevelData);
+        SceneLoader.LoadLevel((int)Scenes.Ingame, true, levelEditorLevelData);
     }
 
     public void Undo()
     {
-        if (ExitsUndoBackup())
+        if (ExistsUndoBackup())
         {
             StartCoroutine(LoadLevel(EditorType.All, FileManager.DirectoryType.Memory, FileManager.FileType.LevelMemoryUndoSave));
         }
     }
 
-    public bool ExitsUndoBackup()
+    public bool ExistsUndoBackup()
     {
         return FileManager.ExistsLavelSaveInMemory(data.levelName, FileManager.FileType.LevelMemoryUndoSave);
     }
 
     public void Redo()
     {
-        if (ExitsRedoBackup())
+        if (ExistsRedoBackup())
         {
             StartCoroutine(LoadLevel(EditorType.All, FileManager.DirectoryType.Memory, FileManager.FileType.LevelMemoryRedoSave));
         }
     }
 
-    public bool ExitsRedoBackup()
+    public bool ExistsRedoBackup()
     {
         return FileManager.ExistsLavelSaveInMemory(data.levelName, FileManager.FileType.LevelMemoryRedoSave);
     }
@@ -480,9 +480,9 @@ public class LevelEditorController : MonoBehaviour
         CreateUndoPoint();
     }
 
-    public Level.WorldCoords GetWorldCoordsForPosition(Position positon)
+    public Level.WorldCoords GetWorldCoordsForPosition(Position position)
     {
-        return data.level3D.GetWorldCoordsForPosition(positon);
+        return data.level3D.GetWorldCoordsForPosition(position);
     }
 
     public Tile GetTileWithPosition(Position position)

@@ -137,7 +137,7 @@ public class LevelEditorMainGuiController : MonoBehaviour
         }
         if (action==LevelEditorActionType.Select)
         {
-            bool flag = false;
+            bool moduleFound = false;
             foreach (var item in moduleCams)
             {
                 var mouse=(Vector2)Input.mousePosition;
@@ -146,14 +146,14 @@ public class LevelEditorMainGuiController : MonoBehaviour
                     if (item.Key != SelectedModule.None)
                     {
                         LevelEditorInputManager.Instance.ChangeSelectedInputModule(item.Key);
-                        flag = true;
+                        moduleFound = true;
                         break;
                     }
 
 
                 }
             }
-            if (!flag)
+            if (!moduleFound)
             LevelEditorInputManager.Instance.ChangeSelectedInputModule(SelectedModule.ControlPanel);
             Logger.Log("Selected module is: " +LevelEditorInputManager.Instance.SelectedModule);
         }
@@ -190,11 +190,11 @@ public class LevelEditorMainGuiController : MonoBehaviour
     #region Level savin and loadin
     public void CreateNewLevel()
     {
-        List<string> exklus = new List<string>(FileManager.GetFileNames(FileManager.DirectoryType.ResourcesDirectory, FileManager.FileType.LevelSave));
-        exklus.Add("");
+        List<string> excludedNames = new List<string>(FileManager.GetFileNames(FileManager.DirectoryType.ResourcesDirectory, FileManager.FileType.LevelSave));
+        excludedNames.Add("");
         var dict = new Dictionary<object, object>();
         dict[EnterNamePopup.OKAY_DELEGATE] = (Action<string>)CreatePopupCallback;
-        dict[EnterNamePopup.BAD_NAMES] = exklus;
+        dict[EnterNamePopup.BAD_NAMES] = excludedNames;
         GuiPanelManager.Instance.OpenPopup("LevelEditor/Enter Name Popup", dict);
     }
 
@@ -262,7 +262,7 @@ public class LevelEditorMainGuiController : MonoBehaviour
             }
             if (testFromSelection)
             {
-                LevelEditorController.Instance.TestLevelToSelectedPosition(Level2DEditorController.Instance.lastSelectedTileData, testAsEndless);
+                LevelEditorController.Instance.TestLevelToSelectedPosition(Level2DEditorController.Instance.LastSelectedPosition, testAsEndless);
             }
         }
     }
@@ -271,9 +271,9 @@ public class LevelEditorMainGuiController : MonoBehaviour
     {
         var dict = new Dictionary<object, object>();
 
-        var exklus = new List<string>(FileManager.GetFileNames(FileManager.DirectoryType.ResourcesDirectory, FileManager.FileType.LevelSave));
-        exklus.Add("");
-        dict.Add(EnterNamePopup.BAD_NAMES, exklus);
+        var excludedNames = new List<string>(FileManager.GetFileNames(FileManager.DirectoryType.ResourcesDirectory, FileManager.FileType.LevelSave));
+        excludedNames.Add("");
+        dict.Add(EnterNamePopup.BAD_NAMES, excludedNames);
         dict.Add(EnterNamePopup.OKAY_DELEGATE, (Action<string>)SaveAsCallback);
         dict.Add(EnterNamePopup.DEFAULT_STRING, LevelEditorController.Instance.LevelName);
         GuiPanelManager.Instance.OpenPopup("LevelEditor/Enter Name Popup", dict);
@@ -286,12 +286,12 @@ public class LevelEditorMainGuiController : MonoBehaviour
 
     public void RenameLevel()
     {
-        var exklus = new List<string>(FileManager.GetFileNames(FileManager.DirectoryType.ResourcesDirectory, FileManager.FileType.LevelSave));
-        exklus.Add("");
+        var excludedNames = new List<string>(FileManager.GetFileNames(FileManager.DirectoryType.ResourcesDirectory, FileManager.FileType.LevelSave));
+        excludedNames.Add("");
         var dict = new Dictionary<object, object>();
         dict.Add(EnterNamePopup.OKAY_DELEGATE, (Action<string>)RenameCallback);
         dict.Add(EnterNamePopup.DEFAULT_STRING, LevelEditorController.Instance.LevelName);
-        dict.Add(EnterNamePopup.BAD_NAMES, exklus);
+        dict.Add(EnterNamePopup.BAD_NAMES, excludedNames);
 		GuiPanelManager.Instance.OpenPopup("LevelEditor/Enter Name Popup", dict);
     }
 
@@ -306,7 +306,7 @@ public class LevelEditorMainGuiController : MonoBehaviour
         var dict = new Dictionary<object, object>();
         dict.Add(OpenFilePopup.OKAY_DELEGATE, (Action<string>)RecoverPopupOk);
         dict.Add(OpenFilePopup.DELETE_DELEGATE, (Action<string>)RecoverPopupDelete);
-        dict.Add(OpenFilePopup.LIST_OF_OPTIONS, (List<string>)list);
+        dict.Add(OpenFilePopup.LIST_OF_OPTIONS, list);
         GuiPanelManager.Instance.OpenPopup("LevelEditor/RecoverPopup", dict);
 
     }
@@ -406,7 +406,7 @@ public class LevelEditorMainGuiController : MonoBehaviour
             testFromSelection = true;
             if (LevelEditorController.Instance.SaveLevel(false))
             {
-                LevelEditorController.Instance.TestLevelToSelectedPosition(Level2DEditorController.Instance.lastSelectedTileData, false);
+                LevelEditorController.Instance.TestLevelToSelectedPosition(Level2DEditorController.Instance.LastSelectedPosition, false);
             }
             FileManager.onExistsFileNotOverrideEvent -= this.OnOverrideNeccessary;
         }
@@ -426,7 +426,7 @@ public class LevelEditorMainGuiController : MonoBehaviour
             testAsEndless = true;
             if (LevelEditorController.Instance.SaveLevel(false))
             {
-                LevelEditorController.Instance.TestLevelToSelectedPosition(Level2DEditorController.Instance.lastSelectedTileData, true);
+                LevelEditorController.Instance.TestLevelToSelectedPosition(Level2DEditorController.Instance.LastSelectedPosition, true);
             }
             FileManager.onExistsFileNotOverrideEvent -= this.OnOverrideNeccessary;
         }
