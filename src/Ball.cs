@@ -580,7 +580,7 @@ public class Ball : MonoBehaviour {
 		}
 		ballMove = true;
 		yield return new WaitForSeconds(1);
-		GameController.Instance.startMachine._endMachine.GoOutEmpty();
+		GameController.Instance.startMachine.EndMachine.GoOutEmpty();
 		enabled = false;
 	}
 

@@ -13,7 +13,7 @@ public class StartMachineController : MonoBehaviour {
     StartMachine startMachine;
     StartMachine endMachine;
 
-    public StartMachine _endMachine {
+    public StartMachine EndMachine {
         get {
             return endMachine;
         }

@@ -101,7 +101,7 @@ namespace Game.Tests
             Assert.Equal(GameState.BallAppeared, Game.state);
             Assert.Contains("~ Game Controller/Audio Events(Clone)/Game_Blob_Reveal: Game_Blob_Reveal", session.Show());
             session.PlayToTheEnd();
-            StartMachine end = Game.startMachine._endMachine;
+            StartMachine end = Game.startMachine.EndMachine;
             session.Wait(1);
             Assert.Equal(GameState.FinishedSuccess, Game.state);
             Assert.True(end.suckInParticle.isPlaying);
