@@ -88,21 +88,21 @@ public class StartMachine : MonoBehaviour {
 
         // Only the yaw of the direction toward the camera is kept, plus rotationOffset, so the
         // machine turns about the vertical axis and stays upright.
-        Quaternion tempRot = Quaternion.LookRotation(GameController.Instance.cameraController.gameCamera.transform.position - transform.position);
-        tempRot.eulerAngles = new Vector3(0, tempRot.eulerAngles.y + rotationOffset, 0);
+        Quaternion targetRot = Quaternion.LookRotation(GameController.Instance.cameraController.gameCamera.transform.position - transform.position);
+        targetRot.eulerAngles = new Vector3(0, targetRot.eulerAngles.y + rotationOffset, 0);
 
         if (!toCam) {
-            tempRot = Quaternion.identity;
+            targetRot = Quaternion.identity;
         }
 
         timer = 0;
 
         // timer rises by half the frame time, so the loop lasts about two seconds. Lerp starts
-        // from the current rotation with a growing t, so the turn eases in and reaches tempRot
+        // from the current rotation with a growing t, so the turn eases in and reaches targetRot
         // when timer reaches 1.
         while (timer < 1) {
             timer += Time.deltaTime * 0.5f;
-            transform.rotation = Quaternion.Lerp(transform.rotation, tempRot, timer);
+            transform.rotation = Quaternion.Lerp(transform.rotation, targetRot, timer);
             yield return null;
         }
     }
