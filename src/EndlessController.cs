@@ -58,14 +58,14 @@ public class EndlessController : MonoBehaviour
 
         Position pos = GameController.Instance.ballController.ball.GetPosition();
         lastPlayerPos = pos;
-        foreach (TileData data in levelController.level.LevelData.tiles)
+        foreach (TileData tile in levelController.level.LevelData.tiles)
         {
             // Only tiles left of the ball and more than distanceToDespawn away are freed;
             // positions are collected first so the tile collection is not modified while it is
             // being enumerated.
-            if(data.position.index < pos.index && data.position.DistanceTo(pos) > distanceToDespawn)
+            if(tile.position.index < pos.index && tile.position.DistanceTo(pos) > distanceToDespawn)
             {
-                toFree.Add(data.position);
+                toFree.Add(tile.position);
             }
         }
         for (int i = 0; i < toFree.Count; i++)
@@ -116,8 +116,8 @@ public class EndlessController : MonoBehaviour
         newSegment.tiles = new SparseMatrixTileData();
         for (int i = rightMost.index; i < data.numberOfTiles;)
         {
-            Segment name = SegmentDatabase.Instance.RandomSegment(i);
-            LevelData newSegmentData = SegmentDatabase.Instance.ReadSegment(name);
+            Segment segment = SegmentDatabase.Instance.RandomSegment(i);
+            LevelData newSegmentData = SegmentDatabase.Instance.ReadSegment(segment);
             saveData.segments.Add(newSegmentData);
 
             newSegmentData.tiles.RecalculateBoundsOnDelete();
@@ -165,9 +165,9 @@ public class EndlessController : MonoBehaviour
         // is awaited.
         while (rightMost.index < data.numberOfTiles)
         {
-            Segment name = SegmentDatabase.Instance.RandomSegment(rightMost.index);
-            segmentNamesForIndex.Add(rightMost.index, name.name);
-            LevelData newSegmentData = SegmentDatabase.Instance.ReadSegment(name);
+            Segment segment = SegmentDatabase.Instance.RandomSegment(rightMost.index);
+            segmentNamesForIndex.Add(rightMost.index, segment.name);
+            LevelData newSegmentData = SegmentDatabase.Instance.ReadSegment(segment);
 
             newSegmentData.tiles.Trim();
 
@@ -198,11 +198,11 @@ public class EndlessController : MonoBehaviour
             spline = Resources.Load<CurvySpline>(FileManager.curvyFilesFolderPath + "/" + (data.splinesForLayer[0]).prefabName);
         }
 
-        GameSpline gSpline = levelController.level.Spline;
+        GameSpline gameSpline = levelController.level.Spline;
         CurvySpline currentSpanSpline = null;
-        if (gSpline != null)
+        if (gameSpline != null)
         {
-            currentSpanSpline = (gSpline).GetComponent<CurvySpline>();
+            currentSpanSpline = (gameSpline).GetComponent<CurvySpline>();
         }
 
         CurvySpline next = null;
@@ -226,15 +226,15 @@ public class EndlessController : MonoBehaviour
         rightMost.index += startX + 1;
         rightMost.height += shiftY;
 
-        Level.RuntimeSegment seg = levelController.level.GetLastSegment();
-        Level.WorldCoords coords = levelController.level.GetWorldCoordsForPosition(seg.end);
-        Vector3 pos = Vector3.zero;
+        Level.RuntimeSegment lastSegment = levelController.level.GetLastSegment();
+        Level.WorldCoords coords = levelController.level.GetWorldCoordsForPosition(lastSegment.end);
+        Vector3 tangentOffset = Vector3.zero;
         try
         {
            // The end tangent of the previous spline scaled by tileWidth offsets the new spline one
            // tile ahead along the track. If this throws, the exception is logged and the offset
            // stays zero.
-           pos = seg.spline.GetTangent(1) * ConfigDatabase.Instance.levelConfig.tileWidth;
+           tangentOffset = lastSegment.spline.GetTangent(1) * ConfigDatabase.Instance.levelConfig.tileWidth;
         }
         catch (System.Exception e)
         {
@@ -242,23 +242,23 @@ public class EndlessController : MonoBehaviour
         }
         if (next != null)
         {
-            foreach (CurvySplineSegment segm in next.ControlPointsList)
+            foreach (CurvySplineSegment controlPoint in next.ControlPointsList)
             {
                 // Each control point's prefab position is treated as an offset from the previous
                 // segment's end in world space.
-                Vector3 offset = segm.transform.position;
-                Vector3 newPos = coords.position + pos + offset;
-                segm.SetPosition(newPos);
+                Vector3 offset = controlPoint.transform.position;
+                Vector3 newPos = coords.position + tangentOffset + offset;
+                controlPoint.SetPosition(newPos);
             }
         }
 
-        Level.RuntimeSegment ns = new Level.RuntimeSegment();
-        ns.start = leftMost;
-        ns.end = rightMost;
-        ns.spline = next;
-        ns.env = new List<EnvironmentItem>();
+        Level.RuntimeSegment runtimeSegment = new Level.RuntimeSegment();
+        runtimeSegment.start = leftMost;
+        runtimeSegment.end = rightMost;
+        runtimeSegment.spline = next;
+        runtimeSegment.env = new List<EnvironmentItem>();
 
-        levelController.level.AddNewSegmentSpline(ns);
+        levelController.level.AddNewSegmentSpline(runtimeSegment);
         levelController.level.LevelData.tiles.RecalculateBoundsOnDelete();
 
         this.rightMost = levelController.level.LevelData.tiles.GetRightMost();
@@ -269,7 +269,7 @@ public class EndlessController : MonoBehaviour
         var environmentName = data.environmentName;
         if(next != null && !string.IsNullOrEmpty(environmentName))
         {
-            StartCoroutine(EnvironmentManager.Instance.LoadEnvironment(environmentName, next, ns.OnEnvLoadSuccess, () => { }, 20 ));
+            StartCoroutine(EnvironmentManager.Instance.LoadEnvironment(environmentName, next, runtimeSegment.OnEnvLoadSuccess, () => { }, 20 ));
         }
         if (next != null)
             EnvironmentManager.Instance.CreateGround(next);
@@ -302,7 +302,7 @@ public class EndlessController : MonoBehaviour
         {
             if (next != null)
                 levelController.level.Tiles[this.rightMost].stuffToDestroy.Add(levelController.level.GetLastSegment().spline.gameObject);
-            levelController.level.Tiles[this.rightMost].segment = ns;
+            levelController.level.Tiles[this.rightMost].segment = runtimeSegment;
         }
 
         levelController.level.Prepare();
@@ -314,10 +314,10 @@ public class EndlessController : MonoBehaviour
     /// On a restart the handler is not subscribed again, which avoids a second subscription to
     /// onBallAction. The environment is initialized in every case.
     /// </summary>
-    public void Initialize(LevelController levelController, bool IsEndless, bool isRestarted = false)
+    public void Initialize(LevelController levelController, bool isEndless, bool isRestarted = false)
     {
         this.levelController = levelController;
-        if (IsEndless)
+        if (isEndless)
         {
             if(!isRestarted)
                 GameController.Instance.ballController.onBallAction += OnBallAction;
