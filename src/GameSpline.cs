@@ -148,8 +148,8 @@ public class GameSpline : MonoBehaviour
         CurvySplineSegment prev = selectedSegment;
         CurvySplineSegment next = spline.ControlPointsList[index + 1];
 
-        float addTF = (prev.Distance + next.Distance) / 2f;
-        Vector3 last = spline.InterpolateByDistance(addTF);
+        float midDistance = (prev.Distance + next.Distance) / 2f;
+        Vector3 last = spline.InterpolateByDistance(midDistance);
 
         CurvySplineSegment lastCtrlPoint = spline.Add();
 
