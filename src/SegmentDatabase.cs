@@ -122,9 +122,9 @@ public class SegmentDatabase : MonoBehaviour
     private NoiseEntry actualNoise;
     private Weight forcedWeight;
 
-    public void ReduceCoins(Level currentData, int coins)
+    public void ReduceCoins(Level level, int coins)
     {
-        List<TileData> coinTiles = new List<TileData>(currentData.LevelData.ListPickups(PickupType.Coin));
+        List<TileData> coinTiles = new List<TileData>(level.LevelData.ListPickups(PickupType.Coin));
         Logger.Log($"Reducing {coinTiles.Count} coins to {coins}");
         if (coins < coinTiles.Count)
         {
@@ -132,8 +132,8 @@ public class SegmentDatabase : MonoBehaviour
             for (int i = 0; i < coinTiles.Count - coins; i++)
             {
                 Position p = new Position(coinTiles[i].position.index, coinTiles[i].position.height, coinTiles[i].position.layer);
-                currentData.LevelData.tiles[p].pickupData.type = PickupType.Empty;
-                currentData.Tiles[p].Initialize(currentData, false);
+                level.LevelData.tiles[p].pickupData.type = PickupType.Empty;
+                level.Tiles[p].Initialize(level, false);
             }
         }
     }
@@ -235,10 +235,10 @@ public class SegmentDatabase : MonoBehaviour
     }
     private Difficulty GetNextDifficulty(int tileCount)
     {
-        float c = actualCurve.GetDifficulty(tileCount);
+        float curveDifficulty = actualCurve.GetDifficulty(tileCount);
         float noise = actualNoise.GetNoise(tileCount);
-        float cwn = Mathf.Clamp01(c + noise) ;
-        return GetWeightForDifficulty(cwn).GetDifficulty(RandomFloatRange.Next(random, 0, 1));
+        float noisyDifficulty = Mathf.Clamp01(curveDifficulty + noise) ;
+        return GetWeightForDifficulty(noisyDifficulty).GetDifficulty(RandomFloatRange.Next(random, 0, 1));
     }
 
 
