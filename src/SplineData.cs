@@ -7,8 +7,8 @@ public struct SplineData
     public string prefabName;
 
 
-    public SplineData(string prefabPath)
+    public SplineData(string prefabName)
     {
-        this.prefabName = prefabPath;
+        this.prefabName = prefabName;
     }
 }
