@@ -22,9 +22,9 @@ public class DailyChallengeData
         // DateTime(0) is midnight of the base day, so the seed counts the whole days elapsed since
         // it. Every moment of the same calendar day yields the same seed; for example, 2 days 15
         // hours after the base gives seed 2.
-        DateTime unixBase = new DateTime(0);
-        unixBase = new DateTime(unixBase.Year, unixBase.Month, unixBase.Day, 0, 0, 0);
-        TimeSpan timeToToday = now - unixBase;
+        DateTime baseDay = new DateTime(0);
+        baseDay = new DateTime(baseDay.Year, baseDay.Month, baseDay.Day, 0, 0, 0);
+        TimeSpan timeToToday = now - baseDay;
         seed = timeToToday.Days;
         Logger.Log("Seed: " + seed);
     }
