@@ -25,8 +25,8 @@ public class MoveCurvyController : MonoBehaviour
 
     bool isInitaliazeing = false;
     //Result
-    SplineController sC;
-    CurvySpline cS;
+    SplineController chosenController;
+    CurvySpline chosenSpline;
 
     void Start()
     {
@@ -148,13 +148,13 @@ public class MoveCurvyController : MonoBehaviour
         {
             int r = Random.Range(0, curvyControllers.Count);
 
-            sC = curvyControllers[r];
+            chosenController = curvyControllers[r];
 
-            if (!enabledCurvyControllers.Contains(sC))
+            if (!enabledCurvyControllers.Contains(chosenController))
                 correct = true;
         }
 
-        return sC;
+        return chosenController;
     }
 
     CurvySpline RandomSpline()
@@ -163,13 +163,13 @@ public class MoveCurvyController : MonoBehaviour
 
         while (!correct)
         {
-            cS = splines[Random.Range(0, splines.Count)];
+            chosenSpline = splines[Random.Range(0, splines.Count)];
 
-            if (!usedSplines.Contains(cS))
+            if (!usedSplines.Contains(chosenSpline))
                 correct = true;
         }
 
-        return cS;
+        return chosenSpline;
     }
 
     void HideChild(GameObject parent, bool hide = true)

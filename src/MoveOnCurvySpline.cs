@@ -63,10 +63,10 @@ public class MoveOnCurvySpline : MonoBehaviour
 
                 if (turnOnSpline)
                 {
-                    Vector3 treadSpline = splines[0].GetTangent(posOnSpline[i]);
+                    Vector3 tangent = splines[0].GetTangent(posOnSpline[i]);
                     Vector3 worldRotation = objectsToMove[i].transform.rotation.eulerAngles;
 
-                    objectsToMove[i].transform.rotation = Quaternion.Euler(worldRotation.x, Mathf.Atan2(treadSpline.x, treadSpline.z) * Mathf.Rad2Deg, worldRotation.z);
+                    objectsToMove[i].transform.rotation = Quaternion.Euler(worldRotation.x, Mathf.Atan2(tangent.x, tangent.z) * Mathf.Rad2Deg, worldRotation.z);
                 }
             }
             else
