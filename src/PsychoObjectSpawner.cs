@@ -95,7 +95,7 @@ public class PsychoObjectSpawner : MonoBehaviour
         p.orient = transform;
     }
 
-    Vector3 RandomCircle(float distant = -1)
+    Vector3 RandomCircle(float maxDistance = -1)
     {
         //Create random vector2
         Vector2 dir = Random.insideUnitCircle;
@@ -109,9 +109,9 @@ public class PsychoObjectSpawner : MonoBehaviour
         //Spawn onj in distance between start and end distance
         float distRnd = 0;
 
-        if (distant > 0)
+        if (maxDistance > 0)
         {
-            distRnd = Random.Range(0, distant);
+            distRnd = Random.Range(0, maxDistance);
         }
 
         //Create vector

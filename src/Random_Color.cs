@@ -14,10 +14,10 @@ public class Random_Color : MonoBehaviour {
 
     void Awake() {
         for (int i = 0; i < meshes.Count; i++) {
-            int _random = Random.Range(0, materials.Count);
+            int materialIndex = Random.Range(0, materials.Count);
 
-            if (meshes[i] != null && materials[_random] != null) {
-                meshes[i].material = materials[_random];
+            if (meshes[i] != null && materials[materialIndex] != null) {
+                meshes[i].material = materials[materialIndex];
             } else {
                 Logger.LogError("Hiányzó material: " + this.gameObject.name);
             }

@@ -19,8 +19,8 @@ public class RockInitaliazer : MonoBehaviour
 
 	    if(minMaxScaleY.x > 0 || minMaxScaleY.y > 0)
 	    {
-		    float yRange = Random.Range(minMaxScaleY.x, minMaxScaleY.y);
-            go.transform.localScale = new Vector3(go.transform.localScale.x, yRange, go.transform.localScale.z);
+		    float scaleY = Random.Range(minMaxScaleY.x, minMaxScaleY.y);
+            go.transform.localScale = new Vector3(go.transform.localScale.x, scaleY, go.transform.localScale.z);
         }
 	    else
         {
