@@ -107,17 +107,17 @@ public class SatiricCommentDatabase : MonoBehaviour
 	{
 
         string key = "";
-        int dailyRndm = 0;
+        int entryIndex = 0;
 
         if (isFinished) 
 		{
-            dailyRndm = Random.Range ( 0, dailyStageFinishedPossibleEntryList.Count );
-            key = dailyStageFinishedPossibleEntryList[dailyRndm].key + Random.Range (1, dailyStageFinishedPossibleEntryList[dailyRndm].count + 1);
+            entryIndex = Random.Range ( 0, dailyStageFinishedPossibleEntryList.Count );
+            key = dailyStageFinishedPossibleEntryList[entryIndex].key + Random.Range (1, dailyStageFinishedPossibleEntryList[entryIndex].count + 1);
 		} 
 		else 
 		{
-			dailyRndm = Random.Range ( 0, diedOnDailyStagePossibleEntryList.Count );
-            key = diedOnDailyStagePossibleEntryList[dailyRndm].key + Random.Range (1, diedOnDailyStagePossibleEntryList[dailyRndm].count + 1);
+			entryIndex = Random.Range ( 0, diedOnDailyStagePossibleEntryList.Count );
+            key = diedOnDailyStagePossibleEntryList[entryIndex].key + Random.Range (1, diedOnDailyStagePossibleEntryList[entryIndex].count + 1);
 		}
 
         string text = LanguageManager.Instance.GetTextValue (key).ToUpper();
