@@ -154,7 +154,7 @@ public class DailyChallengeControllerPanel : GiuPanel
         Hashtable levelData = new Hashtable();
         DailyChallengeData data = new DailyChallengeData(DateTime.Now, weight, coins, noOfTiles, difficulty);
         levelData.Add("dailyChallenge", data);
-        SceneLoader.LoadLevel(3, true, levelData);
+        SceneLoader.LoadLevel((int)Scenes.Ingame, true, levelData);
     }
     /// <summary>
     /// Needs at least three dailyWeightEntries, since indexes 0, 1 and 2 serve easy, medium and
