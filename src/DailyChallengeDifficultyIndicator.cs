@@ -37,7 +37,7 @@ public class DailyChallengeDifficultyIndicator : MonoBehaviour
             }
 
             diffText.text =
-                SmartLocalization.LanguageManager.Instance.GetTextValue("DailyChallenge." + diff).ToUpper(); ;
+                SmartLocalization.LanguageManager.Instance.GetTextValue("DailyChallenge." + diff).ToUpper();
         }
     }
 

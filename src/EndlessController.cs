@@ -195,14 +195,14 @@ public class EndlessController : MonoBehaviour
 
         if (data.splinesForLayer.ContainsKey(0))
         {
-            spline = Resources.Load<CurvySpline>(FileManager.curvyFilesFolderPath + "/" + (data.splinesForLayer[0]).prefabName);
+            spline = Resources.Load<CurvySpline>(FileManager.curvyFilesFolderPath + "/" + data.splinesForLayer[0].prefabName);
         }
 
         GameSpline gameSpline = levelController.level.Spline;
         CurvySpline currentSpanSpline = null;
         if (gameSpline != null)
         {
-            currentSpanSpline = (gameSpline).GetComponent<CurvySpline>();
+            currentSpanSpline = gameSpline.GetComponent<CurvySpline>();
         }
 
         CurvySpline next = null;
@@ -351,9 +351,7 @@ public class EndlessController : MonoBehaviour
 
     public LevelData GenerateFirst(bool generateRandomStuffToWarmUpPools = true)
     {
-        LevelData data = new LevelData();
-
-        data = CreateWarmup(5);
+        LevelData data = CreateWarmup(5);
 
         // With the 5-column warmup, rightMost becomes index 4 at height 1.
         rightMost = data.tiles.GetRightMost();

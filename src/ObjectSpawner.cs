@@ -23,7 +23,7 @@ public class ObjectSpawner : MonoBehaviour
 
     void Awake()
     {
-        GameObject instance = Instantiate(prefabToInstantiate) as GameObject;
+        GameObject instance = Instantiate(prefabToInstantiate);
         // Parenting happens first so the local values that follow are measured in this object's
         // space.
         instance.transform.SetParent(transform);

@@ -115,9 +115,7 @@ public class PsychoObjectSpawner : MonoBehaviour
         }
 
         //Create vector
-        Vector3 _vector = new Vector3(dir.x, dir.y, distRnd);
-       
-        return _vector;
+        return new Vector3(dir.x, dir.y, distRnd);
     }
 
     PsychoPoolObjects RandomObject()

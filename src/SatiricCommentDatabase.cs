@@ -146,7 +146,6 @@ public class SatiricCommentDatabase : MonoBehaviour
 	
 	public string ReplaceTagInString (string text, string tag, int min, int max)
 	{
-		string outText = Regex.Replace (text, tag, Random.Range (min, max).ToString() );
-		return outText;
+		return Regex.Replace (text, tag, Random.Range (min, max).ToString() );
 	}
 }
