@@ -95,7 +95,7 @@ public class PsychoObjectSpawner : MonoBehaviour
         p.orient = transform;
     }
 
-    Vector3 RandomCircle(float distant = -1)
+    Vector3 RandomCircle(float maxDistance = -1)
     {
         //Create random vector2
         Vector2 dir = Random.insideUnitCircle;
@@ -109,15 +109,13 @@ public class PsychoObjectSpawner : MonoBehaviour
         //Spawn onj in distance between start and end distance
         float distRnd = 0;
 
-        if (distant > 0)
+        if (maxDistance > 0)
         {
-            distRnd = Random.Range(0, distant);
+            distRnd = Random.Range(0, maxDistance);
         }
 
         //Create vector
-        Vector3 _vector = new Vector3(dir.x, dir.y, distRnd);
-       
-        return _vector;
+        return new Vector3(dir.x, dir.y, distRnd);
     }
 
     PsychoPoolObjects RandomObject()
