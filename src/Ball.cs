@@ -255,36 +255,36 @@ public class Ball : MonoBehaviour {
 		}
 	}
 	private Quaternion RandomRotation() {
-		float y = squezeY >= startSquezeValue + squezeValueOffset ? (Time.deltaTime) : 0;
+		float rotationStep = squezeY >= startSquezeValue + squezeValueOffset ? (Time.deltaTime) : 0;
 		if (!rotateToOrig) {
 			if (rotationDelay <= 0) {
 				if (rotationTime <= 0) {
 					RandomizeRotValues();
 					rotateToOrig = true;
 				} else {
-					rotationTime -= y;
-					Y += y * rotationSpeed;
+					rotationTime -= rotationStep;
+					randomYaw += rotationStep * rotationSpeed;
 				}
 			} else {
-				rotationDelay -= y;
+				rotationDelay -= rotationStep;
 			}
 		} else {
 			if (rotationDelay <= 0) {
-				if (Mathf.Abs(Y) <= 0.01f) {
+				if (Mathf.Abs(randomYaw) <= 0.01f) {
 					RandomizeRotValues();
 					rotateToOrig = false;
 				} else {
-					if (Y > 0) {
-						Y -= y * Mathf.Abs(rotationSpeed);
+					if (randomYaw > 0) {
+						randomYaw -= rotationStep * Mathf.Abs(rotationSpeed);
 					} else {
-						Y += y * Mathf.Abs(rotationSpeed);
+						randomYaw += rotationStep * Mathf.Abs(rotationSpeed);
 					}
 				}
 			} else {
-				rotationDelay -= y;
+				rotationDelay -= rotationStep;
 			}
 		}
-		randomRotation.eulerAngles = new Vector3(0, Y, 0);
+		randomRotation.eulerAngles = new Vector3(0, randomYaw, 0);
 		return randomRotation;
 	}
 	private void RandomizeRotValues() {
@@ -328,7 +328,7 @@ public class Ball : MonoBehaviour {
 			stepJumpLerpNeeded = false;
 		}
 	}
-	private float Y;
+	private float randomYaw;
 	BallParams CalculateParams(BallActionType action, int startIndex, int startHeight, int targetHeight) {
 		BallParams ballParams = new BallParams();
 		ballParams.currentAction = action;
