@@ -98,7 +98,7 @@ public class Ball : MonoBehaviour {
 	private Quaternion toCamRot;
 	private Quaternion origRot;
 
-	List<Vector3> origTrans = new List<Vector3>();
+	List<Vector3> origScales = new List<Vector3>();
 	List<Transform> objToSuckIn = new List<Transform>();
 
 	MovableAccessories moveACC;
@@ -448,7 +448,7 @@ public class Ball : MonoBehaviour {
 		ballMove = true;
 		if (blobPS != null) blobPS.Play();
 		objToSuckIn.Clear();
-		origTrans.Clear();
+		origScales.Clear();
 		animator.enabled = true;
 
 		transform.rotation = CalculateParams(BallActionType.Step, 0, 0, 0).endRotation;
@@ -456,19 +456,19 @@ public class Ball : MonoBehaviour {
 	public IEnumerator Intro() {
 		if (moveACC.handLeftSpot.instancedObject != null) {
 			objToSuckIn.Add(moveACC.handLeftSpot.instancedObject.transform);
-			origTrans.Add(moveACC.handLeftSpot.instancedObject.transform.localScale);
+			origScales.Add(moveACC.handLeftSpot.instancedObject.transform.localScale);
 		}
 		if (moveACC.handRightSpot.instancedObject != null) {
 			objToSuckIn.Add(moveACC.handRightSpot.instancedObject.transform);
-			origTrans.Add(moveACC.handRightSpot.instancedObject.transform.localScale);
+			origScales.Add(moveACC.handRightSpot.instancedObject.transform.localScale);
 		}
 		if (moveACC.headSpot.instancedObject != null) {
 			objToSuckIn.Add(moveACC.headSpot.instancedObject.transform);
-			origTrans.Add(moveACC.headSpot.instancedObject.transform.localScale);
+			origScales.Add(moveACC.headSpot.instancedObject.transform.localScale);
 		}
 		if (moveACC.faceSpot.instancedObject != null) {
 			objToSuckIn.Add(moveACC.faceSpot.instancedObject.transform);
-			origTrans.Add(moveACC.faceSpot.instancedObject.transform.localScale);
+			origScales.Add(moveACC.faceSpot.instancedObject.transform.localScale);
 		}
 		NullAccScale();
 
@@ -498,12 +498,12 @@ public class Ball : MonoBehaviour {
 						finish = true;
 					}
 					float t = scaleCurve.Evaluate(timer / speed);
-					objToSuckIn[r].transform.localScale = Vector3.Lerp(Vector3.one, origTrans[r], timer);
+					objToSuckIn[r].transform.localScale = Vector3.Lerp(Vector3.one, origScales[r], timer);
 					objToSuckIn[r].transform.localScale *= t;
 					yield return null;
 				}
 				objToSuckIn.Remove(objToSuckIn[r]);
-				origTrans.RemoveAt(r);
+				origScales.RemoveAt(r);
 				if (objToSuckIn.Count <= 0) counting = true;
 				yield return null;
 			}
@@ -526,19 +526,19 @@ public class Ball : MonoBehaviour {
 		animator.enabled = false;
 		if (moveACC.handLeftSpot.instancedObject != null) {
 			objToSuckIn.Add(moveACC.handLeftSpot.instancedObject.transform);
-			origTrans.Add(moveACC.handLeftSpot.instancedObject.transform.localScale);
+			origScales.Add(moveACC.handLeftSpot.instancedObject.transform.localScale);
 		}
 		if (moveACC.handRightSpot.instancedObject != null) {
 			objToSuckIn.Add(moveACC.handRightSpot.instancedObject.transform);
-			origTrans.Add(moveACC.handRightSpot.instancedObject.transform.localScale);
+			origScales.Add(moveACC.handRightSpot.instancedObject.transform.localScale);
 		}
 		if (moveACC.headSpot.instancedObject != null) {
 			objToSuckIn.Add(moveACC.headSpot.instancedObject.transform);
-			origTrans.Add(moveACC.headSpot.instancedObject.transform.localScale);
+			origScales.Add(moveACC.headSpot.instancedObject.transform.localScale);
 		}
 		if (moveACC.faceSpot.instancedObject != null) {
 			objToSuckIn.Add(moveACC.faceSpot.instancedObject.transform);
-			origTrans.Add(moveACC.faceSpot.instancedObject.transform.localScale);
+			origScales.Add(moveACC.faceSpot.instancedObject.transform.localScale);
 		}
 		StartCoroutine(OutroRotation());
 		yield return new WaitForSeconds(3);
