@@ -289,7 +289,7 @@ public class Level : MonoBehaviour
         wPos.x = position.index * tileWidth;
         wPos.y = position.height * tileHeight;
         wPos.z = 0.0f;
-        Quaternion identity = Quaternion.identity;
+        Quaternion rotation = Quaternion.identity;
 
         GameSpline spline = null;
 
@@ -301,24 +301,24 @@ public class Level : MonoBehaviour
             var segment = GetSegmentForPosition(position);
             if (segment != null && segment.spline != null)
             {
-                float solowDistance = (position.index - segment.start.index) * tileWidth;
-                Vector3 tangentByDistance = segment.spline.GetTangentByDistance(solowDistance);
+                float distanceToPosition = (position.index - segment.start.index) * tileWidth;
+                Vector3 tangentByDistance = segment.spline.GetTangentByDistance(distanceToPosition);
                 Vector3 vector;
 
-                if (solowDistance > segment.spline.Length)
+                if (distanceToPosition > segment.spline.Length)
                 {
-                    int num = Mathf.FloorToInt(segment.spline.Length / tileWidth);
-                    vector = segment.spline.InterpolateByDistance(num * tileWidth);
-                    vector += (tangentByDistance * tileWidth) * (position.index - segment.start.index - num);
+                    int tilesOnSpline = Mathf.FloorToInt(segment.spline.Length / tileWidth);
+                    vector = segment.spline.InterpolateByDistance(tilesOnSpline * tileWidth);
+                    vector += (tangentByDistance * tileWidth) * (position.index - segment.start.index - tilesOnSpline);
                 }
                 else
                 {
-                    vector = segment.spline.InterpolateByDistance(solowDistance);
+                    vector = segment.spline.InterpolateByDistance(distanceToPosition);
                 }
 
                 wPos.x = vector.x;
                 wPos.z = vector.z;
-                identity = Quaternion.LookRotation(tangentByDistance) * Quaternion.Euler(0f, -90f, 0f);
+                rotation = Quaternion.LookRotation(tangentByDistance) * Quaternion.Euler(0f, -90f, 0f);
             }
             else
             {
@@ -340,14 +340,14 @@ public class Level : MonoBehaviour
                 {
                     distanceToPosition = (position.index - segment.start.index) * tileWidth;
                     tangentByDistance = segment.spline.GetTangentByDistance(distanceToPosition);
-                    var num = Mathf.FloorToInt(segment.spline.Length / tileWidth);
-                    vector = segment.spline.InterpolateByDistance(num * tileWidth);
-                    vector += (tangentByDistance * tileWidth) * (position.index - segment.start.index - num);
+                    var tilesOnSpline = Mathf.FloorToInt(segment.spline.Length / tileWidth);
+                    vector = segment.spline.InterpolateByDistance(tilesOnSpline * tileWidth);
+                    vector += (tangentByDistance * tileWidth) * (position.index - segment.start.index - tilesOnSpline);
                 } else if (distanceToPosition > spline.CurvySpline.Length)
                 {
-                    int num = Mathf.FloorToInt(spline.CurvySpline.Length / tileWidth);
-                    vector = spline.CurvySpline.InterpolateByDistance(num * tileWidth);
-                    vector += (tangentByDistance * tileWidth) * (position.index - num);
+                    int tilesOnSpline = Mathf.FloorToInt(spline.CurvySpline.Length / tileWidth);
+                    vector = spline.CurvySpline.InterpolateByDistance(tilesOnSpline * tileWidth);
+                    vector += (tangentByDistance * tileWidth) * (position.index - tilesOnSpline);
                 }
                 else
                 {
@@ -355,10 +355,10 @@ public class Level : MonoBehaviour
                 }
                 wPos.x = vector.x;
                 wPos.z = vector.z;
-                identity = Quaternion.LookRotation(tangentByDistance) * Quaternion.Euler(0f, -90f, 0f);
+                rotation = Quaternion.LookRotation(tangentByDistance) * Quaternion.Euler(0f, -90f, 0f);
             }
         }
-        return new WorldCoords(wPos, identity);
+        return new WorldCoords(wPos, rotation);
     }
 
     public WorldCoords GetWorldCoordsForPosition(int index, int height, int layer)
