@@ -368,7 +368,7 @@ public class Level : MonoBehaviour
 
     public Tile GetTile(Position position)
     {
-        var tile = (Tile)null;
+        Tile tile = null;
 
         if (tile == null)
         {
