@@ -314,50 +314,50 @@ public class LevelData
 
     private void DoMovingTileSelfState(Position movingTilePosition, int beatIndex, HashSet<TileData> affectedTiles)
     {
-        var movingTileData = GetTile(movingTilePosition);
+        var movingTile = GetTile(movingTilePosition);
         TileData tileData = null;
-        if (movingTileData.movingTileData.originalState == MovingTileState.Right)
+        if (movingTile.movingTileData.originalState == MovingTileState.Right)
         {
             if (beatIndex % 4 == 0)
             {
                 //Affect current
-                movingTileData.movingTileData.state = MovingTileState.Left;
+                movingTile.movingTileData.state = MovingTileState.Left;
             }
 
             if (beatIndex % 4 == 2)
             {
                 //Revert current
-                movingTileData.movingTileData.state = MovingTileState.Right;
+                movingTile.movingTileData.state = MovingTileState.Right;
             }
 
-            movingTileData.IsEmpty = movingTileData.movingTileData.state == MovingTileState.Left;
+            movingTile.IsEmpty = movingTile.movingTileData.state == MovingTileState.Left;
 
             //affect neighbour
-            tileData = GetTile(movingTileData.position.index - 1,
-                movingTileData.position.height, movingTileData.position.layer);
+            tileData = GetTile(movingTile.position.index - 1,
+                movingTile.position.height, movingTile.position.layer);
         }
 
-        if (movingTileData.movingTileData.originalState == MovingTileState.Left)
+        if (movingTile.movingTileData.originalState == MovingTileState.Left)
         {
             if (beatIndex % 4 == 0)
             {
                 //Affect current
-                movingTileData.movingTileData.state = MovingTileState.Right;
+                movingTile.movingTileData.state = MovingTileState.Right;
             }
 
             if (beatIndex % 4 == 2)
             {
                 //Revert current
-                movingTileData.movingTileData.state = MovingTileState.Left;
+                movingTile.movingTileData.state = MovingTileState.Left;
             }
 
-            movingTileData.IsEmpty = movingTileData.movingTileData.state == MovingTileState.Right;
+            movingTile.IsEmpty = movingTile.movingTileData.state == MovingTileState.Right;
             //affect neighbour
-            tileData = GetTile(movingTileData.position.index + 1,
-                movingTileData.position.height, movingTileData.position.layer);
+            tileData = GetTile(movingTile.position.index + 1,
+                movingTile.position.height, movingTile.position.layer);
         }
 
-        affectedTiles.Add(movingTileData);
+        affectedTiles.Add(movingTile);
         //affect neighbour
         tileData.ClearIsEmpty();
         if (!affectedTiles.Contains(tileData))
