@@ -471,7 +471,7 @@ public class GameController : MonoBehaviour, IInputListener, IBeatListener {
             Hashtable data = new Hashtable();
             editorTestData.isGameData = true;
             data.Add(LevelEditorTestData, editorTestData);
-            SceneLoader.LoadLevel(5, true, data);
+            SceneLoader.LoadLevel((int)Scenes.LevelEditor, true, data);
         } else {
             ReturnToMainMenu();
         }
@@ -494,7 +494,7 @@ public class GameController : MonoBehaviour, IInputListener, IBeatListener {
             data[MainMenuGuiManager.FIRST_SCREEN_OF_MENU] = "Main Menu Controller Panel";
         }
 
-        SceneLoader.LoadLevel(2, true, data);
+        SceneLoader.LoadLevel((int)Scenes.MainMenu, true, data);
     }
 
     public void RestartGame(bool fromCheckpoint) {
@@ -576,7 +576,7 @@ public class GameController : MonoBehaviour, IInputListener, IBeatListener {
                     StageData data = new StageData(PrefabDatabase.Instance.levelPacks[pack].levelResources[level], pack, level);
                     Hashtable stageParam = new Hashtable();
                     stageParam.Add(StageData, data);
-                    SceneLoader.LoadLevel(3, true, stageParam);
+                    SceneLoader.LoadLevel((int)Scenes.Ingame, true, stageParam);
                 } catch {
                     GuiPanelManager.Instance.OpenPopup("GenericPopup", GenericMessageData.New()
                         .Message(LanguageManager.Instance.GetTextValue("Popup.Generic.MoreComing"))

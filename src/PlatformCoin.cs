@@ -120,7 +120,7 @@ public class PlatformCoin : MonoBehaviour
         ((MainMenuGuiManager)GuiPanelManager.Instance).BlanketMakeDark();
         yield return new WaitForSeconds(0.6f);
         Shader.DisableKeyword("WORLD_MAP");
-        SceneLoader.LoadLevel(3, true, levelData);
+        SceneLoader.LoadLevel((int)Scenes.Ingame, true, levelData);
     }
 
     public void Deselect()
