@@ -110,12 +110,12 @@ public class PlatformCoin : MonoBehaviour
         {
             TutorialData data = new TutorialData();
             data.levelResource = PrefabDatabase.Instance.levelPacks[0].levelResources[0];
-            levelData.Add("tutorialData", data);
+            levelData.Add(GameController.TutorialData, data);
         }
         else
         {
             StageData mapLevelData = new StageData(levelResource, levelPackNumber, levelNumber);
-            levelData.Add("stageData", mapLevelData);
+            levelData.Add(GameController.StageData, mapLevelData);
         }
         ((MainMenuGuiManager)GuiPanelManager.Instance).BlanketMakeDark();
         yield return new WaitForSeconds(0.6f);
