@@ -202,7 +202,7 @@ public class PlatformCoin : MonoBehaviour
                     return;
                 }
                 percentText.text = percent.ToString() + " %";
-                float ratio = (float)percent / 100f;
+                float ratio = percent / 100f;
                 percentText.color = grad.Evaluate(ratio);
             }
         }
