@@ -33,8 +33,7 @@ public class SparseMatrixTileData : IEnumerable
         // their initial values.
         foreach (KeyValuePair<int, TileData> pair in other.data)
         {
-            TileData val = new TileData(pair.Value);
-            data.Add(pair.Key, val);
+            data.Add(pair.Key, new TileData(pair.Value));
         }
     }
 
