@@ -526,11 +526,11 @@ public class GameController : MonoBehaviour, IInputListener, IBeatListener {
         }
         sceneData.Add(RestartedData, true);
 
-        Level l = levelController.level;
-        l.transform.SetParent(null);
+        Level level = levelController.level;
+        level.transform.SetParent(null);
         if (IsNormalStage || IsTutorial || IsDailyChallenge) {
-            DontDestroyOnLoad(l.gameObject);
-            sceneData.Add(PersistentLevelData, l);
+            DontDestroyOnLoad(level.gameObject);
+            sceneData.Add(PersistentLevelData, level);
         }
 
         FastRestart(sceneData);

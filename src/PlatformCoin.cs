@@ -165,9 +165,9 @@ public class PlatformCoin : MonoBehaviour
     public void UpdateStatus()
     {
         locked = !SaveManager.Instance.IsLevelUnlcokked(levelPackNumber, levelNumber);
-        GameSaveData.LevelProgressSave l = SaveManager.Instance.GetLevelProgress(levelPackNumber, levelNumber);
+        GameSaveData.LevelProgressSave progress = SaveManager.Instance.GetLevelProgress(levelPackNumber, levelNumber);
 
-        bool unlockedAfterUpdated = l.unlockedAndNotShown;
+        bool unlockedAfterUpdated = progress.unlockedAndNotShown;
 
         Deselect();
 
@@ -180,7 +180,7 @@ public class PlatformCoin : MonoBehaviour
             destructor.Destruct(delay);
             StartCoroutine(BoomAfter(delay));
             unlockIndex++;
-            l.unlockedAndNotShown = false;
+            progress.unlockedAndNotShown = false;
         }
         else
         {
