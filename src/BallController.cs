@@ -274,9 +274,7 @@ public class BallController : MonoBehaviour, IBeatListener, IInputListener
 
         // find and add one more tile following the last one returned from getoffsetforaction -> therefore we know where the next tile is
         Position lastTilePosition = path[path.Count - 1];
-        int height = lastTilePosition.height;
-
-        height = levelData.GetTargetHeightForTile(lastTilePosition);
+        int height = levelData.GetTargetHeightForTile(lastTilePosition);
         if (action == BallActionType.SpringNow)
         {
             lastTilePosition.index += 1;

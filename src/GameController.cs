@@ -335,8 +335,7 @@ public class GameController : MonoBehaviour, IInputListener, IBeatListener {
     }
 
     void InitMusic(bool isRestarted = false) {
-        float bpm = BPM;
-        beatController.Initialize(new BeatTimeline(bpm));
+        beatController.Initialize(new BeatTimeline(BPM));
         audioController.InitializeGameAudio(SaveManager.Instance.GetSelectedMusic(), isRestarted);
     }
 
@@ -550,8 +549,7 @@ public class GameController : MonoBehaviour, IInputListener, IBeatListener {
         startMachine.ReInitForRestart();
 
         OnLevelDataSet(sceneData);
-        Level l = levelController.level;
-        l.Revert();
+        levelController.level.Revert();
 
         StartCoroutine(Initialize(true));
     }

@@ -138,8 +138,7 @@ public class PlatformCoin : MonoBehaviour
     void Awake()
     {
         MeshRenderer mr = GetComponentInChildren<MeshRenderer>();
-        Material old = mr.material;
-        material = Instantiate(old);
+        material = Instantiate(mr.material);
         mr.material = material;
         if (colorId == -1)
         {
