@@ -335,8 +335,7 @@ public class GameController : MonoBehaviour, IInputListener, IBeatListener {
     }
 
     void InitMusic(bool isRestarted = false) {
-        float bpm = BPM;
-        beatController.Initialize(new BeatTimeline(bpm));
+        beatController.Initialize(new BeatTimeline(BPM));
         audioController.InitializeGameAudio(SaveManager.Instance.GetSelectedMusic(), isRestarted);
     }
 
@@ -471,7 +470,7 @@ public class GameController : MonoBehaviour, IInputListener, IBeatListener {
             Hashtable data = new Hashtable();
             editorTestData.isGameData = true;
             data.Add(LevelEditorTestData, editorTestData);
-            SceneLoader.LoadLevel(5, true, data);
+            SceneLoader.LoadLevel((int)Scenes.LevelEditor, true, data);
         } else {
             ReturnToMainMenu();
         }
@@ -494,7 +493,7 @@ public class GameController : MonoBehaviour, IInputListener, IBeatListener {
             data[MainMenuGuiManager.FIRST_SCREEN_OF_MENU] = "Main Menu Controller Panel";
         }
 
-        SceneLoader.LoadLevel(2, true, data);
+        SceneLoader.LoadLevel((int)Scenes.MainMenu, true, data);
     }
 
     public void RestartGame(bool fromCheckpoint) {
@@ -526,11 +525,11 @@ public class GameController : MonoBehaviour, IInputListener, IBeatListener {
         }
         sceneData.Add(RestartedData, true);
 
-        Level l = levelController.level;
-        l.transform.SetParent(null);
+        Level level = levelController.level;
+        level.transform.SetParent(null);
         if (IsNormalStage || IsTutorial || IsDailyChallenge) {
-            DontDestroyOnLoad(l.gameObject);
-            sceneData.Add(PersistentLevelData, l);
+            DontDestroyOnLoad(level.gameObject);
+            sceneData.Add(PersistentLevelData, level);
         }
 
         FastRestart(sceneData);
@@ -550,8 +549,7 @@ public class GameController : MonoBehaviour, IInputListener, IBeatListener {
         startMachine.ReInitForRestart();
 
         OnLevelDataSet(sceneData);
-        Level l = levelController.level;
-        l.Revert();
+        levelController.level.Revert();
 
         StartCoroutine(Initialize(true));
     }
@@ -576,7 +574,7 @@ public class GameController : MonoBehaviour, IInputListener, IBeatListener {
                     StageData data = new StageData(PrefabDatabase.Instance.levelPacks[pack].levelResources[level], pack, level);
                     Hashtable stageParam = new Hashtable();
                     stageParam.Add(StageData, data);
-                    SceneLoader.LoadLevel(3, true, stageParam);
+                    SceneLoader.LoadLevel((int)Scenes.Ingame, true, stageParam);
                 } catch {
                     GuiPanelManager.Instance.OpenPopup("GenericPopup", GenericMessageData.New()
                         .Message(LanguageManager.Instance.GetTextValue("Popup.Generic.MoreComing"))

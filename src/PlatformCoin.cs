@@ -110,17 +110,17 @@ public class PlatformCoin : MonoBehaviour
         {
             TutorialData data = new TutorialData();
             data.levelResource = PrefabDatabase.Instance.levelPacks[0].levelResources[0];
-            levelData.Add("tutorialData", data);
+            levelData.Add(GameController.TutorialData, data);
         }
         else
         {
             StageData mapLevelData = new StageData(levelResource, levelPackNumber, levelNumber);
-            levelData.Add("stageData", mapLevelData);
+            levelData.Add(GameController.StageData, mapLevelData);
         }
         ((MainMenuGuiManager)GuiPanelManager.Instance).BlanketMakeDark();
         yield return new WaitForSeconds(0.6f);
         Shader.DisableKeyword("WORLD_MAP");
-        SceneLoader.LoadLevel(3, true, levelData);
+        SceneLoader.LoadLevel((int)Scenes.Ingame, true, levelData);
     }
 
     public void Deselect()
@@ -138,8 +138,7 @@ public class PlatformCoin : MonoBehaviour
     void Awake()
     {
         MeshRenderer mr = GetComponentInChildren<MeshRenderer>();
-        Material old = mr.material;
-        material = Instantiate(old);
+        material = Instantiate(mr.material);
         mr.material = material;
         if (colorId == -1)
         {
@@ -165,9 +164,9 @@ public class PlatformCoin : MonoBehaviour
     public void UpdateStatus()
     {
         locked = !SaveManager.Instance.IsLevelUnlcokked(levelPackNumber, levelNumber);
-        GameSaveData.LevelProgressSave l = SaveManager.Instance.GetLevelProgress(levelPackNumber, levelNumber);
+        GameSaveData.LevelProgressSave progress = SaveManager.Instance.GetLevelProgress(levelPackNumber, levelNumber);
 
-        bool unlockedAfterUpdated = l.unlockedAndNotShown;
+        bool unlockedAfterUpdated = progress.unlockedAndNotShown;
 
         Deselect();
 
@@ -180,7 +179,7 @@ public class PlatformCoin : MonoBehaviour
             destructor.Destruct(delay);
             StartCoroutine(BoomAfter(delay));
             unlockIndex++;
-            l.unlockedAndNotShown = false;
+            progress.unlockedAndNotShown = false;
         }
         else
         {
@@ -202,7 +201,7 @@ public class PlatformCoin : MonoBehaviour
                     return;
                 }
                 percentText.text = percent.ToString() + " %";
-                float ratio = (float)percent / 100f;
+                float ratio = percent / 100f;
                 percentText.color = grad.Evaluate(ratio);
             }
         }
