@@ -20,12 +20,12 @@ public class SampleCharacter : MonoBehaviour
     public bool isUnlocked;
 
     private Coroutine rotateCo;
-    private float q;
+    private float originYaw;
 
     public void Initialize()
     {
         onCreatedCharacter = (a) => { };
-        q = gameObject.transform.localRotation.eulerAngles.y;
+        originYaw = gameObject.transform.localRotation.eulerAngles.y;
         animator = GetComponent<Animator>();
         callAudioEventList = new List<CallAudioEvent>(GetComponentsInChildren<CallAudioEvent>());
     }
@@ -51,9 +51,9 @@ public class SampleCharacter : MonoBehaviour
 
     public IEnumerator RotateBackToOrigin()
     {
-        float currQ = gameObject.transform.localRotation.eulerAngles.y;
+        float currentYaw = gameObject.transform.localRotation.eulerAngles.y;
         Vector3 rotV;
-        if (Mathf.Abs(currQ - q) > 180 || (currQ - q) < 0)
+        if (Mathf.Abs(currentYaw - originYaw) > 180 || (currentYaw - originYaw) < 0)
         {
             rotV = new Vector3(0, 1, 0);
         }
@@ -61,9 +61,9 @@ public class SampleCharacter : MonoBehaviour
         {
             rotV = new Vector3(0, -1, 0);
         }
-        while (Mathf.Abs(currQ - q) > 5)
+        while (Mathf.Abs(currentYaw - originYaw) > 5)
         {
-            currQ = gameObject.transform.localRotation.eulerAngles.y;
+            currentYaw = gameObject.transform.localRotation.eulerAngles.y;
 
             gameObject.transform.Rotate(rotV);
             yield return null;
