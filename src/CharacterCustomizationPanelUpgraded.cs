@@ -172,7 +172,7 @@ public class CharacterCustomizationPanelUpgraded : GiuPanel {
 			if (hat.Prefab != null) {
                 Preloader.Instance.GetHat(hat.id, out var container, out var original, out _);
                 container.transform.SetParent(hatContent.transform, false);
-                var sprite = original.AddComponent<SampleAccessory>();
+                var accessory = original.AddComponent<SampleAccessory>();
 
                 container.name = $"{hat.id}'s Container";
 				hatObjectList.Add(hat);
@@ -181,20 +181,20 @@ public class CharacterCustomizationPanelUpgraded : GiuPanel {
 				original.transform.localPosition = new Vector3(0, 0, 0);
 				original.transform.localRotation = Quaternion.identity;
 
-				sprite.acc = SampleAccessory.AccType.hat;
-				sprite.hatId = hat.id;
-				sprite.isUnlocked = SaveManager.Instance.HasOwnedAccesory(sprite.hatId);
-				sprite.rarity = hat.rarity;
-				sprite.unlockedByList = hat.unlockedBy;
-				SetupUnlockedObjectsForCharacter(sprite, SampleAccessory.AccType.hat);
-				sprite.ShowUnlockedByButtons(false);
+				accessory.acc = SampleAccessory.AccType.hat;
+				accessory.hatId = hat.id;
+				accessory.isUnlocked = SaveManager.Instance.HasOwnedAccesory(accessory.hatId);
+				accessory.rarity = hat.rarity;
+				accessory.unlockedByList = hat.unlockedBy;
+				SetupUnlockedObjectsForCharacter(accessory, SampleAccessory.AccType.hat);
+				accessory.ShowUnlockedByButtons(false);
 
 				accessoryColorHelperList.Add(original.GetComponent<AccessoryColorHelper>());
 
 				// Set accessory's layer (rendering) to CharCustomization's layer (31)
-				SetLayerRecursive(sprite.gameObject, 31);
+				SetLayerRecursive(accessory.gameObject, 31);
 
-				hatList.Add(sprite);
+				hatList.Add(accessory);
 				hatScrollRectSnap.screens++;
 			}
 		}
@@ -228,22 +228,22 @@ public class CharacterCustomizationPanelUpgraded : GiuPanel {
 				    original = right;
 				    accessoryColorHelperList.Add(original.GetComponent<AccessoryColorHelper>());
 				}
-                var sprite = original.AddComponent<SampleAccessory>();
+                var accessory = original.AddComponent<SampleAccessory>();
 
-                sprite.acc = SampleAccessory.AccType.hand;
-				sprite.handId = hand.id;
+                accessory.acc = SampleAccessory.AccType.hand;
+				accessory.handId = hand.id;
 
-                container.name = $"{sprite.handId}'s Container";
-                sprite.isUnlocked = SaveManager.Instance.HasOwnedAccesory(sprite.handId);
-				sprite.rarity = hand.rarity;
-				sprite.unlockedByList = hand.unlockedBy;
-				SetupUnlockedObjectsForCharacter(sprite, SampleAccessory.AccType.hand);
-				sprite.ShowUnlockedByButtons(false);
+                container.name = $"{accessory.handId}'s Container";
+                accessory.isUnlocked = SaveManager.Instance.HasOwnedAccesory(accessory.handId);
+				accessory.rarity = hand.rarity;
+				accessory.unlockedByList = hand.unlockedBy;
+				SetupUnlockedObjectsForCharacter(accessory, SampleAccessory.AccType.hand);
+				accessory.ShowUnlockedByButtons(false);
 
 				// Set accessory's layer (rendering) to CharCustomization's layer (31)
 				SetLayerRecursive(container, 31);
 
-				handList.Add(sprite);
+				handList.Add(accessory);
 				handScrollRectSnap.screens++;
 			}
 		}
