@@ -747,11 +747,7 @@ public class CharacterCustomizationPanelUpgraded : GiuPanel {
 			}
 
 			float x = thisItemPos.x;
-			float y = mid.x;
-			float z = mid.z;
-			float Z = radius * radius + x * x + 2 * x * z - z * z;
-			float CALC = y + Mathf.Sqrt(Z);
-			thisItemPos.z = CALC;
+			thisItemPos.z = mid.x + Mathf.Sqrt(radius * radius + x * x + 2 * x * mid.z - mid.z * mid.z);
 
 			if (isParentingNeededForHandList) {
 			    sample.transform.parent.position = thisItemPos;

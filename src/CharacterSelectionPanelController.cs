@@ -422,12 +422,10 @@ public class CharacterSelectionPanelController : GiuPanel
     {
         foreach (SampleCharacter s in list)
         {
-            Component comp = s;
-            Vector3 position = comp.transform.position;
+            Vector3 position = s.transform.position;
             var x = position.x;
-            var debug = mid.x + Mathf.Sqrt(radius * radius + x * x + 2f * x * mid.z - mid.z * mid.z);
-            position.z = debug;
-            comp.transform.position = position;
+            position.z = mid.x + Mathf.Sqrt(radius * radius + x * x + 2f * x * mid.z - mid.z * mid.z);
+            s.transform.position = position;
         }
     }
 }
