@@ -467,9 +467,9 @@ public class CharacterCustomizationPanelUpgraded : GiuPanel {
 				} else {
 					TryOn(hatObjectList[selectedHatIndex]);
 
-					int handInt = GetHandInt();
-					if (handInt != -1) {
-						TryOn(handObjectList[handInt]);
+					int savedHandIndex = GetSavedHandIndex();
+					if (savedHandIndex != -1) {
+						TryOn(handObjectList[savedHandIndex]);
 					}
 
 					selectButton.gameObject.SetActive(false);
@@ -497,9 +497,9 @@ public class CharacterCustomizationPanelUpgraded : GiuPanel {
 				} else {
 					TryOn(handObjectList[selectedHandIndex]);
 
-					int hatInt = GetHatInt();
-					if (hatInt != -1) {
-						TryOn(hatObjectList[hatInt]);
+					int savedHatIndex = GetSavedHatIndex();
+					if (savedHatIndex != -1) {
+						TryOn(hatObjectList[savedHatIndex]);
 					}
 
 					selectButton.gameObject.SetActive(false);
@@ -540,7 +540,7 @@ public class CharacterCustomizationPanelUpgraded : GiuPanel {
 	    IsTryingOn = true;
 	}
 
-	private int GetHatInt() {
+	private int GetSavedHatIndex() {
 		HatId hatId = characterSave.hatAccesory.hatId;
 		for (int i = 0; i < hatObjectList.Count; i++) {
 			if (hatObjectList[i].id == hatId) {
@@ -579,7 +579,7 @@ public class CharacterCustomizationPanelUpgraded : GiuPanel {
 	    IsTryingOn = true;
 	}
 
-	private int GetHandInt() {
+	private int GetSavedHandIndex() {
 		HandId handId = characterSave.handAccesory.handId;
 		for (int i = 0; i < handObjectList.Count; i++) {
 			if (handObjectList[i].id == handId) {
