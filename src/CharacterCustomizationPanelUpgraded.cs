@@ -707,10 +707,10 @@ public class CharacterCustomizationPanelUpgraded : GiuPanel {
 	private Action<bool> onRotate = delegate { };
 
 	bool isPressingRotateLeft;
-	public void Rotate(bool right) {
+	public void Rotate(bool left) {
 		selectedCharaterObject.transform.Rotate(
 			0,
-			right ? 1 * rotationRate * Time.deltaTime : -1 * rotationRate * Time.deltaTime,
+			left ? 1 * rotationRate * Time.deltaTime : -1 * rotationRate * Time.deltaTime,
 			0,
 			Space.World
 		);

@@ -388,9 +388,9 @@ public class CharacterSelectionPanelController : GiuPanel
         onRotate(false);
     }
 
-    public void Rotate(bool right)
+    public void Rotate(bool left)
     {
-        characterList[selectedCharIndex].transform.Rotate(0, right ? 1 * rotationRate * Time.deltaTime : -1 * rotationRate * Time.deltaTime, 0);
+        characterList[selectedCharIndex].transform.Rotate(0, left ? 1 * rotationRate * Time.deltaTime : -1 * rotationRate * Time.deltaTime, 0);
     }
 
     private void Update()
