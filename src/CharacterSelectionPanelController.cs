@@ -185,9 +185,9 @@ public class CharacterSelectionPanelController : GiuPanel
 		GameObject.Instantiate(tapiPrefab, characterList[characterList.Count - 1].transform.parent).GetComponent<ScrollListTouchyToEdge>().DO();
     }
 
-    private IEnumerator SetLayer(GameObject blob)
+    private IEnumerator SetLayer(GameObject character)
     {
-        SetLayerRecursive(blob.gameObject, 31);
+        SetLayerRecursive(character, 31);
         yield return null;
         yield return null;
         yield return null;
@@ -195,7 +195,7 @@ public class CharacterSelectionPanelController : GiuPanel
         yield return null;
         yield return null;
         yield return null;
-        SetLayerRecursive(blob.gameObject, 31);
+        SetLayerRecursive(character, 31);
     }
 
     void OnCharacterPurchased()
