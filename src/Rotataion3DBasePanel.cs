@@ -21,13 +21,13 @@ public class Rotataion3DBasePanel : GiuPanel
         var degreeBetween = 360f / debugItemList.Count;
         for (int i = 0; i < debugItemList.Count; i++)
         {
-            var Item = GameObject.Instantiate(itemParentPrefab);
-            Item.transform.SetParent(itemParentPrefab.transform.parent);
-            Item.transform.position = centerPoint.position;
-            Item.transform.localRotation = centerPoint.localRotation;
-            debugItemList[i].transform.SetParent(Item.transform);
+            var itemParent = GameObject.Instantiate(itemParentPrefab);
+            itemParent.transform.SetParent(itemParentPrefab.transform.parent);
+            itemParent.transform.position = centerPoint.position;
+            itemParent.transform.localRotation = centerPoint.localRotation;
+            debugItemList[i].transform.SetParent(itemParent.transform);
             debugItemList[i].transform.localPosition = new Vector3(0, 0, -rSelectorRadius);
-            Item.transform.Rotate(Vector3.up, degreeBetween * i);
+            itemParent.transform.Rotate(Vector3.up, degreeBetween * i);
         }
         itemParentPrefab.gameObject.SetActive(false);
     }
