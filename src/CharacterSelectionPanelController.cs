@@ -144,7 +144,7 @@ public class CharacterSelectionPanelController : GiuPanel
             Preloader.Instance.GetCharacter(characterId, out parent, out g);
             parent.transform.SetParent(content.transform, false);
             //Move to other camera
-            parent.gameObject.layer = 31;
+            parent.layer = 31;
             StartCoroutine(SetLayer(g));
             g.transform.localPosition = new Vector3(g.transform.localPosition.x, 0, -1000);
 

@@ -29,6 +29,6 @@ public class Rotataion3DBasePanel : GiuPanel
             debugItemList[i].transform.localPosition = new Vector3(0, 0, -rSelectorRadius);
             itemParent.transform.Rotate(Vector3.up, degreeBetween * i);
         }
-        itemParentPrefab.gameObject.SetActive(false);
+        itemParentPrefab.SetActive(false);
     }
 }
