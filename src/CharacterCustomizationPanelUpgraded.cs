@@ -172,7 +172,7 @@ public class CharacterCustomizationPanelUpgraded : GiuPanel {
 			if (hat.Prefab != null) {
                 Preloader.Instance.GetHat(hat.id, out var container, out var original, out _);
                 container.transform.SetParent(hatContent.transform, false);
-                var sprite = original.AddComponent<SampleAccessory>();
+                var accessory = original.AddComponent<SampleAccessory>();
 
                 container.name = $"{hat.id}'s Container";
 				hatObjectList.Add(hat);
@@ -181,20 +181,20 @@ public class CharacterCustomizationPanelUpgraded : GiuPanel {
 				original.transform.localPosition = new Vector3(0, 0, 0);
 				original.transform.localRotation = Quaternion.identity;
 
-				sprite.acc = SampleAccessory.AccType.hat;
-				sprite.hatId = hat.id;
-				sprite.isUnlocked = SaveManager.Instance.HasOwnedAccesory(sprite.hatId);
-				sprite.rarity = hat.rarity;
-				sprite.unlockedByList = hat.unlockedBy;
-				SetupUnlockedObjectsForCharacter(sprite, SampleAccessory.AccType.hat);
-				sprite.ShowUnlockedByButtons(false);
+				accessory.acc = SampleAccessory.AccType.hat;
+				accessory.hatId = hat.id;
+				accessory.isUnlocked = SaveManager.Instance.HasOwnedAccesory(accessory.hatId);
+				accessory.rarity = hat.rarity;
+				accessory.unlockedByList = hat.unlockedBy;
+				SetupUnlockedObjectsForCharacter(accessory, SampleAccessory.AccType.hat);
+				accessory.ShowUnlockedByButtons(false);
 
 				accessoryColorHelperList.Add(original.GetComponent<AccessoryColorHelper>());
 
 				// Set accessory's layer (rendering) to CharCustomization's layer (31)
-				SetLayerRecursive(sprite.gameObject, 31);
+				SetLayerRecursive(accessory.gameObject, 31);
 
-				hatList.Add(sprite);
+				hatList.Add(accessory);
 				hatScrollRectSnap.screens++;
 			}
 		}
@@ -228,22 +228,22 @@ public class CharacterCustomizationPanelUpgraded : GiuPanel {
 				    original = right;
 				    accessoryColorHelperList.Add(original.GetComponent<AccessoryColorHelper>());
 				}
-                var sprite = original.AddComponent<SampleAccessory>();
+                var accessory = original.AddComponent<SampleAccessory>();
 
-                sprite.acc = SampleAccessory.AccType.hand;
-				sprite.handId = hand.id;
+                accessory.acc = SampleAccessory.AccType.hand;
+				accessory.handId = hand.id;
 
-                container.name = $"{sprite.handId}'s Container";
-                sprite.isUnlocked = SaveManager.Instance.HasOwnedAccesory(sprite.handId);
-				sprite.rarity = hand.rarity;
-				sprite.unlockedByList = hand.unlockedBy;
-				SetupUnlockedObjectsForCharacter(sprite, SampleAccessory.AccType.hand);
-				sprite.ShowUnlockedByButtons(false);
+                container.name = $"{accessory.handId}'s Container";
+                accessory.isUnlocked = SaveManager.Instance.HasOwnedAccesory(accessory.handId);
+				accessory.rarity = hand.rarity;
+				accessory.unlockedByList = hand.unlockedBy;
+				SetupUnlockedObjectsForCharacter(accessory, SampleAccessory.AccType.hand);
+				accessory.ShowUnlockedByButtons(false);
 
 				// Set accessory's layer (rendering) to CharCustomization's layer (31)
 				SetLayerRecursive(container, 31);
 
-				handList.Add(sprite);
+				handList.Add(accessory);
 				handScrollRectSnap.screens++;
 			}
 		}
@@ -467,9 +467,9 @@ public class CharacterCustomizationPanelUpgraded : GiuPanel {
 				} else {
 					TryOn(hatObjectList[selectedHatIndex]);
 
-					int handInt = GetHandInt();
-					if (handInt != -1) {
-						TryOn(handObjectList[handInt]);
+					int savedHandIndex = GetSavedHandIndex();
+					if (savedHandIndex != -1) {
+						TryOn(handObjectList[savedHandIndex]);
 					}
 
 					selectButton.gameObject.SetActive(false);
@@ -497,9 +497,9 @@ public class CharacterCustomizationPanelUpgraded : GiuPanel {
 				} else {
 					TryOn(handObjectList[selectedHandIndex]);
 
-					int hatInt = GetHatInt();
-					if (hatInt != -1) {
-						TryOn(hatObjectList[hatInt]);
+					int savedHatIndex = GetSavedHatIndex();
+					if (savedHatIndex != -1) {
+						TryOn(hatObjectList[savedHatIndex]);
 					}
 
 					selectButton.gameObject.SetActive(false);
@@ -540,7 +540,7 @@ public class CharacterCustomizationPanelUpgraded : GiuPanel {
 	    IsTryingOn = true;
 	}
 
-	private int GetHatInt() {
+	private int GetSavedHatIndex() {
 		HatId hatId = characterSave.hatAccesory.hatId;
 		for (int i = 0; i < hatObjectList.Count; i++) {
 			if (hatObjectList[i].id == hatId) {
@@ -579,7 +579,7 @@ public class CharacterCustomizationPanelUpgraded : GiuPanel {
 	    IsTryingOn = true;
 	}
 
-	private int GetHandInt() {
+	private int GetSavedHandIndex() {
 		HandId handId = characterSave.handAccesory.handId;
 		for (int i = 0; i < handObjectList.Count; i++) {
 			if (handObjectList[i].id == handId) {
@@ -707,10 +707,10 @@ public class CharacterCustomizationPanelUpgraded : GiuPanel {
 	private Action<bool> onRotate = delegate { };
 
 	bool isPressingRotateLeft;
-	public void Rotate(bool right) {
+	public void Rotate(bool left) {
 		selectedCharaterObject.transform.Rotate(
 			0,
-			right ? 1 * rotationRate * Time.deltaTime : -1 * rotationRate * Time.deltaTime,
+			left ? 1 * rotationRate * Time.deltaTime : -1 * rotationRate * Time.deltaTime,
 			0,
 			Space.World
 		);
@@ -747,11 +747,7 @@ public class CharacterCustomizationPanelUpgraded : GiuPanel {
 			}
 
 			float x = thisItemPos.x;
-			float y = mid.x;
-			float z = mid.z;
-			float Z = radius * radius + x * x + 2 * x * z - z * z;
-			float CALC = y + Mathf.Sqrt(Z);
-			thisItemPos.z = CALC;
+			thisItemPos.z = mid.x + Mathf.Sqrt(radius * radius + x * x + 2 * x * mid.z - mid.z * mid.z);
 
 			if (isParentingNeededForHandList) {
 			    sample.transform.parent.position = thisItemPos;

@@ -144,7 +144,7 @@ public class CharacterSelectionPanelController : GiuPanel
             Preloader.Instance.GetCharacter(characterId, out parent, out g);
             parent.transform.SetParent(content.transform, false);
             //Move to other camera
-            parent.gameObject.layer = 31;
+            parent.layer = 31;
             StartCoroutine(SetLayer(g));
             g.transform.localPosition = new Vector3(g.transform.localPosition.x, 0, -1000);
 
@@ -185,9 +185,9 @@ public class CharacterSelectionPanelController : GiuPanel
 		GameObject.Instantiate(tapiPrefab, characterList[characterList.Count - 1].transform.parent).GetComponent<ScrollListTouchyToEdge>().DO();
     }
 
-    private IEnumerator SetLayer(GameObject blob)
+    private IEnumerator SetLayer(GameObject character)
     {
-        SetLayerRecursive(blob.gameObject, 31);
+        SetLayerRecursive(character, 31);
         yield return null;
         yield return null;
         yield return null;
@@ -195,7 +195,7 @@ public class CharacterSelectionPanelController : GiuPanel
         yield return null;
         yield return null;
         yield return null;
-        SetLayerRecursive(blob.gameObject, 31);
+        SetLayerRecursive(character, 31);
     }
 
     void OnCharacterPurchased()
@@ -388,9 +388,9 @@ public class CharacterSelectionPanelController : GiuPanel
         onRotate(false);
     }
 
-    public void Rotate(bool right)
+    public void Rotate(bool left)
     {
-        characterList[selectedCharIndex].transform.Rotate(0, right ? 1 * rotationRate * Time.deltaTime : -1 * rotationRate * Time.deltaTime, 0);
+        characterList[selectedCharIndex].transform.Rotate(0, left ? 1 * rotationRate * Time.deltaTime : -1 * rotationRate * Time.deltaTime, 0);
     }
 
     private void Update()
@@ -422,12 +422,10 @@ public class CharacterSelectionPanelController : GiuPanel
     {
         foreach (SampleCharacter s in list)
         {
-            Component comp = s;
-            Vector3 position = comp.transform.position;
+            Vector3 position = s.transform.position;
             var x = position.x;
-            var debug = mid.x + Mathf.Sqrt(radius * radius + x * x + 2f * x * mid.z - mid.z * mid.z);
-            position.z = debug;
-            comp.transform.position = position;
+            position.z = mid.x + Mathf.Sqrt(radius * radius + x * x + 2f * x * mid.z - mid.z * mid.z);
+            s.transform.position = position;
         }
     }
 }
