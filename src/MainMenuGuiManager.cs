@@ -2,9 +2,9 @@
  * Picks which panel the main menu opens first and manages the two full-screen blanket overlays.
  * Awake shows both blankets, sets the frame rate from the current quality preset, makes Back on an
  * empty history open a quit-confirmation popup, and initializes ads and analytics. When level data
- * names a first screen, OnLevelDataSet clears akarmi, hides the white blanket and opens that panel
- * after two frames. Otherwise Start hides the blanket and, two frames later, falls back to the
- * base Start only if no id was set.
+ * names a first screen, OnLevelDataSet clears noPanelPicked, hides the white blanket and opens
+ * that panel after two frames. Otherwise Start hides the blanket and, two frames later, falls back
+ * to the base Start only if no id was set.
  */
 using UnityEngine;
 using System.Collections.Generic;
@@ -19,7 +19,7 @@ public class MainMenuGuiManager : GuiPanelManager
     /// Stays true unless OnLevelDataSet picked a panel. Start hides the dark blanket only while it
     /// is true, so a picked panel keeps the blanket until its "GameInitialized" trigger fires.
     /// </summary>
-    bool akarmi = true;
+    bool noPanelPicked = true;
 
     public static string FIRST_SCREEN_OF_MENU = "FIRST_SCREEN_OF_MENU";
     public static string MESSAGE_TO_PANEL = "MESSAGE_TO_PANEL";
@@ -72,7 +72,7 @@ public class MainMenuGuiManager : GuiPanelManager
             id = obj;
         }
         if (id == null) { return; }
-        akarmi = false;
+        noPanelPicked = false;
         StartCoroutine(_OpenPanelNow(id, msg));
     }
 
@@ -102,7 +102,7 @@ public class MainMenuGuiManager : GuiPanelManager
 
     protected override void Start()
     {
-        if (akarmi && blanketAnimator != null)
+        if (noPanelPicked && blanketAnimator != null)
         {
             blanketAnimator.gameObject.SetActive(false);
         }
