@@ -59,13 +59,13 @@ public class MainMenuControllerPanel : GiuPanel
         playToggleGroup.Add (relayModeToggle);
 
         gameModeText.text = LanguageManager.Instance.GetTextValue("MainMenu.Mode.SelectGameMode").ToUpper();
-        onModeSelection += wo;
+        onModeSelection += ShowModeName;
         lastPlayedModeToggle = adventureModeToggle;
 
         updateRareAd();
     }
 
-    void wo (GameMode mode)
+    void ShowModeName (GameMode mode)
     {
         gameModeText.text = LanguageManager.Instance.GetTextValue("MainMenu.Mode." + mode.ToString ()).ToUpper ();
     }
