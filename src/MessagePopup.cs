@@ -16,16 +16,16 @@ public class MessagePopup : GiuPanel
     {
         base.OnOpened(messages);
         // Opening requires a messages dictionary that contains a "type" key.
-        string a=messages["type"].ToString();
-        if (a.Equals("comingsoon"))
+        string messageType=messages["type"].ToString();
+        if (messageType.Equals("comingsoon"))
         {
             messageText.text = SmartLocalization.LanguageManager.Instance.GetTextValue("ComingSoon");
         }
-        else if (a.Equals("rareadlimit")){
+        else if (messageType.Equals("rareadlimit")){
            messageText.text = SmartLocalization.LanguageManager.Instance.GetTextValue("RareVideo");
         }
 
-        else if (a.Equals("watchadlimit")){
+        else if (messageType.Equals("watchadlimit")){
            messageText.text = SmartLocalization.LanguageManager.Instance.GetTextValue("WatchAdLimit");
         }
     }
