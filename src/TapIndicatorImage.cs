@@ -13,7 +13,7 @@ public class TapIndicatorImage : MonoBehaviour
     private Material mat;
     private int idMyTime;
     private int idColor;
-    private Coroutine c; // 코루틴
+    private Coroutine timeRoutine; // 코루틴
     
     List<Vector3> uv1 = new List<Vector3>();
     List<Vector3> uv2 = new List<Vector3>();
@@ -74,9 +74,9 @@ public class TapIndicatorImage : MonoBehaviour
     public void Show()
     {
         // 진행 중인 코루틴이 있다면 중단
-        if (c != null)
+        if (timeRoutine != null)
         {
-            StopCoroutine(c);
+            StopCoroutine(timeRoutine);
         }
 
         mat.SetFloat(idMyTime, 0);
@@ -99,7 +99,7 @@ public class TapIndicatorImage : MonoBehaviour
 
         filter.mesh = mesh;
 
-        c = StartCoroutine(UpdateTime());
+        timeRoutine = StartCoroutine(UpdateTime());
     }
 
     /// <summary>
@@ -119,9 +119,9 @@ public class TapIndicatorImage : MonoBehaviour
         }
     }
 
-    public void PlayAnim(bool v)
+    public void PlayAnim(bool hit)
     {
-        if (v)
+        if (hit)
         {
             mat.SetColor(idColor, Color.green);
         }
