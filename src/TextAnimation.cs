@@ -30,12 +30,12 @@ public class TextAnimation : Text
         var t = 0f;
         while (t < 1)
         {
-            const float dirX = 1.5f;
+            const float speed = 1.5f;
             material.SetFloat(idMyTime, t);
             
             
             
-            t += Time.deltaTime * dirX;
+            t += Time.deltaTime * speed;
                     
             yield return null;
         }            
