@@ -92,9 +92,9 @@ public class ThreeDMenuController : MonoBehaviour {
 
     public void LoadLevel(int level) {
         // Level 1 maps to levelResources index 0.
-        int ldBracket = level - 1;
+        int levelIndex = level - 1;
 
-        StageData stageData = new StageData(PrefabDatabase.Instance.levelPacks[levelPackNumber].levelResources[ldBracket],levelPackNumber,ldBracket);
+        StageData stageData = new StageData(PrefabDatabase.Instance.levelPacks[levelPackNumber].levelResources[levelIndex],levelPackNumber,levelIndex);
 
         // The next scene receives the stage under the key stageData.
         Hashtable values = new Hashtable();
