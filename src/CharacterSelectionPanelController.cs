@@ -181,8 +181,8 @@ public class CharacterSelectionPanelController : GiuPanel
             trashList.Add(parent);
         }
 
-		GameObject.Instantiate(tapiPrefab, characterList[0].transform.parent).GetComponent<ScrollListTouchyToEdge>().DO();
-		GameObject.Instantiate(tapiPrefab, characterList[characterList.Count - 1].transform.parent).GetComponent<ScrollListTouchyToEdge>().DO();
+		GameObject.Instantiate(tapiPrefab, characterList[0].transform.parent).GetComponent<ScrollListTouchyToEdge>().FitToScreen();
+		GameObject.Instantiate(tapiPrefab, characterList[characterList.Count - 1].transform.parent).GetComponent<ScrollListTouchyToEdge>().FitToScreen();
     }
 
     private IEnumerator SetLayer(GameObject blob)

@@ -12,7 +12,7 @@ public class ScrollListTouchyToEdge : MonoBehaviour
         rParent = transform.parent.GetComponent<RectTransform>();
     }
 
-    public void DO()
+    public void FitToScreen()
     {
         r.sizeDelta = new Vector2(Screen.width, rParent.GetHeight());
     }
