@@ -66,10 +66,10 @@ public class DeadPanel : GiuPanel {
 
    private IEnumerator Colorize(float countDownTime) {
       float startTime = Time.time;
-      float add = 0f;
+      float elapsed = 0f;
       while (enabled) {
-         add += Time.deltaTime;
-         float ratio = (add) / countDownTime;
+         elapsed += Time.deltaTime;
+         float ratio = elapsed / countDownTime;
          timerText.color = timerGradient.Evaluate(ratio);
          clockMat.SetFloat(timeId, ratio);
          while (timer.paused) {
