@@ -17,6 +17,6 @@ public class LevelSelectionControllerPanel : GiuPanel {
         StageData stageData = new StageData (PrefabDatabase.Instance.levelPacks [levelPackNumber].levelResources [levelNum], levelPackNumber, levelNum);
 	    Hashtable parameters = new Hashtable ();
         parameters.Add ("stageData", stageData);
-        SceneLoader.LoadLevel(3, parameters);
+        SceneLoader.LoadLevel((int)Scenes.Ingame, parameters);
 	}
 }

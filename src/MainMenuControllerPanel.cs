@@ -265,7 +265,7 @@ public class MainMenuControllerPanel : GiuPanel
 		endlessData.testSegment = s;
 		Hashtable parameters = new Hashtable ();
 		parameters.Add ("endlessData", endlessData);
-		SceneLoader.LoadLevel (3, true, parameters);
+		SceneLoader.LoadLevel ((int)Scenes.Ingame, true, parameters);
 	}
 
     public void Update()
