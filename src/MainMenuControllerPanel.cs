@@ -88,7 +88,7 @@ public class MainMenuControllerPanel : GiuPanel
     {
         base.OnWillClosed (id);
         Shader.EnableKeyword ("METAL_MULT");
-        lastPlayedModeToggle = (MenuToggle)(playToggleGroup.GetSelected () as MenuToggle);
+        lastPlayedModeToggle = playToggleGroup.GetSelected () as MenuToggle;
     }
 
     public void DeactivateSelectedLaserBeforeMenuAnimation () 

@@ -86,14 +86,14 @@ public class MainMenuGuiManager : GuiPanelManager
        AddPanelHistory("Main Menu Controller Panel");
         // For these three panel ids, the dark blanket gets "GameInitialized" just before the panel
         // opens. Any other id opens with the blanket left as it is.
-        if (id == "WorldMapPanel") { (GetLoadedPanelWithId("WorldMapPanel").panel as GuiAnimatorControlledByPanel).onPreOpenedAction.AddListener(()=> {
+        if (id == "WorldMapPanel") { GetLoadedPanelWithId("WorldMapPanel").panel.onPreOpenedAction.AddListener(()=> {
             blanketAnimator.SetTrigger("GameInitialized");
         }); }
-        if(id== "Daily Challenge Controller Panel") { (GetLoadedPanelWithId("Daily Challenge Controller Panel").panel as GuiAnimatorControlledByPanel).onPreOpenedAction.AddListener(()=> {
+        if(id== "Daily Challenge Controller Panel") { GetLoadedPanelWithId("Daily Challenge Controller Panel").panel.onPreOpenedAction.AddListener(()=> {
             blanketAnimator.SetTrigger("GameInitialized");
         }); }
 
-        if (id == "Main Menu Controller Panel") { (GetLoadedPanelWithId("Main Menu Controller Panel").panel as GuiAnimatorControlledByPanel).onPreOpenedAction.AddListener(()=> {
+        if (id == "Main Menu Controller Panel") { GetLoadedPanelWithId("Main Menu Controller Panel").panel.onPreOpenedAction.AddListener(()=> {
             blanketAnimator.SetTrigger("GameInitialized");
         }); }
 

@@ -132,7 +132,7 @@ public class ResultsPanel : GiuPanel {
             toDoubleCoinText.text = (GameController.Instance.PlayStats.NumberOfCoinsCollected * 2).ToString();
         }
 
-        timeText.text = string.Format("{0:f2} s", (float)(GameController.Instance.PlayStats.numOfBeats / GameController.BPM * 60));
+        timeText.text = string.Format("{0:f2} s", GameController.Instance.PlayStats.numOfBeats / GameController.BPM * 60);
 
         okayButton.onClick.AddListener(OnReturnToMainMenuPressed);
 
