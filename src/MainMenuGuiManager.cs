@@ -62,14 +62,12 @@ public class MainMenuGuiManager : GuiPanelManager
     {
         if (data.ContainsKey(FIRST_SCREEN_OF_MENU))
         {
-            var obj = data[FIRST_SCREEN_OF_MENU] as string;
+            id = data[FIRST_SCREEN_OF_MENU] as string;
             // The message is read only alongside a first screen. A value that is not a
             // Dictionary<object, object> becomes null through the as cast.
             if (data.ContainsKey(MESSAGE_TO_PANEL)) { 
                 msg = data[MESSAGE_TO_PANEL] as Dictionary<object, object>;
                 }
-            
-            id = obj;
         }
         if (id == null) { return; }
         noPanelPicked = false;

@@ -110,12 +110,10 @@ public class Preloader : MonoBehaviour
     {
         foreach (var item in PrefabDatabase.Instance.GetAllBallPrefab())
         {
-            Component component = item;
-
             var container = Instantiate(characterContainerPrefab, transform, false);
-            var blob = Instantiate(component.gameObject, container.transform);
+            var blob = Instantiate(item.gameObject, container.transform);
 
-            var id = component.GetComponent<MovableAccessories>().thisCharacter;
+            var id = item.GetComponent<MovableAccessories>().thisCharacter;
 
             containers.Add(id, container);
             characters.Add(id, blob);

@@ -214,8 +214,7 @@ public class ResultsPanel : GiuPanel {
         int levelPack = GameController.Instance.stageData.levelPackNumber;
         int levelNumber = GameController.Instance.stageData.levelNumber;
 
-        int levelNr = GetLevelNumber(levelPack, levelNumber);
-        return levelNr;
+        return GetLevelNumber(levelPack, levelNumber);
     }
 
     private static int GetLevelNumber(int levelPack, int levelNumber) {
