@@ -41,12 +41,11 @@ namespace ALLETOR.GuiManager
             Instance = this;
             foreach (GuiAnimatorControlledByPanel panel in GetComponentsInChildren<GuiAnimatorControlledByPanel>(true))
             {
-                GuiAnimatorControlledByPanel p = panel;
                 panel.id = PathBelowManager(panel.transform);
                 panel.Init();
                 // Popups also close themselves, so every close takes them off the stack.
-                panel.onPreWillClosedAction.AddListener(() => { closing.Add(p); openPopups.Remove(p); });
-                panel.onWillClosedAction.AddListener(() => closing.Remove(p));
+                panel.onPreWillClosedAction.AddListener(() => { closing.Add(panel); openPopups.Remove(panel); });
+                panel.onWillClosedAction.AddListener(() => closing.Remove(panel));
                 if (panel.type == PanelType.PopupPanel)
                 {
                     popups[panel.id] = panel;
