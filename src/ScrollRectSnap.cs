@@ -5,9 +5,9 @@
  * The pages lie evenly along the ScrollRect's horizontal position, page i of `screens` at
  * i / (screens - 1). A drag of the list (or of the edge pads that widen its drag area) starts a
  * scroll; when it ends the list settles on the nearest page, or on the next one in the drag's
- * direction when the drag was a swipe that did not leave its page. While the list moves, ScrollingEvent gets the page nearest to its position
- * every frame; EndScrollingEvent gets the page it settled on. SetSelectedID jumps to a page
- * without raising any event.
+ * direction when the drag was a swipe that did not leave its page. While the list moves,
+ * ScrollingEvent gets the page nearest to its position every frame; EndScrollingEvent gets the
+ * page it settled on. SetSelectedID jumps to a page without raising any event.
  */
 using System;
 using UnityEngine;
