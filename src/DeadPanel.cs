@@ -65,7 +65,6 @@ public class DeadPanel : GiuPanel {
    }
 
    private IEnumerator Colorize(float countDownTime) {
-      float startTime = Time.time;
       float elapsed = 0f;
       while (enabled) {
          elapsed += Time.deltaTime;
