@@ -59,13 +59,13 @@ public class MainMenuControllerPanel : GiuPanel
         playToggleGroup.Add (relayModeToggle);
 
         gameModeText.text = LanguageManager.Instance.GetTextValue("MainMenu.Mode.SelectGameMode").ToUpper();
-        onModeSelection += wo;
+        onModeSelection += ShowModeName;
         lastPlayedModeToggle = adventureModeToggle;
 
         updateRareAd();
     }
 
-    void wo (GameMode mode)
+    void ShowModeName (GameMode mode)
     {
         gameModeText.text = LanguageManager.Instance.GetTextValue("MainMenu.Mode." + mode.ToString ()).ToUpper ();
     }
@@ -88,7 +88,7 @@ public class MainMenuControllerPanel : GiuPanel
     {
         base.OnWillClosed (id);
         Shader.EnableKeyword ("METAL_MULT");
-        lastPlayedModeToggle = (MenuToggle)(playToggleGroup.GetSelected () as MenuToggle);
+        lastPlayedModeToggle = playToggleGroup.GetSelected () as MenuToggle;
     }
 
     public void DeactivateSelectedLaserBeforeMenuAnimation () 
@@ -265,7 +265,7 @@ public class MainMenuControllerPanel : GiuPanel
 		endlessData.testSegment = s;
 		Hashtable parameters = new Hashtable ();
 		parameters.Add ("endlessData", endlessData);
-		SceneLoader.LoadLevel (3, true, parameters);
+		SceneLoader.LoadLevel ((int)Scenes.Ingame, true, parameters);
 	}
 
     public void Update()

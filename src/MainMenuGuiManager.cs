@@ -2,9 +2,9 @@
  * Picks which panel the main menu opens first and manages the two full-screen blanket overlays.
  * Awake shows both blankets, sets the frame rate from the current quality preset, makes Back on an
  * empty history open a quit-confirmation popup, and initializes ads and analytics. When level data
- * names a first screen, OnLevelDataSet clears akarmi, hides the white blanket and opens that panel
- * after two frames. Otherwise Start hides the blanket and, two frames later, falls back to the
- * base Start only if no id was set.
+ * names a first screen, OnLevelDataSet clears noPanelPicked, hides the white blanket and opens
+ * that panel after two frames. Otherwise Start hides the blanket and, two frames later, falls back
+ * to the base Start only if no id was set.
  */
 using UnityEngine;
 using System.Collections.Generic;
@@ -19,7 +19,7 @@ public class MainMenuGuiManager : GuiPanelManager
     /// Stays true unless OnLevelDataSet picked a panel. Start hides the dark blanket only while it
     /// is true, so a picked panel keeps the blanket until its "GameInitialized" trigger fires.
     /// </summary>
-    bool akarmi = true;
+    bool noPanelPicked = true;
 
     public static string FIRST_SCREEN_OF_MENU = "FIRST_SCREEN_OF_MENU";
     public static string MESSAGE_TO_PANEL = "MESSAGE_TO_PANEL";
@@ -62,17 +62,15 @@ public class MainMenuGuiManager : GuiPanelManager
     {
         if (data.ContainsKey(FIRST_SCREEN_OF_MENU))
         {
-            var obj = data[FIRST_SCREEN_OF_MENU] as string;
+            id = data[FIRST_SCREEN_OF_MENU] as string;
             // The message is read only alongside a first screen. A value that is not a
             // Dictionary<object, object> becomes null through the as cast.
             if (data.ContainsKey(MESSAGE_TO_PANEL)) { 
                 msg = data[MESSAGE_TO_PANEL] as Dictionary<object, object>;
                 }
-            
-            id = obj;
         }
         if (id == null) { return; }
-        akarmi = false;
+        noPanelPicked = false;
         StartCoroutine(_OpenPanelNow(id, msg));
     }
 
@@ -86,14 +84,14 @@ public class MainMenuGuiManager : GuiPanelManager
        AddPanelHistory("Main Menu Controller Panel");
         // For these three panel ids, the dark blanket gets "GameInitialized" just before the panel
         // opens. Any other id opens with the blanket left as it is.
-        if (id == "WorldMapPanel") { (GetLoadedPanelWithId("WorldMapPanel").panel as GuiAnimatorControlledByPanel).onPreOpenedAction.AddListener(()=> {
+        if (id == "WorldMapPanel") { GetLoadedPanelWithId("WorldMapPanel").panel.onPreOpenedAction.AddListener(()=> {
             blanketAnimator.SetTrigger("GameInitialized");
         }); }
-        if(id== "Daily Challenge Controller Panel") { (GetLoadedPanelWithId("Daily Challenge Controller Panel").panel as GuiAnimatorControlledByPanel).onPreOpenedAction.AddListener(()=> {
+        if(id== "Daily Challenge Controller Panel") { GetLoadedPanelWithId("Daily Challenge Controller Panel").panel.onPreOpenedAction.AddListener(()=> {
             blanketAnimator.SetTrigger("GameInitialized");
         }); }
 
-        if (id == "Main Menu Controller Panel") { (GetLoadedPanelWithId("Main Menu Controller Panel").panel as GuiAnimatorControlledByPanel).onPreOpenedAction.AddListener(()=> {
+        if (id == "Main Menu Controller Panel") { GetLoadedPanelWithId("Main Menu Controller Panel").panel.onPreOpenedAction.AddListener(()=> {
             blanketAnimator.SetTrigger("GameInitialized");
         }); }
 
@@ -102,7 +100,7 @@ public class MainMenuGuiManager : GuiPanelManager
 
     protected override void Start()
     {
-        if (akarmi && blanketAnimator != null)
+        if (noPanelPicked && blanketAnimator != null)
         {
             blanketAnimator.gameObject.SetActive(false);
         }
